@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BaseEventCommand 
+{
+   
+    public static EOA4EventSystem eventSystem = null;
+
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DestroySkill : BaseSkill
+{
+
+	public DestroySkill(UnitTB owner, SkillSystem system)
+		: base(owner, system)
+	{
+	}
+
+	public override _SkillType Type()
+	{
+		return _SkillType.Destroy;
+	}
+
+
+	protected override void Calculate(SkillDBF Skill, GameObject Destination, List<GameObject> Targets)
+	{
+	}
+
+	public override void Implement(GameObject target)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ValueInfo
+{
+	public GameObject Target;
+	public bool Miss;
+}
