@@ -101,7 +101,7 @@ public class ArmyInfoState : EOA4ScenesState
     private void AddCallBack()
     {
         UIEventListener.Get(uiArmyInfo.ButtonClose.gameObject).onClick += OnButtonCloseClick;
-        uiArmyInfo.onCloseButtonClick += new BaseGUI.CloseButtonClick(OnRightCloseClick);
+        uiArmyInfo.onCloseButtonClick += new GameFramework.BaseGUI.CloseButtonClick(OnRightCloseClick);
         UIEventListener.Get(uiArmyInfo.ButtonSelectRole.gameObject).onClick += OnButtonSelectRoleClick;
         UIEventListener.Get(uiArmyInfo.ButtonSelectLeader.gameObject).onClick += OnButtonSelectLeaderClick;
         UIEventListener.Get(uiArmyInfo.ButtonSelectPet.gameObject).onClick += OnButtonSelectPetClick;
@@ -117,7 +117,7 @@ public class ArmyInfoState : EOA4ScenesState
     private void RemoveCallBack()
     {
         UIEventListener.Get(uiArmyInfo.ButtonClose.gameObject).onClick -= OnButtonCloseClick;
-        uiArmyInfo.onCloseButtonClick -= new BaseGUI.CloseButtonClick(OnRightCloseClick);
+        uiArmyInfo.onCloseButtonClick -= new GameFramework.BaseGUI.CloseButtonClick(OnRightCloseClick);
         UIEventListener.Get(uiArmyInfo.ButtonSelectRole.gameObject).onClick -= OnButtonSelectRoleClick;
         UIEventListener.Get(uiArmyInfo.ButtonSelectLeader.gameObject).onClick -= OnButtonSelectLeaderClick;
         UIEventListener.Get(uiArmyInfo.ButtonSelectPet.gameObject).onClick -= OnButtonSelectPetClick;

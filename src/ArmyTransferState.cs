@@ -376,7 +376,7 @@ public class ArmyTransferState : EOA4ScenesState
         roled.armyGUID = NewArmyID;
 
 
-        if (roled.Type == RoleData.TYPE.TYPE_PARTYMEMBER) 
+        if (roled.Type == UnitType.Normal) 
         {
             m_changeJobStyle = ChangeJobStyle.Watch;
             ChangeDieAvatar(roled);

@@ -242,7 +242,7 @@ public class ChangeJobState : EOA4ScenesState
 		
 		state.type = PlayMotionType.multiple;		
 		
-		gameApplication.StartToFade(null, 0, 1, 0.5f);	
+		gameApplication.StartToFade(null, 0, 1, 0.5f, null);	
 		
 		yield return new WaitForSeconds(0.5f);
 
@@ -557,7 +557,7 @@ public class ChangeJobState : EOA4ScenesState
 		originalRoleData.armyGUID = chooseArmyID;					//直接转职
 		
 		//if player, show the motion, if not, show the dialog
-		if (originalRoleData.Type == RoleType.Player)			
+		if (originalRoleData.Type == UnitType.Normal)			
 		{
 			SetUIStyle(ChangeJobStyle.Watch);
 			

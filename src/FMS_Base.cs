@@ -763,7 +763,7 @@ public class FSM_Move : FSM_State
         UnitTB unit = stageSystem.getControlledUnit();
 
         SkillState skillState = unit.getSkillSystem().GetSkillByGUID(GUID);
-        if (skillState != null && skillState.IsAvailable(unit.ability.MP) != UNIT_AVAILABLE.AVAILABLE)
+        if (skillState != null && skillState.IsAvailable(unit.ability.MP) != _AbilityStatus.Success)
         {
             return;
         }

@@ -334,7 +334,7 @@ public class FSM_SelectTarget : FSM_State
         if (BattleFieldController.canCounterAttack(selectedUnit, tile, currentSkill))
         {
             SkillSystem mySkillSystem = tile.unit.getSkillSystem();
-            mySkillSystem.SetSkillByIndex(0);
+            mySkillSystem.SetSkillByIndex(0, true);
             stageSystem.SetVSHitBackIcon(mySkillSystem.CurrentSkill);
             stageSystem.SetVSHitBackValue(mySkillSystem.GetSkillAVE(mySkillSystem.CurrentSkill,selectedUnit));
             mySkillSystem.ClearSkill();;           

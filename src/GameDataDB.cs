@@ -446,7 +446,7 @@ public class GameDataDB
 
 	/// <summary>
 	/// Returns the text unchanged when it is null or empty, when no application instance exists
-	/// yet, or when the current language is zh_TW; every other language gets the simplified form
+	/// yet, or when the current language is TraditionalChinese; every other language gets the simplified form
 	/// from ChineseConvertor.TCtoSC.
 	/// </summary>
 	public static string TransStringByLanguageType(string OrgString)
@@ -455,7 +455,7 @@ public class GameDataDB
 		{
 			return OrgString;
 		}
-		if (EOA4Application.instance.m_NowLanguageType == EOA4Application.LanguageType.zh_TW)
+		if (EOA4Application.instance.m_NowLanguageType == ENUM_LanguageType.TraditionalChinese)
 		{
 			return OrgString;
 		}

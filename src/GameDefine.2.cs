@@ -152,6 +152,7 @@ public enum ENUM_ResourceType
 {
     Develop,
     Runtime,
+    Local,
 }
 
 /// <summary>
@@ -298,6 +299,8 @@ public enum RoleFlag
     CANDESTROY = 16,
     CANUNLOCK = 32,
     HideTitleBar = 64,
+    IsBlueVIP = 128,
+    IsYearVIP = 256,
 }
 
 /// <summary>
@@ -370,6 +373,7 @@ public enum UnitType
     Normal,
     Pet,
     Purge,
+    eAlloy,
 }
 
 public enum WaterQuality

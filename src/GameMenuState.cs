@@ -46,7 +46,7 @@ public class GameMenuState : EOA4ScenesState
         {
             if (gameApplication.FinishTheGame)
             {
-                gameApplication.StartToFade(null, 1, 0, 3f);
+                gameApplication.StartToFade(null, 1, 0, 3f, null);
                 gameApplication.PlayMovie("staff");
 
                 gameApplication.PushState("StaffState");

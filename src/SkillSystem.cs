@@ -84,7 +84,7 @@ public class SkillSystem : MonoBehaviour
         if (Skill == null)
             return false;
 
-        if (Skill.IsAvailable(Owner.ability.MP) == _SkillFailed.Usable)
+        if (Skill.IsAvailable(Owner.ability.MP) == _AbilityStatus.Success)
         {
             CurrentSkill = Skill;
             result = true;
@@ -120,7 +120,7 @@ public class SkillSystem : MonoBehaviour
         }
         else
         {
-            if (CurrentSkill.IsAvailable(Owner.ability.MP) != _SkillFailed.Usable)
+            if (CurrentSkill.IsAvailable(Owner.ability.MP) != _AbilityStatus.Success)
                 return false;
         }
 

@@ -1474,15 +1474,15 @@ public class StageSystem : ISerializeGameFileStream
 
 	private void initCheckCondition()
 	{
-		checkCondition[(int)StageConditionPurposeType.CONDITION_ALLOY_DEATH] += checkPurpose1;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_FACTION_DEATH] += checkPurpose2;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_DEATH] += checkPurpose3;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_ENTER_TILE] += checkPurpose4;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_FACTION_DEATH_COUNT] += checkPurpose5;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_TURN_LESS] += checkPurpose6;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_TURN_GREATE] += checkPurpose7;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_FACTION_DEATH_COUNT_LESS] += checkPurpose8;
-		checkCondition[(int)StageConditionPurposeType.CONDITION_USER_DEFAULT] += checkPurpose9;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_1] += checkPurpose1;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_2] += checkPurpose2;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_3] += checkPurpose3;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_4] += checkPurpose4;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_5] += checkPurpose5;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_6] += checkPurpose6;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_7] += checkPurpose7;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_8] += checkPurpose8;
+		checkCondition[(int)StagePurposeType.PURPOSE_TYPE_USER_DEFINE] += checkPurpose9;
 	}
 
 	public bool checkStageCondition(StageConditionDBF dbf)

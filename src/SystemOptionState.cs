@@ -117,7 +117,7 @@ public class SystemOptionState : EOA4ScenesState
 
         DontHideSysOptionUI = true;
 
-        gameApplication.PushOkCancelBox(2025, new OKCancelBoxState.OKCancelCallBack(ConfirmSysBackToMenu));
+        gameApplication.PushOkCancelBox(2025, new OKCancelBoxState.OKCancelCallBack(ConfirmSysBackToMenu), null);
         
     }
 
@@ -127,7 +127,7 @@ public class SystemOptionState : EOA4ScenesState
 
         DontHideSysOptionUI = true;
 
-        gameApplication.PushOkCancelBox(2024, new OKCancelBoxState.OKCancelCallBack(ConfirmSysGotoBigMap));
+        gameApplication.PushOkCancelBox(2024, new OKCancelBoxState.OKCancelCallBack(ConfirmSysGotoBigMap), null);
     }
 
     private void OnClickSysHelp(GameObject go)

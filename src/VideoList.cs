@@ -1,12 +1,6 @@
 /// <summary>
-/// Pairs a video name with a quality setting type, where None is -1 and Game_medium therefore is 0.
+/// Pairs a video name with a quality setting type.
 /// </summary>
-public enum Enum_QuilitySettingType
-{
-	None = -1,
-	Game_medium
-}
-
 public class VideoList
 {
 	public string Name;

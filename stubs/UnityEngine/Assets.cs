@@ -1,0 +1,87 @@
+// Stand-in for the Unity engine: asset loading. The game's art, sound and prefabs don't exist here, so
+// every load gives a blank placeholder named after what was asked (a typed load a blank of that type,
+// an untyped load a blank prefab). A component added to an instance of a blank prefab gets a blank child
+// for each null serialized reference field, named after the field and carrying its type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Assets
+    {
+        static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+        const int MaxBlankDepth = 3;
+
+        internal static Object Blank(string path, Type type)
+        {
+            string key = path + "|" + type.FullName;
+            if (s_Cache.TryGetValue(key, out Object cached) && !Object.IsNull(cached)) return cached;
+            string name = path.Substring(Math.Max(path.LastIndexOf('/'), path.LastIndexOf(':')) + 1);
+            Object asset;
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = new GameObject(name, true) { m_Blank = true };
+                asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
+            }
+            else
+            {
+                asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = name;
+            }
+            return s_Cache[key] = asset;
+        }
+
+        internal static void FillBlankFields(Component c)
+        {
+            GameObject owner = c.gameObject;
+            if (owner.m_BlankDepth >= MaxBlankDepth) return;
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeFieldAttribute>() == null) continue;
+                    if (!Object.IsNull((Object)f.GetValue(c))) continue;
+                    f.SetValue(c, BlankFor(f, owner));
+                }
+        }
+
+        static Object BlankFor(FieldInfo f, GameObject owner)
+        {
+            Type type = f.FieldType;
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+                return Blank(owner.name + "/" + f.Name, type);
+            GameObject child = new GameObject(f.Name) { m_Blank = true, m_BlankDepth = owner.m_BlankDepth + 1, layer = owner.layer };
+            child.transform.SetParent(owner.transform, false);
+            if (type == typeof(GameObject)) return child;
+            if (type == typeof(Transform)) return child.transform;
+            return child.AddComponent(type);
+        }
+    }
+
+    public static class Resources
+    {
+        public static Object Load(string path) { return Assets.Blank(path, typeof(Object)); }
+        public static Object Load(string path, Type systemTypeInstance) { return Assets.Blank(path, systemTypeInstance); }
+        public static T Load<T>(string path) where T : Object { return (T)Assets.Blank(path, typeof(T)); }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(null, true); }
+    }
+
+    public sealed class AssetBundle : Object
+    {
+        string m_Path;
+        AssetBundle() { }
+
+        // A bundle file that exists opens (its assets are blank placeholders); a missing one gives null.
+        public static AssetBundle CreateFromFile(string path)
+        {
+            if (!File.Exists(path)) { Debug.LogError("Couldn't open file " + path); return null; }
+            return new AssetBundle { m_Path = path, name = Path.GetFileNameWithoutExtension(path) };
+        }
+        public Object mainAsset { get { return Assets.Blank(m_Path + ":" + name, typeof(Object)); } }
+        public Object Load(string name) { return Assets.Blank(m_Path + ":" + name, typeof(Object)); }
+        public Object Load(string name, Type type) { return Assets.Blank(m_Path + ":" + name, type); }
+        public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+    }
+}
