@@ -24,6 +24,23 @@ public class EffectTests
     }
 
     [Fact]
+    public void TypeEffectTypesTheTextOutAndThenRemovesItself()
+    {
+        GameObject go = new GameObject("Line");
+        UILabel label = go.AddComponent<UILabel>();
+        TypeEffect type = go.AddComponent<TypeEffect>();
+        type.text = "Hello there";
+        type.charsPerSecond = 10f;
+        Run(0.5f);
+        Assert.True(label.text.Length > 0 && label.text.Length < type.text.Length);
+        Assert.StartsWith(label.text, type.text);
+        Run(1f);
+        Assert.Equal("Hello there", label.text);
+        Assert.Null(go.GetComponent<TypeEffect>());
+        Object.Destroy(go);
+    }
+
+    [Fact]
     public void CutsceneCameraSwitchShowsItsCameraOnlyWhileTheEventRuns()
     {
         Camera main = new GameObject("Main").AddComponent<Camera>();

@@ -29,7 +29,7 @@ namespace UnityEngine
 
         internal static void After(float seconds, Action action) { s_Timers.Add(new Timer(seconds, action)); }
 
-        // Runs one frame: Start, Update, invokes, coroutines, LateUpdate, end of frame, scene loads, destruction.
+        // Runs one frame: Start, one fixed step (FixedUpdate), Update, invokes, coroutines, LateUpdate, end of frame, scene loads, destruction.
         public static void Frame()
         {
             s_Frame++;
@@ -38,6 +38,7 @@ namespace UnityEngine
             foreach (AsyncOperation op in s_Loads.ToArray())
                 if (op.m_Frame < s_Frame) { s_Loads.Remove(op); op.Complete(); }
             foreach (MonoBehaviour b in s_Behaviours.ToArray()) if (b.m_Live && !b.m_Started) CallStart(b);
+            foreach (MonoBehaviour b in s_Behaviours.ToArray()) if (b.m_Live) Call(b, "FixedUpdate", null);
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 if (b.m_Live) { if (!b.m_Started) CallStart(b); Call(b, "Update", null); }
             RunTimers();
