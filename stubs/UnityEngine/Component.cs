@@ -12,7 +12,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public new string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
+        public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
         public Renderer renderer { get { return m_GameObject.renderer; } }
         public Camera camera { get { return m_GameObject.camera; } }
         public Animation animation { get { return m_GameObject.animation; } }

@@ -11,7 +11,7 @@ namespace UnityEngine
         private string m_Name = "";
         internal bool m_Destroyed;
 
-        public string name { get { return m_Name; } set { m_Name = value; } }
+        public virtual string name { get { return m_Name; } set { m_Name = value; } }
         public HideFlags hideFlags { get; set; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
