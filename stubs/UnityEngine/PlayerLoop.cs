@@ -133,18 +133,29 @@ namespace UnityEngine
             Invoke(b, method, value, out bool found);
             return found;
         }
+        static readonly Dictionary<(Type, string), List<MethodInfo>> s_Methods = new Dictionary<(Type, string), List<MethodInfo>>();
+
+        // The methods of that name, nearest class first, looked up once a type.
+        static List<MethodInfo> MethodsNamed(Type type, string method)
+        {
+            if (s_Methods.TryGetValue((type, method), out List<MethodInfo> found)) return found;
+            found = new List<MethodInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == method && m.GetParameters().Length <= 1) found.Add(m);
+            return s_Methods[(type, method)] = found;
+        }
+
         internal static object Invoke(MonoBehaviour b, string method, object value, out bool found)
         {
-            for (Type t = b.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name != method) continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length > 1 || (ps.Length == 1 && value != null && !ps[0].ParameterType.IsInstanceOfType(value))) continue;
-                    found = true;
-                    try { return m.Invoke(b, ps.Length == 0 ? null : new[] { value }); }
-                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-                }
+            foreach (MethodInfo m in MethodsNamed(b.GetType(), method))
+            {
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 1 && value != null && !ps[0].ParameterType.IsInstanceOfType(value)) continue;
+                found = true;
+                try { return m.Invoke(b, ps.Length == 0 ? null : new[] { value }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+            }
             found = false;
             return null;
         }
