@@ -243,7 +243,7 @@ public class StageSystem : ISerializeGameFileStream
 			LoadData = null;
 		}
 
-		application.PushState(((typeof(EnterStageState))).Name);
+		application.PushState("EnterStageState");
 	}
 
 	public void InitializeSelectRoles() 
@@ -605,7 +605,7 @@ public class StageSystem : ISerializeGameFileStream
 
 	public void pushMoveState()
 	{
-		EOA4Application.instance.PushState(((typeof(MoveState))).Name);
+		EOA4Application.instance.PushState("MoveState");
 	}
 
 	public void setControlledUnit(Tile tile) 
@@ -702,7 +702,7 @@ public class StageSystem : ISerializeGameFileStream
 		{
 			for(GameFramework.GameState state = EOA4Application.instance.GetCurrentGameState(); state != null; state = EOA4Application.instance.GetCurrentGameState()) 
 			{
-				if(state.name != ((typeof(RoundState))).Name) 
+				if(state.name != "RoundState") 
 				{
 					EOA4Application.instance.PopState();
 				} 
@@ -724,13 +724,13 @@ public class StageSystem : ISerializeGameFileStream
 		getCurrentFaction().reset();
 		stageInfo.AISys.SetFaction( getCurrentFaction() );
 
-		EOA4Application.instance.PushState(((typeof(PhaseState))).Name);
+		EOA4Application.instance.PushState("PhaseState");
 		return true;
 	}
 	
 	public void changeToEndRound() 
 	{
-		EOA4Application.instance.PushStateAndPopLastState(((typeof(EndRoundState))).Name);
+		EOA4Application.instance.PushStateAndPopLastState("EndRoundState");
 	}
 
 	public void pushSystemOptionState()
@@ -743,13 +743,13 @@ public class StageSystem : ISerializeGameFileStream
 	public void pushStageMapState() 
 	{
 		HideBackGroundUI();
-		EOA4Application.instance.PushState(((typeof(StageMapState))).Name);
+		EOA4Application.instance.PushState("StageMapState");
 	}
 
 	public void pushRoundHistoryState() 
 	{
 		HideBackGroundUI();
-		EOA4Application.instance.PushState(((typeof(RoundHistoryState))).Name);
+		EOA4Application.instance.PushState("RoundHistoryState");
 	}
 
 	public void pushShowPicState(int groupID)
@@ -2536,7 +2536,7 @@ public class StageSystem : ISerializeGameFileStream
 
 	public void pushNPCSpawn()
 	{
-		EOA4Application.instance.PushState(((typeof(NPCSpawnState))).Name);
+		EOA4Application.instance.PushState("NPCSpawnState");
 	}
 
 	public void OnNPCSpawn(List<UnitTB> NPCs)
