@@ -1,0 +1,171 @@
+/*
+ * The big map: its zone nodes, the roads between them and the object that walks the roads (the
+ * avatar follows it). A click on a node walks the object there along the open roads, one road
+ * animation after another; nowMoveCount counts the roads done of allMoveCount. A map laid out
+ * without nodes gets one node per ZoneDBF row, in a line, with a road from each to the next.
+ */
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class BigMapControl : MonoBehaviour
+{
+    // Where the moving object stands against the node it is at.
+    static readonly Vector3 NodeOffset = new Vector3(0f, -1.75f, 1.75f);
+    const float NodeSpacing = 10f;
+    const float RoadTime = 2f;
+
+    public List<Node> allNodes = new List<Node>();
+    public List<MapPath> allPaths = new List<MapPath>();
+    public Camera mainCamera;
+    public GameObject moveObject;
+    public float speed = 10f;
+    public int nowMoveCount;
+    public int allMoveCount;
+
+    Node nowNode;
+    List<Node> route = new List<Node>();
+    List<MapPath> roads = new List<MapPath>();
+
+    void Awake()
+    {
+        allNodes.AddRange(GetComponentsInChildren<Node>(true));
+        allPaths.AddRange(GetComponentsInChildren<MapPath>(true));
+        if (allNodes.Count == 0)
+            BuildFromZones();
+        if (null == mainCamera)
+            mainCamera = new GameObject("MapCamera").AddComponent<Camera>();
+        mainCamera.transform.parent = transform;
+        if (null == moveObject)
+        {
+            moveObject = new GameObject("MoveObject");
+            moveObject.transform.parent = transform;
+        }
+    }
+
+    void BuildFromZones()
+    {
+        Node last = null;
+        GameDataDB.ZoneDB.ResetByOrder();
+        for (int i = 0; i < GameDataDB.ZoneDB.GetDataSize(); i++)
+        {
+            ZoneDBF zone = GameDataDB.ZoneDB.GetDataByOrder();
+            Node node = new GameObject("Node" + zone.GUID).AddComponent<Node>();
+            node.ZoneDBFGUID = zone.GUID;
+            node.transform.parent = transform;
+            node.transform.localPosition = new Vector3(i * NodeSpacing, 0f, 0f);
+            node.gameObject.AddComponent<BoxCollider>();
+            allNodes.Add(node);
+            if (null != last)
+            {
+                MapPath path = new GameObject("Path" + last.ZoneDBFGUID + "_" + zone.GUID).AddComponent<MapPath>();
+                path.transform.parent = transform;
+                path.begin = last;
+                path.end = node;
+                path.cpBezierAnimator = path.gameObject.AddComponent<CameraPathBezierAnimator>();
+                path.cpBezierAnimator.animationTime = RoadTime;
+                allPaths.Add(path);
+            }
+            last = node;
+        }
+    }
+
+    public Node FindNode(int zoneGUID)
+    {
+        return allNodes.Find(n => n.ZoneDBFGUID == zoneGUID);
+    }
+
+    public Node GetNowNode()
+    {
+        return nowNode;
+    }
+
+    // The open node nearest to where the moving object (or the avatar on it) stands.
+    public void SetNowNode(Vector3 position)
+    {
+        float best = float.MaxValue;
+        foreach (Node node in allNodes)
+        {
+            if (!node.gameObject.activeSelf)
+                continue;
+            float d = (node.transform.position + NodeOffset - position).sqrMagnitude;
+            if (d < best)
+            {
+                best = d;
+                nowNode = node;
+            }
+        }
+    }
+
+    public void SetCameraPathTarget(GameObject target)
+    {
+        moveObject = target;
+    }
+
+    // Walks to the node along the shortest chain of open roads.
+    public void MoveTo(Node target)
+    {
+        if (!enabled || null == nowNode || target == nowNode || nowMoveCount < allMoveCount)
+            return;
+        Dictionary<Node, MapPath> via = new Dictionary<Node, MapPath>();
+        via[nowNode] = null;
+        Queue<Node> open = new Queue<Node>();
+        open.Enqueue(nowNode);
+        while (open.Count > 0 && !via.ContainsKey(target))
+        {
+            Node n = open.Dequeue();
+            foreach (MapPath path in allPaths)
+            {
+                if (!path.gameObject.activeSelf || (path.begin != n && path.end != n))
+                    continue;
+                Node next = path.begin == n ? path.end : path.begin;
+                if (via.ContainsKey(next) || !next.gameObject.activeSelf)
+                    continue;
+                via[next] = path;
+                open.Enqueue(next);
+            }
+        }
+        if (!via.ContainsKey(target))
+            return;
+        route.Clear();
+        roads.Clear();
+        for (Node n = target; via[n] != null; n = via[n].begin == n ? via[n].end : via[n].begin)
+        {
+            route.Insert(0, n);
+            roads.Insert(0, via[n]);
+        }
+        allMoveCount = roads.Count;
+        nowMoveCount = 0;
+        PlayRoad();
+    }
+
+    void PlayRoad()
+    {
+        MapPath road = roads[nowMoveCount];
+        StartCoroutine(Walk(moveObject.transform.position, route[nowMoveCount].transform.position + NodeOffset, road.cpBezierAnimator.animationTime));
+        road.cpBezierAnimator.Play();
+    }
+
+    IEnumerator Walk(Vector3 from, Vector3 to, float time)
+    {
+        for (float t = 0f; t < time; t += Time.deltaTime)
+        {
+            moveObject.transform.position = Vector3.Lerp(from, to, t / time);
+            yield return null;
+        }
+        moveObject.transform.position = to;
+    }
+
+    // A road's animation ended: stand on its far node and take the next road, if any.
+    public void PlayPathEnd()
+    {
+        if (nowMoveCount >= allMoveCount)
+            return;
+        StopAllCoroutines();
+        nowNode = route[nowMoveCount];
+        moveObject.transform.position = nowNode.transform.position + NodeOffset;
+        nowMoveCount++;
+        if (nowMoveCount < allMoveCount)
+            PlayRoad();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class motionData
+{
+    public string actName;
+    public GameObject sourceActor;
+}
