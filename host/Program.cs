@@ -15,6 +15,10 @@ static class Program
 {
     static int Main()
     {
+        // The first scene's root object: the application with the components it looks up on itself.
+        GameObject root = new GameObject("EOA4Application");
+        root.AddComponent<EOA4_DebugSetting>();
+        root.AddComponent<EOA4Application>();
         PlayerLoop.Frame();
         PrintScreen();
         string line;

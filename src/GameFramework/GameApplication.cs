@@ -1,6 +1,6 @@
 /*
  * The game's root behaviour. It lives across scene loads, calls initialize() once when the engine
- * starts it, and each frame updates the state on top of its state stack and lets its GUI manager
+ * starts it, and each frame updates the states on its state stack and lets its GUI manager
  * read the cancel click. The state methods pass through to gameStateService; ChangeState does the
  * change on the next frame.
  */
@@ -40,9 +40,7 @@ namespace GameFramework
 
         public virtual void Update()
         {
-            GameState state = GetCurrentGameState();
-            if (state != null)
-                state.update();
+            gameStateService.update();
 
             guiManager.Update();
         }

@@ -3,7 +3,7 @@
  * begins the new state; popping ends the top and resumes the one below; replacing pops the top, then
  * pushes the new state; changing ends every state on the stack, top
  * first, and begins the new one. A name that is not registered is logged as an error and changes
- * nothing.
+ * nothing. Each frame every state on the stack is updated.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,6 +25,15 @@ namespace GameFramework
             GameState state;
             m_States.TryGetValue(name, out state);
             return state;
+        }
+
+        // Updates every state on the stack, bottom first; a suspended state still runs its update and
+        // checks isPlaying itself. A state that an earlier update took off the stack is skipped.
+        public void update()
+        {
+            foreach (GameState state in m_Stack.ToArray())
+                if (m_Stack.Contains(state))
+                    state.update();
         }
 
         public GameState getCurrentState()

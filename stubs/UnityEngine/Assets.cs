@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: asset loading. The game's art, sound and prefabs don't exist here, so
 // every load gives a blank placeholder named after what was asked (a typed load a blank of that type,
-// an untyped load a blank prefab). A component added to an instance of a blank prefab gets a blank child
+// an untyped load a blank of the type that the game keeps in that folder, else a blank prefab). A component added to an instance of a blank prefab gets a blank child
 // for each null serialized reference field, named after the field and carrying its type.
 using System;
 using System.Collections.Generic;
@@ -14,8 +14,25 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
         const int MaxBlankDepth = 3;
 
+        // The type of the asset files that the game keeps in a Resources folder, by the folder's name.
+        static readonly Dictionary<string, string> s_FolderTypes = new Dictionary<string, string>
+        {
+            { "Music", "UnityEngine.AudioClip" }, { "Sound", "UnityEngine.AudioClip" }, { "OS", "UnityEngine.AudioClip" },
+            { "Texture", "UnityEngine.Texture2D" }, { "Material", "UnityEngine.Material" }, { "ActData", "ActData" },
+        };
+
+        static Type TypeOfFolder(string path)
+        {
+            string[] parts = path.Split('/');
+            if (parts.Length < 2 || !s_FolderTypes.TryGetValue(parts[parts.Length - 2], out string typeName)) return typeof(Object);
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                if (assembly.GetType(typeName) is Type type) return type;
+            return typeof(Object);
+        }
+
         internal static Object Blank(string path, Type type)
         {
+            if (type == typeof(Object)) type = TypeOfFolder(path);
             string key = path + "|" + type.FullName;
             if (s_Cache.TryGetValue(key, out Object cached) && !Object.IsNull(cached)) return cached;
             string name = path.Substring(Math.Max(path.LastIndexOf('/'), path.LastIndexOf(':')) + 1);
@@ -73,10 +90,9 @@ namespace UnityEngine
         string m_Path;
         AssetBundle() { }
 
-        // A bundle file that exists opens (its assets are blank placeholders); a missing one gives null.
+        // The game's bundle files are art that can't exist here: every bundle opens, with blank assets.
         public static AssetBundle CreateFromFile(string path)
         {
-            if (!File.Exists(path)) { Debug.LogError("Couldn't open file " + path); return null; }
             return new AssetBundle { m_Path = path, name = Path.GetFileNameWithoutExtension(path) };
         }
         public Object mainAsset { get { return Assets.Blank(m_Path + ":" + name, typeof(Object)); } }

@@ -45,5 +45,6 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static Material skybox { get; set; }
+        public static bool fog { get; set; }
     }
 }
