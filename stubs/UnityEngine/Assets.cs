@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: asset loading. The game's art, sound and prefabs don't exist here, so
 // every load gives a blank placeholder named after what was asked (a typed load a blank of that type,
 // an untyped load a blank of the type that the game keeps in that folder, else a blank prefab). A component added to an instance of a blank prefab gets a blank child
-// for each null serialized reference field, named after the field and carrying its type.
+// for each null serialized reference field (and each empty element of an array the class sizes itself),
+// named after the field and carrying its type; asked for a component it lacks, a blank object gets it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,19 +58,25 @@ namespace UnityEngine
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeFieldAttribute>() == null) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeFieldAttribute>() == null || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (f.FieldType.IsArray && f.GetValue(c) is Array array && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && !f.FieldType.GetElementType().IsAbstract)
+                    {
+                        // An array the class sizes itself: each empty element gets a blank as well.
+                        for (int i = 0; i < array.Length; i++)
+                            if (Object.IsNull((Object)array.GetValue(i))) array.SetValue(BlankFor(f.Name + i, f.FieldType.GetElementType(), owner), i);
+                        continue;
+                    }
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
                     if (!Object.IsNull((Object)f.GetValue(c))) continue;
-                    f.SetValue(c, BlankFor(f, owner));
+                    f.SetValue(c, BlankFor(f.Name, f.FieldType, owner));
                 }
         }
 
-        static Object BlankFor(FieldInfo f, GameObject owner)
+        static Object BlankFor(string name, Type type, GameObject owner)
         {
-            Type type = f.FieldType;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
-                return Blank(owner.name + "/" + f.Name, type);
-            GameObject child = new GameObject(f.Name) { m_Blank = true, m_BlankDepth = owner.m_BlankDepth + 1, layer = owner.layer };
+                return Blank(owner.name + "/" + name, type);
+            GameObject child = new GameObject(name) { m_Blank = true, m_BlankDepth = owner.m_BlankDepth + 1, layer = owner.layer };
             child.transform.SetParent(owner.transform, false);
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.transform;

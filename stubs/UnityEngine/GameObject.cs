@@ -52,7 +52,7 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Camera camera { get { return (Camera)FindComponent(typeof(Camera)); } }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -78,7 +78,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return m_Transform;
             foreach (RequireComponentAttribute r in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))
-                if (GetComponent(r.m_Type) == null) AddComponent(r.m_Type);
+                if (FindComponent(r.m_Type) == null) AddComponent(r.m_Type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -88,7 +88,15 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        // A blank prefab (or an instance of one) has the component the game asks it for, as the missing
+        // prefab would have had it: a concrete component type that is not there yet is added.
         public Component GetComponent(Type type)
+        {
+            Component found = FindComponent(type);
+            if (found == null && m_Blank && !type.IsAbstract && typeof(Component).IsAssignableFrom(type)) found = AddComponent(type);
+            return found;
+        }
+        Component FindComponent(Type type)
         {
             foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
             return null;

@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+// Starts the game as the host does (the first scene's root object, then the player loop) and drives it
+// frame by frame as the host's commands do. Each start first destroys what an earlier test left.
+static class GameRun
+{
+    public static EOA4Application Start()
+    {
+        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+            UnityEngine.Object.Destroy(t.gameObject);
+        PlayerLoop.Frame();
+        GameObject root = new GameObject("EOA4Application");
+        root.AddComponent<EOA4_DebugSetting>();
+        EOA4Application app = root.AddComponent<EOA4Application>();
+        Until(() => State() == "GameMenuState");
+        return app;
+    }
+
+    // The plain tables, loaded behind the encoded load as a try of a job begins (shared/DESIGN.md).
+    public static void LoadTables()
+    {
+        GameDataDB.SetConevrt(new GameScriptPlugin.EOAJsonCovertor());
+        GameDataDB.Initialize("DBF", "en_us/DBF");
+        GameDataDB.LoadDBF();
+    }
+
+    public static string State()
+    {
+        GameFramework.GameState state = EOA4Application.instance == null ? null : EOA4Application.instance.GetCurrentGameState();
+        return state == null ? null : state.name;
+    }
+
+    // Runs frames until the condition holds, for at most the given seconds of game time; fails if it never does.
+    public static void Until(Func<bool> done, float seconds = 30f)
+    {
+        for (float t = 0; !done(); t += PlayerLoop.FrameTime)
+        {
+            if (t > seconds) throw new TimeoutException("still in " + State());
+            PlayerLoop.Frame();
+        }
+    }
+
+    public static void Wait(float seconds) { for (float t = 0; t < seconds; t += PlayerLoop.FrameTime) PlayerLoop.Frame(); }
+
+    // Clicks the active object with that name (or path) and runs one frame.
+    public static void Click(string name)
+    {
+        GameObject target = GameObject.Find(name);
+        if (target == null) throw new InvalidOperationException("no active " + name + " in " + State());
+        UICamera.Click(target);
+        PlayerLoop.Frame();
+    }
+}
