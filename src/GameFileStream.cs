@@ -53,9 +53,19 @@ public class GameFileStream : IDisposable
 		WriteObject(new BinaryWriter(m_File), Header);
 	}
 
+	/// <summary>
+	/// A file that holds no header (cut short, or no save) gives null, which the readers report as a header error.
+	/// </summary>
 	public void ReadHeaderData(out object Header)
 	{
-		Header = ReadObject(m_Reader);
+		try
+		{
+			Header = ReadObject(m_Reader);
+		}
+		catch (Exception e) when (e is EndOfStreamException || e is JsonException)
+		{
+			Header = null;
+		}
 	}
 
 	/// <summary>

@@ -1,6 +1,7 @@
 /*
  * The event script that a new game runs (EOA4Application.StartNewGame): the opening story, the first
- * party with its leader, the start zone and the first quest, then on to the big map.
+ * party with its leader, the start zone and the first quest (whose zones the map opens with, so
+ * they are no new routes to show), then on to the big map.
  */
 using UnityEngine;
 using System.Collections;
@@ -17,6 +18,7 @@ public class NewGameScript : EventObject
         EventCommand.SetLeader(1);
         EventCommand.SetBigMap(1);
         EventCommand.AcceptQuest(1);
+        EOA4Application.instance.m_GameDataSystem.newNodePair.Clear();
 
         EOA4Application.instance.BigMapAndMainMenuForward(InAppBillingCheckState.Enum_IABType.BigMap);
     }

@@ -27,7 +27,7 @@ public class SaveloadSystem
 
     public void Initialize()
     {
-        m_ScreenShotPath = ResourceLocPath.GetSaveLoadFolderPath("ScreenShot");
+        m_ScreenShotPath = ResourceLocPath.GetSaveLoadFolderPath("ScreenShot") + "/";
         m_RootSavePath = ResourceLocPath.GetSaveLoadFolderPath("Save");
         m_GameSavePath = ResourceLocPath.GetSaveLoadFolderPath("Save/Game");
         m_AutoSavePath = ResourceLocPath.GetSaveLoadFolderPath("Save/Auto");

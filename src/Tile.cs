@@ -1,7 +1,7 @@
 /*
  * One cell of the battle grid: its place (row, column), the unit on it, whether units may stand on
  * it, its terrain (TileDBF GUID in tileEffectGUID) and its highlight. A click on it (the host's
- * `click`) is the mouse entering it, then pressing and releasing the left button on it; the stage
+ * `click`) is the mouse leaving where it was and entering it, then pressing and releasing the left button on it; the stage
  * hears these through the static mouse events.
  */
 using UnityEngine;
@@ -71,14 +71,12 @@ public class Tile : MonoBehaviour
 
     void OnClick()
     {
-        if (hovered != this)
-        {
-            if (null != hovered && null != onMouseExit)
-                onMouseExit(hovered);
-            hovered = this;
-            if (null != onMouseEnter)
-                onMouseEnter(this);
-        }
+        // The pointer comes to the tile from wherever the last click left it (a button, another tile).
+        if (null != hovered && null != onMouseExit)
+            onMouseExit(hovered);
+        hovered = this;
+        if (null != onMouseEnter)
+            onMouseEnter(this);
         if (null != onMouseOver)
             onMouseOver(this);
         if (null != onMouseDown)

@@ -16,6 +16,7 @@ public class GameFrameworkTests
         public override void end() { log.Add(name + ".end"); }
         public override void suspend() { log.Add(name + ".suspend"); }
         public override void resume() { log.Add(name + ".resume"); }
+        public override void update() { log.Add(name + ".update" + (isPlaying ? "" : " suspended")); }
     }
 
     readonly List<string> log = new List<string>();
@@ -111,5 +112,34 @@ public class GameFrameworkTests
 
         states.popState();
         Assert.Equal(new[] { "B.end", "A.resume" }, Take());
+    }
+
+    [Fact]
+    public void EveryStateOnTheStackIsUpdatedBottomFirst()
+    {
+        states.pushState("A");
+        states.pushState("B");
+        Take();
+
+        states.update();
+        Assert.Equal(new[] { "A.update suspended", "B.update" }, Take());
+
+        // A state that an update below takes off the stack is not updated in that frame.
+        GameStateService popping = new GameStateService();
+        List<string> order = new List<string>();
+        popping.addState(new PoppingState("X", popping, order));
+        popping.addState(new PoppingState("Y", popping, order));
+        popping.pushState("X");
+        popping.pushState("Y");
+        popping.update();
+        Assert.Equal(new[] { "X" }, order);
+    }
+
+    class PoppingState : GameState
+    {
+        readonly GameStateService service;
+        readonly List<string> order;
+        public PoppingState(string name, GameStateService service, List<string> order) : base(name) { this.service = service; this.order = order; }
+        public override void update() { order.Add(name); if (name == "X") service.popState(); }
     }
 }

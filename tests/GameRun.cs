@@ -11,6 +11,8 @@ static class GameRun
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             UnityEngine.Object.Destroy(t.gameObject);
         PlayerLoop.Frame();
+        // What a fresh process would start with: the load progress list is static and filled by each start.
+        GameDataDB.DBFLoadProgressList.Clear();
         GameObject root = new GameObject("EOA4Application");
         root.AddComponent<EOA4_DebugSetting>();
         EOA4Application app = root.AddComponent<EOA4Application>();

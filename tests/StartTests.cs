@@ -1,7 +1,9 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 // The start: the application initializes its systems and states, goes through the logo and the table load
-// and shows the main menu.
+// and shows the main menu; from then on the P key saves a screenshot to the album.
 public class StartTests
 {
     [Fact]
@@ -10,6 +12,21 @@ public class StartTests
         EOA4Application app = GameRun.Start();
         Assert.True(app.m_InitializeOK);
         Assert.True(GameDataDB.IsDBFLoadFinish);
-        Assert.NotNull(UnityEngine.GameObject.Find("UIMain/buttonNewGame"));
+        Assert.NotNull(GameObject.Find("UIMain/buttonNewGame"));
+    }
+
+    [Fact]
+    public void ThePKeySavesAScreenshotToTheAlbumFolder()
+    {
+        GameRun.Start();
+        string album = Path.Combine(Application.persistentDataPath, "ScreenShot");
+        int before = Directory.GetFiles(album, "*.png").Length;
+        Input.SetKey(KeyCode.P, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.P, false);
+        GameRun.Wait(0.5f);
+        string[] shots = Directory.GetFiles(album, "*.png");
+        Assert.Equal(before + 1, shots.Length);
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(shots[0])[..4]);
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Makes and keeps the game's screens by name under one UI root. AddGUI instantiates the GUI prefab of
+ * Makes and keeps the game's screens by name under one UI root, which has the UI camera. AddGUI instantiates the GUI prefab of
  * that name from ResourceManager (keep: the prefab stays in the GUI cache) and hands back its T
  * component, adding one to a prefab that has none; layer is added to the depth of its panels.
  * Initialize initializes the screens added since the last call. A right click calls the
@@ -20,6 +20,7 @@ namespace GameFramework
         {
             m_Root = new GameObject("UI Root").transform;
             m_Root.SetParent(parent, false);
+            new GameObject("Camera").AddComponent<Camera>().transform.SetParent(m_Root, false);
         }
 
         public T AddGUI<T>(string name) where T : MonoBehaviour

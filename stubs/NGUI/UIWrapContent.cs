@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIWrapContent: keeps its children in a column (or row) itemSize apart over a span
 // that stays where the list first lay; a child that moves out of the span wraps around to its other end.
-// Each child is then told, through onInitializeItem, which item (by its position) it shows.
+// Each child is then told, through onInitializeItem, which item it shows: its x (or y, so that items below
+// the first count down from 0) over itemSize.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -58,7 +59,7 @@ public class UIWrapContent : MonoBehaviour
     protected void UpdateItem(Transform item, int index)
     {
         if (onInitializeItem == null) return;
-        float along = mHorizontal ? item.localPosition.x : -item.localPosition.y;
+        float along = mHorizontal ? item.localPosition.x : item.localPosition.y;
         onInitializeItem(item.gameObject, index, Mathf.RoundToInt(along / itemSize));
     }
 }

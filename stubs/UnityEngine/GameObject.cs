@@ -89,7 +89,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         // A blank prefab (or an instance of one) has the component the game asks it for, as the missing
-        // prefab would have had it: a concrete component type that is not there yet is added.
+        // prefab would have had it: a concrete component type that is not there yet is added (to the object
+        // itself when asked among its children and it has none: one with children holds just what they are).
         public Component GetComponent(Type type)
         {
             Component found = FindComponent(type);
@@ -105,6 +106,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             List<T> all = Collect<T>(true, false, true);
+            if (all.Count == 0 && m_Blank && activeInHierarchy && m_Transform.childCount == 0) return (T)(object)GetComponent(typeof(T));
             return all.Count > 0 ? all[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

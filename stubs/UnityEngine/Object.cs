@@ -129,23 +129,34 @@ namespace UnityEngine
         {
             for (Type type = c.GetType(); type != null && type != typeof(Behaviour); type = type.BaseType)
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    object v = f.GetValue(c);
-                    if (v is Object o) { if (map.TryGetValue(o, out Object n)) f.SetValue(c, n); }
-                    else if (v is Array a)
-                    {
-                        Array copy = (Array)a.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object n)) copy.SetValue(n, i);
-                        f.SetValue(c, copy);
-                    }
-                    else if (v is IList l && v.GetType().IsGenericType)
-                    {
-                        IList copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (object e in l) copy.Add(e is Object eo && map.TryGetValue(eo, out Object n) ? n : e);
-                        f.SetValue(c, copy);
-                    }
-                }
+                    f.SetValue(c, Copy(f.GetValue(c), map));
         }
+
+        // A field's value in the copy: references into the copied hierarchy point at the copy; arrays, lists and
+        // serializable classes are copied, as the engine's serializer copies them.
+        static object Copy(object v, Dictionary<Object, Object> map)
+        {
+            if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
+            if (v is Array a)
+            {
+                Array copy = (Array)a.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Copy(copy.GetValue(i), map), i);
+                return copy;
+            }
+            if (v is IList l && v.GetType().IsGenericType)
+            {
+                IList copy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (object e in l) copy.Add(Copy(e, map));
+                return copy;
+            }
+            Type t = v?.GetType();
+            if (t == null || !t.IsClass || v is Delegate || t.Assembly == typeof(object).Assembly || !t.IsDefined(typeof(SerializableAttribute), false)) return v;
+            object inner = s_MemberwiseClone.Invoke(v, null);
+            for (; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(inner, Copy(f.GetValue(inner), map));
+            return inner;
+        }
+        static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
     }
 }

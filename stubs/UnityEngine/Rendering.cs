@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: renderers, materials, shaders and meshes keep their data and draw nothing.
+// Stand-in for the Unity engine: renderers, materials, shaders and meshes keep their data and draw nothing
+// (the skinned mesh renderer of a blank model, whose art is missing, has an empty mesh).
 using System;
 using System.Collections.Generic;
 
@@ -46,7 +47,8 @@ namespace UnityEngine
 
     public sealed class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
+        Mesh m_SharedMesh;
+        public Mesh sharedMesh { get { return m_SharedMesh ?? (gameObject.m_Blank ? m_SharedMesh = new Mesh() : null); } set { m_SharedMesh = value; } }
         public Transform[] bones { get; set; } = new Transform[0];
         public Transform rootBone { get; set; }
         public bool updateWhenOffscreen { get; set; }

@@ -35,7 +35,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
         public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.parent = null; }
 
-        // Finds a child by name, or a descendant by a path of names, inactive ones included.
+        // Finds a child by name, or a descendant by a path of names, inactive ones included (a blank makes the missing ones).
         public Transform Find(string name)
         {
             Transform t = this;
@@ -43,6 +43,13 @@ namespace UnityEngine
             {
                 Transform next = null;
                 foreach (Transform c in t.m_Children) if (c.name == part) { next = c; break; }
+                if (next == null && t.gameObject.m_Blank)
+                {
+                    // A blank stands for a prefab whose children are missing: asked for one, it gets a blank child of that name.
+                    GameObject child = new GameObject(part) { m_Blank = true, m_BlankDepth = t.gameObject.m_BlankDepth + 1, layer = t.gameObject.layer };
+                    child.transform.SetParent(t, false);
+                    next = child.transform;
+                }
                 if (next == null) return null;
                 t = next;
             }

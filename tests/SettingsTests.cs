@@ -1,0 +1,93 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The main menu's settings, language, quit and purchase.
+public class SettingsTests : System.IDisposable
+{
+    public void Dispose() { File.Delete(ResourceLocPath.GetSettingsFilePath()); }
+
+    // A start as a new process would make it: the table list that the start collects begins empty.
+    internal static EOA4Application Restart()
+    {
+        GameDataDB.DBFLoadProgressList.Clear();
+        return GameRun.Start();
+    }
+
+    static string Ini() { return File.ReadAllText(ResourceLocPath.GetSettingsFilePath()).Replace(" ", ""); }
+
+    static void OpenSettings()
+    {
+        GameRun.Click("buttonOption");
+        GameRun.Until(() => GameRun.State() == "SysSettingState");
+        GameRun.Wait(0.5f);
+        GameObject.Find("SliderSound").GetComponent<UISlider>().value = 0.3f;
+    }
+
+    [Fact]
+    public void AChangedVolumeIsAppliedSavedAndReadBackOnTheNextStart()
+    {
+        Restart();
+        GameRun.LoadTables();
+        OpenSettings();
+        GameRun.Click("ImageButtonOK");
+        Assert.Equal(0.3f, NGUITools.soundVolume, 3);
+        Assert.Contains("EffectVolumeRate=30", Ini());
+        GameRun.Click("ImageButtonCancel");
+        GameRun.Until(() => GameRun.State() == "GameMenuState");
+        Assert.Equal(30, Restart().m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate);
+    }
+
+    [Fact]
+    public void CancelDropsAnUnconfirmedChange()
+    {
+        EOA4Application app = Restart();
+        int before = app.m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate;
+        OpenSettings();
+        GameRun.Click("ImageButtonCancel");
+        GameRun.Until(() => GameRun.State() == "GameMenuState");
+        Assert.Equal(before, app.m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate);
+        Assert.Contains("EffectVolumeRate=" + before, Ini());
+    }
+
+    [Fact]
+    public void AnotherLanguageIsAskedSwitchedReloadedAndSaved()
+    {
+        EOA4Application app = Restart();
+        GameRun.LoadTables();
+        ENUM_LanguageType other = app.m_NowLanguageType == ENUM_LanguageType.Japanese ? ENUM_LanguageType.English : ENUM_LanguageType.Japanese;
+        GameRun.Click("buttonLocalization");
+        GameRun.Until(() => GameRun.State() == "LanguageState");
+        GameRun.Click(other == ENUM_LanguageType.Japanese ? "buttonJapan" : "buttonEnglish");
+        Assert.Equal("OKCancelBoxState", GameRun.State());
+        GameRun.Click("ButtonOK");
+        GameRun.Until(() => GameRun.State() == "LoadingDBFState");
+        GameRun.Until(() => GameRun.State() == "GameMenuState");
+        Assert.Equal(other, app.m_NowLanguageType);
+        Assert.Contains("LastUseLanguage=" + (int)other, Ini());
+        Assert.Equal(other, Restart().m_NowLanguageType);
+    }
+
+    [Fact]
+    public void QuitFromTheMainMenuEndsThePlayer()
+    {
+        Restart();
+        Assert.False(PlayerLoop.quitRequested);
+        GameRun.Click("buttonQuitGame");
+        Assert.True(PlayerLoop.quitRequested);
+    }
+
+    [Fact]
+    public void APurchaseFromTheMainMenuFailsUnpaidAndTheBoxSaysSo()
+    {
+        EOA4Application app = Restart();
+        GameRun.LoadTables();
+        GameRun.Click("buttonPurchase");
+        GameRun.Until(() => GameRun.State() == "OKCancelBoxState");
+        Assert.Equal(GameDataDB.GetString(6012), GameObject.Find("LabelMessage").GetComponent<UILabel>().text);
+        GameRun.Click("ButtonCancel");
+        GameRun.Until(() => GameRun.State() == "GameMenuState");
+        Assert.False(app.GetPurchasedState());
+        Assert.True(GameObject.Find("UIMain/buttonPurchase") != null);
+    }
+}
