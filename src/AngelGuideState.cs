@@ -179,6 +179,7 @@ public class AngelGuideState : EOA4ScenesState
     {
         NowType = GuideType.Role;
         GuideButton.ShowMainRoleGuide();
+        MainGuide.ChangePage(NowType);
         MainGuide.Show();
     }
 
@@ -186,6 +187,7 @@ public class AngelGuideState : EOA4ScenesState
     {
         NowType = GuideType.Monster;
         GuideButton.ShowMainMonsterGuide();
+        MainGuide.ChangePage(NowType);
         MainGuide.Show();
     }
 

@@ -8,7 +8,6 @@ public class ArmyTests
     {
         GameDataDB.DBFLoadProgressList.Clear();
         EOA4Application app = GameRun.Start();
-        GameRun.LoadTables();
         app.m_GameDataSystem.NewGame();
         app.m_QuestSystem.NewGame();
         EventCommand.AddToRoleAbilityList(1);

@@ -1,13 +1,18 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// Starts the game as the host does (the first scene's root object, then the player loop) and drives it
-// frame by frame as the host's commands do. Each start first destroys what an earlier test left.
+// Starts the game as the host does (the first scene's root object, then the player loop), with the plain
+// tables loaded behind its own table load, and drives it frame by frame as the host's commands do. Each start
+// first destroys what an earlier test left, and has a fresh persistent data folder (settings, saves) unless
+// keepData keeps the last one, as a player's next start would.
 static class GameRun
 {
-    public static EOA4Application Start()
+    public static EOA4Application Start(bool keepData = false)
     {
+        if (!keepData)
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             UnityEngine.Object.Destroy(t.gameObject);
         PlayerLoop.Frame();
@@ -16,16 +21,13 @@ static class GameRun
         GameObject root = new GameObject("EOA4Application");
         root.AddComponent<EOA4_DebugSetting>();
         EOA4Application app = root.AddComponent<EOA4Application>();
-        Until(() => State() == "GameMenuState");
-        return app;
-    }
-
-    // The plain tables, loaded behind the encoded load as a try of a job begins (shared/DESIGN.md).
-    public static void LoadTables()
-    {
+        // Behind the game's own (encoded) table load, the plain tables are loaded (shared/DESIGN.md, "Data").
+        Until(() => State() == "LoadingDBFState" && GameDataDB.IsDBFLoadFinish);
         GameDataDB.SetConevrt(new GameScriptPlugin.EOAJsonCovertor());
         GameDataDB.Initialize("DBF", "en_us/DBF");
         GameDataDB.LoadDBF();
+        Until(() => State() == "GameMenuState");
+        return app;
     }
 
     public static string State()

@@ -20,7 +20,6 @@ public class NewGameTests
     static EOA4Application Begin()
     {
         EOA4Application app = GameRun.Start();
-        GameRun.LoadTables();
         GameObject scenes = new GameObject("Scenes");
         scenes.AddComponent<Scenes>();
         UnityEngine.Object.DontDestroyOnLoad(scenes);

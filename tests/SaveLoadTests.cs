@@ -43,10 +43,9 @@ public class SaveLoadTests : IDisposable
         }
     }
 
-    static EOA4Application Start()
+    static EOA4Application Start(bool keepData = false)
     {
-        EOA4Application app = SettingsTests.Restart();
-        GameRun.LoadTables();
+        EOA4Application app = GameRun.Start(keepData);
         SlotButtons(app);
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Scenes").AddComponent<Scenes>());
         return app;
@@ -72,7 +71,7 @@ public class SaveLoadTests : IDisposable
         Assert.True(File.Exists(app.m_SaveloadSystem.GetSaveFileName(0)));
         GameRun.Click("ButtonClose");
 
-        app = Start();
+        app = Start(true);
         Assert.True(app.FinishTheGame);
         Assert.Empty(app.m_GameDataSystem.roleList);
         GameRun.Click("UIMain/buttonLoadGame");

@@ -3,16 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The main menu's settings, language, quit and purchase.
-public class SettingsTests : System.IDisposable
+public class SettingsTests
 {
-    public void Dispose() { File.Delete(ResourceLocPath.GetSettingsFilePath()); }
-
-    // A start as a new process would make it: the table list that the start collects begins empty.
-    internal static EOA4Application Restart()
-    {
-        GameDataDB.DBFLoadProgressList.Clear();
-        return GameRun.Start();
-    }
 
     static string Ini() { return File.ReadAllText(ResourceLocPath.GetSettingsFilePath()).Replace(" ", ""); }
 
@@ -27,21 +19,20 @@ public class SettingsTests : System.IDisposable
     [Fact]
     public void AChangedVolumeIsAppliedSavedAndReadBackOnTheNextStart()
     {
-        Restart();
-        GameRun.LoadTables();
+        GameRun.Start();
         OpenSettings();
         GameRun.Click("ImageButtonOK");
         Assert.Equal(0.3f, NGUITools.soundVolume, 3);
         Assert.Contains("EffectVolumeRate=30", Ini());
         GameRun.Click("ImageButtonCancel");
         GameRun.Until(() => GameRun.State() == "GameMenuState");
-        Assert.Equal(30, Restart().m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate);
+        Assert.Equal(30, GameRun.Start(true).m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate);
     }
 
     [Fact]
     public void CancelDropsAnUnconfirmedChange()
     {
-        EOA4Application app = Restart();
+        EOA4Application app = GameRun.Start();
         int before = app.m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate;
         OpenSettings();
         GameRun.Click("ImageButtonCancel");
@@ -53,8 +44,7 @@ public class SettingsTests : System.IDisposable
     [Fact]
     public void AnotherLanguageIsAskedSwitchedReloadedAndSaved()
     {
-        EOA4Application app = Restart();
-        GameRun.LoadTables();
+        EOA4Application app = GameRun.Start();
         ENUM_LanguageType other = app.m_NowLanguageType == ENUM_LanguageType.Japanese ? ENUM_LanguageType.English : ENUM_LanguageType.Japanese;
         GameRun.Click("buttonLocalization");
         GameRun.Until(() => GameRun.State() == "LanguageState");
@@ -65,13 +55,13 @@ public class SettingsTests : System.IDisposable
         GameRun.Until(() => GameRun.State() == "GameMenuState");
         Assert.Equal(other, app.m_NowLanguageType);
         Assert.Contains("LastUseLanguage=" + (int)other, Ini());
-        Assert.Equal(other, Restart().m_NowLanguageType);
+        Assert.Equal(other, GameRun.Start(true).m_NowLanguageType);
     }
 
     [Fact]
     public void QuitFromTheMainMenuEndsThePlayer()
     {
-        Restart();
+        GameRun.Start();
         Assert.False(PlayerLoop.quitRequested);
         GameRun.Click("buttonQuitGame");
         Assert.True(PlayerLoop.quitRequested);
@@ -80,8 +70,7 @@ public class SettingsTests : System.IDisposable
     [Fact]
     public void APurchaseFromTheMainMenuFailsUnpaidAndTheBoxSaysSo()
     {
-        EOA4Application app = Restart();
-        GameRun.LoadTables();
+        EOA4Application app = GameRun.Start();
         GameRun.Click("buttonPurchase");
         GameRun.Until(() => GameRun.State() == "OKCancelBoxState");
         Assert.Equal(GameDataDB.GetString(6012), GameObject.Find("LabelMessage").GetComponent<UILabel>().text);

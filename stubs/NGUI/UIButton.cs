@@ -22,6 +22,8 @@ public class UIButtonColor : UIWidgetContainer
         set { mEnabled = value; SetState(value ? State.Normal : State.Disabled, false); }
     }
 
+    internal bool takesTouch { get { return mEnabled; } }
+
     public State state { get { return mState; } set { SetState(value, false); } }
 
     public virtual void SetState(State state, bool instant)

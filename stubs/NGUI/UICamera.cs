@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICamera, UIInput and UITooltip. The host delivers a click, press, hover or drag
 // to an object as NGUI does: the touch lands on the object's centre, and the object gets the NGUI
-// message, to which its components (buttons, toggles, listeners, ...) react.
+// message, to which its components (buttons, toggles, listeners, ...) react. A button set not enabled
+// takes no touch, as NGUI turns its collider off.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -15,6 +16,7 @@ public class UICamera : MonoBehaviour
 
     static void Notify(GameObject go, string message, object arg)
     {
+        foreach (UIButtonColor b in go.GetComponents<UIButtonColor>()) if (!b.takesTouch) return;
         Camera cam = NGUITools.FindCameraForLayer(go.layer);
         if (cam != null) lastTouchPosition = cam.WorldToScreenPoint(go.transform.position);
         go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);

@@ -1,0 +1,182 @@
+using System.Linq;
+using UnityEngine;
+
+// The stage 1 fixture: what its scene and the missing prefabs hold, and the way the big map sends the party in.
+static class StageFixture
+{
+    // What the scenes hold when their levels load: the big map's map control; the stage's info with its grid
+    // (party tiles Tile_0_0..2), the camera and the units loader with the party's and the enemy's placements.
+    class StageScene : MonoBehaviour
+    {
+        void OnLevelWasLoaded(int level)
+        {
+            if (Application.loadedLevelName == "BigMap") new GameObject("MapControl").AddComponent<BigMapControl>();
+            if (Application.loadedLevelName != "Map_ForestRoad") return;
+            GameObject root = new GameObject("Stage_ForestRoad");
+            root.SetActive(false);
+            StageInfo info = root.AddComponent<StageInfo>();
+            info.gridManager = Child(root, "GridManager").AddComponent<GridManager>();
+            info.gridManager.width = info.gridManager.length = 6;
+            info.gridManager.placementTiles = new[] { "Tile_0_0", "Tile_0_1", "Tile_0_2" };
+            info.unitsLoader = Child(root, "UnitsLoader").AddComponent<UnitsLoader>();
+            for (int i = 1; i <= 3; i++) Place(info.unitsLoader, i, "Tile_0_" + (i - 1));
+            Place(info.unitsLoader, 11, "Tile_2_1").gameObject.AddComponent<AIInfo>();
+            GameObject cam = Child(root, "CameraControl");
+            CameraControl control = cam.AddComponent<CameraControl>();
+            control.mainCam = Child(cam, "MainCamera").AddComponent<Camera>();
+            control.actionCam = Child(cam, "ActionCamera").AddComponent<Camera>();
+            info.cameraControl = control;
+            root.SetActive(true);
+        }
+
+        static UnitInfo Place(UnitsLoader loader, int role, string tile)
+        {
+            UnitInfo unit = Child(loader.gameObject, "Role" + role).AddComponent<UnitInfo>();
+            unit.m_GUID = unit.m_ArmyGUID = role;
+            unit.m_TitleName = tile;
+            return unit;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+    }
+
+    // A range shape: one box collider a tile, at these (row, column) offsets from its centre.
+    static void RangePrefab(string name, params (int r, int c)[] cells)
+    {
+        GameObject prefab = Prefab("Fight/" + name);
+        if (prefab.transform.childCount > 0) return;
+        foreach (var (r, c) in cells)
+        {
+            GameObject box = new GameObject("Box");
+            box.transform.parent = prefab.transform;
+            box.transform.localPosition = new Vector3(c * 2f, 0f, r * 2f);
+            box.AddComponent<BoxCollider>().size = new Vector3(1.8f, 2f, 1.8f);
+        }
+    }
+
+    public static GameObject Prefab(string path)
+    {
+        return (GameObject)Resources.Load(Utility.LanguageTypeToFolderString(EOA4Application.instance.m_NowLanguageType) + "/" + path);
+    }
+
+    // A screen's prefab with n slots in each of these arrays or lists (blank children of the element type).
+    public static void Slots<T>(int n, params string[] fields) where T : Component
+    {
+        T gui = Prefab("GUI/" + typeof(T).Name).GetComponent<T>();
+        foreach (string name in fields)
+        {
+            System.Reflection.FieldInfo f = typeof(T).GetField(name);
+            System.Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+            System.Array items = System.Array.CreateInstance(type, n);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject slot = new GameObject(name + i);
+                slot.transform.parent = gui.transform;
+                items.SetValue(type == typeof(Transform) ? slot.transform : slot.AddComponent(type), i);
+            }
+            f.SetValue(gui, f.FieldType.IsArray ? items : System.Activator.CreateInstance(f.FieldType, items));
+        }
+    }
+
+    // Named children as the screen's prefab holds them: labels, sprites and a progress bar.
+    static void Kids(Component parent, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            GameObject kid = new GameObject(name);
+            kid.transform.parent = parent.transform;
+            kid.AddComponent(name.StartsWith("Label") ? typeof(UILabel) : name.StartsWith("Sprite") ? typeof(UISprite) : typeof(UISlider));
+        }
+    }
+
+    public static StageSystem EnterStage()
+    {
+        GameRun.Start();
+        // The UI root's own camera, which the first scene holds beside the world camera.
+        Transform uiRoot = EOA4Application.instance.transform.Find("UI Root");
+        new GameObject("UICamera").AddComponent<Camera>().transform.parent = uiRoot;
+        RangePrefab("Range_Single", (0, 0));
+        RangePrefab("Range_Near1", (0, 1), (1, 0), (0, -1), (-1, 0));
+        RangePrefab("Range_Near2", (0, 1), (1, 0), (0, -1), (-1, 0), (0, 2), (2, 0), (0, -2), (-2, 0), (1, 1), (1, -1), (-1, 1), (-1, -1));
+        Slots<UIHUD>(3, "Buttons", "SpriteIcons", "SpriteMasks", "SpriteSelectMarks", "SpriteArmyIcons");
+        Slots<UIUnitInfo>(5, "PentagonPoints", "skillIcon", "skillAttrIcon");
+        foreach (UILabel label in Prefab("GUI/UIStory").GetComponent(System.Type.GetType("UIStory, Game")).GetComponentsInChildren<UILabel>(true))
+        {
+            label.maxLineCount = 3;
+            label.width = 640;
+        }
+        UICommand command = Prefab("GUI/UICommand").GetComponent<UICommand>();
+        command.btnStandby.GUID = -1;
+        if (command.pages.Length == 0)
+            command.pages = Enumerable.Range(1, 5).Select(n =>
+            {
+                UICommand.Page page = new UICommand.Page { root = new GameObject("Page" + n).transform };
+                page.root.parent = command.transform;
+                page.root.gameObject.AddComponent<TweenScale>();
+                page.nodes = Enumerable.Range(0, n).Select(i => { Transform node = new GameObject("Node" + i).transform; node.parent = page.root; return node; }).ToArray();
+                return page;
+            }).ToArray();
+        if (Prefab("GUI/UIShowPic").GetComponent<UIPlayTween>() == null) Prefab("GUI/UIShowPic").AddComponent<UIPlayTween>();
+        UIStageClear clear = Prefab("GUI/UIStageClear").GetComponent<UIStageClear>();
+        if (clear.victoryInfos.Length == 0)
+        {
+            Slots<UIStageClear>(2, "victoryInfos", "bonusInfos");
+            foreach (UISprite info in clear.victoryInfos.Concat(clear.bonusInfos)) Kids(info, "Label(Info)", "Sprite(Victory)");
+            Kids(clear.roleInfo, "Sprite(RolePic)", "Sprite(Roleoccupation)", "Label(RoleName)", "Label(LV)", "Label(PlusEXP)", "Sprite(LevelUp)", "Progress Bar(EXP)");
+            Kids(clear.roleInfo.transform.Find("Progress Bar(EXP)"), "Label(EXP)");
+            clear.gameObject.SetActive(false);
+        }
+        // The leader's model on the big map.
+        foreach (string model in new[] { "Body_Swordsman", "Parts_Sword" })
+        {
+            if (Prefab("Character/" + model).transform.childCount > 0) continue;
+            SkinnedMeshRenderer mesh = new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>();
+            mesh.sharedMesh = new Mesh();
+            mesh.transform.parent = Prefab("Character/" + model).transform;
+        }
+        new GameObject("StageScene").AddComponent<StageScene>();
+        Object.DontDestroyOnLoad(GameObject.Find("StageScene"));
+        EOA4Application.instance.m_GameDataSystem.NewGame();
+        EOA4Application.instance.m_QuestSystem.NewGame();
+        for (int i = 1; i <= 3; i++) EventCommand.AddToRoleAbilityList(i);
+        EventCommand.SetLeader(1);
+        EventCommand.AcceptQuest(1);
+        EOA4Application.instance.m_GameDataSystem.nowNodeID = 2;
+        EventCommand.EnterStage(1, 1);
+        GameRun.Until(() => GameRun.State() == "RoleListState");
+        return EOA4Application.instance.m_StageSystem;
+    }
+
+    // The party picks its members and the battle begins at the first player turn.
+    public static StageSystem Battle()
+    {
+        StageSystem stage = EnterStage();
+        GameRun.Click("UIRoleList/ok");
+        GameRun.Until(() => GameRun.State() == "SelectRolesState");
+        GameRun.Click("UISelectRoles/startBattle");
+        Play(unit => false, "MoveState");
+        return stage;
+    }
+
+    // Plays on until the state: the player clicks through stories and message boxes, and each unit of
+    // the party acts by act when its command menu is up (false: it stands by).
+    public static void Play(System.Func<UnitTB, bool> act, string state, float seconds = 30)
+    {
+        StageSystem stage = EOA4Application.instance.m_StageSystem;
+        GameRun.Until(() =>
+        {
+            string now = GameRun.State();
+            if (now == state) return true;
+            if (now == "StoryState") UICamera.Click(GameObject.Find("UIStory/background"));
+            else if (now == "OKCancelBoxState") GameRun.Click("UIOKCancelBox/ButtonOK");
+            else if (now == "MoveState" && stage.isPlayerPhase() && stage.getControlledUnit() != null && !stage.getControlledUnit().IsActionCompleted()
+                && GameObject.Find("btnStandby") != null && !act(stage.getControlledUnit())) GameRun.Click("btnStandby");
+            return false;
+        }, seconds);
+    }
+}
