@@ -6,16 +6,8 @@ public class ArmyTests
     // A new game's party (NewGameScript), then the screens the big map's army button opens.
     static EOA4Application NewParty()
     {
-        GameDataDB.DBFLoadProgressList.Clear();
         EOA4Application app = GameRun.Start();
-        app.m_GameDataSystem.NewGame();
-        app.m_QuestSystem.NewGame();
-        EventCommand.AddToRoleAbilityList(1);
-        EventCommand.AddToRoleAbilityList(2);
-        EventCommand.AddToRoleAbilityList(3);
-        EventCommand.SetLeader(1);
-        EventCommand.SetBigMap(1);
-        EventCommand.AcceptQuest(1);
+        GameRun.NewParty();
         // The prefabs hold their stat pentagon's corners, skill slots and army tree slots.
         UIUnitInfo unitInfo = ResourceManager.Instance.GetGUI("UIUnitInfo").GetComponent<UIUnitInfo>();
         Slots(unitInfo, 5, "PentagonPoints");

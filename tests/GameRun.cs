@@ -30,6 +30,30 @@ static class GameRun
         return app;
     }
 
+    // A new game's party and first quest as NewGameScript gives them, without its story.
+    public static void NewParty()
+    {
+        EOA4Application.instance.m_GameDataSystem.NewGame();
+        EOA4Application.instance.m_QuestSystem.NewGame();
+        for (int role = 1; role <= 3; role++) EventCommand.AddToRoleAbilityList(role);
+        EventCommand.SetLeader(1);
+        EventCommand.SetBigMap(1);
+        EventCommand.AcceptQuest(1);
+    }
+
+    // From the main menu, a new game with its story skipped (Escape) up to the big map.
+    public static void NewGameToBigMap(Action beforeMap = null)
+    {
+        Click("UIMain/buttonNewGame");
+        Until(() => State() == "StoryState");
+        if (beforeMap != null) beforeMap();
+        Input.SetKey(KeyCode.Escape, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.Escape, false);
+        Until(() => State() == "BigMapState");
+        Wait(0.5f);
+    }
+
     public static string State()
     {
         GameFramework.GameState state = EOA4Application.instance == null ? null : EOA4Application.instance.GetCurrentGameState();

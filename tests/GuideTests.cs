@@ -4,44 +4,19 @@ using Xunit;
 // The angel guide from the big map's menu, and the help pages from the options menu.
 public class GuideTests
 {
-    class Scenes : MonoBehaviour
-    {
-        void OnLevelWasLoaded(int level)
-        {
-            if (Application.loadedLevelName == "BigMap") new GameObject("MapControl").AddComponent<BigMapControl>();
-        }
-    }
-
     // A new game (story skipped) on the big map, behind the load (tables, then what follows the load).
     // The prefabs hold: the story's few-line labels, the leader's meshes, a guide card's four stars,
     // the help button's name label and picture.
     static EOA4Application BigMap()
     {
         EOA4Application app = GameRun.Start();
-        Object.DontDestroyOnLoad(new GameObject("Scenes", typeof(Scenes)));
-        foreach (UILabel label in ResourceManager.Instance.GetGUI("UIStory").GetComponent(System.Type.GetType("UIStory, Game")).GetComponentsInChildren<UILabel>(true))
-        {
-            label.maxLineCount = 3;
-            label.width = 640;
-        }
-        foreach (string model in new[] { "Body_Swordsman", "Parts_Sword" })
-        {
-            SkinnedMeshRenderer mesh = new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>();
-            mesh.sharedMesh = new Mesh();
-            mesh.transform.parent = ((GameObject)Resources.Load(Utility.LanguageTypeToFolderString(app.m_NowLanguageType) + "/Character/" + model)).transform;
-        }
+        Art.Hold();
         UIGuideCard card = ResourceManager.Instance.GetGUI("UIMainGuide").GetComponent<UIMainGuide>().CardPrefab;
         for (int i = card.Stars.Count; i < 4; i++) card.Stars.Add(Child<UISprite>(card.gameObject, "Star" + i));
         GameObject toggle = ResourceManager.Instance.GetGUI("UIHelp").GetComponent<UIHelp>().CloneToggle;
         Child<UILabel>(toggle, "Label(Name)");
         Child<UISprite>(toggle, "Sprite(Picture)");
-        GameRun.Click("UIMain/buttonNewGame");
-        GameRun.Until(() => GameRun.State() == "StoryState");
-        Input.SetKey(KeyCode.Escape, true);
-        PlayerLoop.Frame();
-        Input.SetKey(KeyCode.Escape, false);
-        GameRun.Until(() => GameRun.State() == "BigMapState");
-        GameRun.Wait(0.5f);
+        GameRun.NewGameToBigMap();
         return app;
     }
 

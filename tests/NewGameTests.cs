@@ -5,36 +5,10 @@ using Xunit;
 // A new game: the opening story, the first party and quest, then the big map with its menu.
 public class NewGameTests
 {
-    // What the scenes and prefabs would hold: the big map scene's "MapControl", and the story screen's
-    // dialogue labels, which the prefab limits to a few lines;
-    // the leader's avatar models, skinned meshes.
-    class Scenes : MonoBehaviour
-    {
-        void OnLevelWasLoaded(int level)
-        {
-            if (Application.loadedLevelName == "BigMap")
-                new GameObject("MapControl").AddComponent<BigMapControl>();
-        }
-    }
-
     static EOA4Application Begin()
     {
         EOA4Application app = GameRun.Start();
-        GameObject scenes = new GameObject("Scenes");
-        scenes.AddComponent<Scenes>();
-        UnityEngine.Object.DontDestroyOnLoad(scenes);
-        Component story = ResourceManager.Instance.GetGUI("UIStory").GetComponent(Type.GetType("UIStory, Game"));
-        foreach (UILabel label in story.GetComponentsInChildren<UILabel>(true))
-        {
-            label.maxLineCount = 3;
-            label.width = 640;
-        }
-        foreach (string model in new[] { "Body_Swordsman", "Parts_Sword" })
-        {
-            SkinnedMeshRenderer mesh = new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>();
-            mesh.sharedMesh = new Mesh();
-            mesh.transform.parent = ((GameObject)Resources.Load(Utility.LanguageTypeToFolderString(app.m_NowLanguageType) + "/Character/" + model)).transform;
-        }
+        Art.Hold();
         return app;
     }
 

@@ -34,20 +34,11 @@ public class SaveLoadTests : IDisposable
         ui.GetType().GetField("ButtonsList").SetValue(ui, buttons);
     }
 
-    // The big map scene's "MapControl", which the loaded game goes on to.
-    class Scenes : MonoBehaviour
-    {
-        void OnLevelWasLoaded(int level)
-        {
-            if (Application.loadedLevelName == "BigMap") new GameObject("MapControl").AddComponent<BigMapControl>();
-        }
-    }
-
     static EOA4Application Start(bool keepData = false)
     {
         EOA4Application app = GameRun.Start(keepData);
         SlotButtons(app);
-        UnityEngine.Object.DontDestroyOnLoad(new GameObject("Scenes").AddComponent<Scenes>());
+        Art.Hold();
         return app;
     }
 
@@ -55,12 +46,7 @@ public class SaveLoadTests : IDisposable
     public void ASaveInASlotIsLoadedBackFromTheMainMenu()
     {
         EOA4Application app = Start();
-        app.m_GameDataSystem.NewGame();
-        app.m_QuestSystem.NewGame();
-        for (int role = 1; role <= 3; role++) EventCommand.AddToRoleAbilityList(role);
-        EventCommand.SetLeader(1);
-        EventCommand.SetBigMap(1);
-        EventCommand.AcceptQuest(1);
+        GameRun.NewParty();
         app.m_GameDataSystem.currentState = "BigMapState";
         app.FinishTheGame = true;
         app.PushSaveState();

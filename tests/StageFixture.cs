@@ -4,13 +4,12 @@ using UnityEngine;
 // The stage 1 fixture: what its scene and the missing prefabs hold, and the way the big map sends the party in.
 static class StageFixture
 {
-    // What the scenes hold when their levels load: the big map's map control; the stage's info with its grid
+    // What the stage's scene holds when its level loads: the stage's info with its grid
     // (party tiles Tile_0_0..2), the camera and the units loader with the party's and the enemy's placements.
     class StageScene : MonoBehaviour
     {
         void OnLevelWasLoaded(int level)
         {
-            if (Application.loadedLevelName == "BigMap") new GameObject("MapControl").AddComponent<BigMapControl>();
             if (Application.loadedLevelName != "Map_ForestRoad") return;
             GameObject root = new GameObject("Stage_ForestRoad");
             root.SetActive(false);
@@ -48,7 +47,7 @@ static class StageFixture
     // A range shape: one box collider a tile, at these (row, column) offsets from its centre.
     static void RangePrefab(string name, params (int r, int c)[] cells)
     {
-        GameObject prefab = Prefab("Fight/" + name);
+        GameObject prefab = Art.Prefab("Fight/" + name);
         if (prefab.transform.childCount > 0) return;
         foreach (var (r, c) in cells)
         {
@@ -59,15 +58,10 @@ static class StageFixture
         }
     }
 
-    public static GameObject Prefab(string path)
-    {
-        return (GameObject)Resources.Load(Utility.LanguageTypeToFolderString(EOA4Application.instance.m_NowLanguageType) + "/" + path);
-    }
-
     // A screen's prefab with n slots in each of these arrays or lists (blank children of the element type).
     public static void Slots<T>(int n, params string[] fields) where T : Component
     {
-        T gui = Prefab("GUI/" + typeof(T).Name).GetComponent<T>();
+        T gui = Art.Prefab("GUI/" + typeof(T).Name).GetComponent<T>();
         foreach (string name in fields)
         {
             System.Reflection.FieldInfo f = typeof(T).GetField(name);
@@ -94,9 +88,10 @@ static class StageFixture
         }
     }
 
-    public static StageSystem EnterStage()
+    // What the stage's scene and the prefabs its screens use hold.
+    public static void Prepare()
     {
-        GameRun.Start();
+        Art.Hold();
         // The UI root's own camera, which the first scene holds beside the world camera.
         Transform uiRoot = EOA4Application.instance.transform.Find("UI Root");
         new GameObject("UICamera").AddComponent<Camera>().transform.parent = uiRoot;
@@ -105,12 +100,7 @@ static class StageFixture
         RangePrefab("Range_Near2", (0, 1), (1, 0), (0, -1), (-1, 0), (0, 2), (2, 0), (0, -2), (-2, 0), (1, 1), (1, -1), (-1, 1), (-1, -1));
         Slots<UIHUD>(3, "Buttons", "SpriteIcons", "SpriteMasks", "SpriteSelectMarks", "SpriteArmyIcons");
         Slots<UIUnitInfo>(5, "PentagonPoints", "skillIcon", "skillAttrIcon");
-        foreach (UILabel label in Prefab("GUI/UIStory").GetComponent(System.Type.GetType("UIStory, Game")).GetComponentsInChildren<UILabel>(true))
-        {
-            label.maxLineCount = 3;
-            label.width = 640;
-        }
-        UICommand command = Prefab("GUI/UICommand").GetComponent<UICommand>();
+        UICommand command = Art.Prefab("GUI/UICommand").GetComponent<UICommand>();
         command.btnStandby.GUID = -1;
         if (command.pages.Length == 0)
             command.pages = Enumerable.Range(1, 5).Select(n =>
@@ -121,8 +111,8 @@ static class StageFixture
                 page.nodes = Enumerable.Range(0, n).Select(i => { Transform node = new GameObject("Node" + i).transform; node.parent = page.root; return node; }).ToArray();
                 return page;
             }).ToArray();
-        if (Prefab("GUI/UIShowPic").GetComponent<UIPlayTween>() == null) Prefab("GUI/UIShowPic").AddComponent<UIPlayTween>();
-        UIStageClear clear = Prefab("GUI/UIStageClear").GetComponent<UIStageClear>();
+        if (Art.Prefab("GUI/UIShowPic").GetComponent<UIPlayTween>() == null) Art.Prefab("GUI/UIShowPic").AddComponent<UIPlayTween>();
+        UIStageClear clear = Art.Prefab("GUI/UIStageClear").GetComponent<UIStageClear>();
         if (clear.victoryInfos.Length == 0)
         {
             Slots<UIStageClear>(2, "victoryInfos", "bonusInfos");
@@ -131,21 +121,15 @@ static class StageFixture
             Kids(clear.roleInfo.transform.Find("Progress Bar(EXP)"), "Label(EXP)");
             clear.gameObject.SetActive(false);
         }
-        // The leader's model on the big map.
-        foreach (string model in new[] { "Body_Swordsman", "Parts_Sword" })
-        {
-            if (Prefab("Character/" + model).transform.childCount > 0) continue;
-            SkinnedMeshRenderer mesh = new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>();
-            mesh.sharedMesh = new Mesh();
-            mesh.transform.parent = Prefab("Character/" + model).transform;
-        }
-        new GameObject("StageScene").AddComponent<StageScene>();
-        Object.DontDestroyOnLoad(GameObject.Find("StageScene"));
-        EOA4Application.instance.m_GameDataSystem.NewGame();
-        EOA4Application.instance.m_QuestSystem.NewGame();
-        for (int i = 1; i <= 3; i++) EventCommand.AddToRoleAbilityList(i);
-        EventCommand.SetLeader(1);
-        EventCommand.AcceptQuest(1);
+        Object.DontDestroyOnLoad(new GameObject("StageScene", typeof(StageScene)));
+    }
+
+    // A new game's party sent from zone 2 into stage 1 of quest 1, as the big map sends it.
+    public static StageSystem EnterStage()
+    {
+        GameRun.Start();
+        Prepare();
+        GameRun.NewParty();
         EOA4Application.instance.m_GameDataSystem.nowNodeID = 2;
         EventCommand.EnterStage(1, 1);
         GameRun.Until(() => GameRun.State() == "RoleListState");

@@ -1,0 +1,74 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Travel on the big map after a new game: the party walks the open roads from zone to zone and enters quest 1's stage at zone 2.
+public class TravelTests
+{
+    // A new game, its story skipped, up to the big map (one node a zone row, a road from each to the next).
+    static BigMapControl NewGame(Action beforeMap = null)
+    {
+        GameRun.Start();
+        Art.Hold();
+        GameRun.NewGameToBigMap(beforeMap);
+        return GameObject.Find("MapControl").GetComponent<BigMapControl>();
+    }
+
+    static BigMapState Map() { return (BigMapState)EOA4Application.instance.GetGameStateByName("BigMapState"); }
+
+    static void Walk(string node)
+    {
+        GameRun.Click(node);
+        Assert.True(Map().isMoving);
+        GameRun.Until(() => !Map().isMoving);
+    }
+
+    // A third zone past zone 2 (a road 2-3), opened by the story or not.
+    static BigMapControl ThreeZones(bool open)
+    {
+        return NewGame(() =>
+        {
+            GameDataDB.ZoneDB.AddData(new ZoneDBF { GUID = 3, ZoneName = 10502, StageChapter = 1 });
+            if (open) EOA4Application.instance.m_GameDataSystem.enableNodeID.Add(3);
+        });
+    }
+
+    [Fact]
+    public void ThePartyWalksToZone2AndEntersQuest1sStage()
+    {
+        BigMapControl map = NewGame(StageFixture.Prepare);
+        EOA4Application app = EOA4Application.instance;
+        Assert.Null(GameObject.Find("UIStageList"));
+        Assert.NotNull(GameObject.Find("UIQuestIcon/MainQuestIcon2"));
+        Walk("Node2");
+        Assert.Equal(2, app.m_GameDataSystem.nowNodeID);
+        Assert.Equal(map.moveObject.transform.position, GameObject.Find("Node2").transform.position + new Vector3(0f, -1.75f, 1.75f));
+        GameRun.Click("UIStageList/StageButtons");
+        GameRun.Until(() => GameRun.State() == "RoleListState");
+    }
+
+    [Fact]
+    public void AZoneNotOpenedHasNoNodeNorRoadToWalk()
+    {
+        BigMapControl map = ThreeZones(false);
+        Assert.Null(GameObject.Find("Node3"));
+        Assert.False(map.allPaths[1].gameObject.activeSelf);
+        Walk("Node2");
+        Assert.Null(GameObject.Find("Node3"));
+    }
+
+    [Fact]
+    public void TheWalkTakesEveryRoadOnTheWayAndComesBackTheSameRoads()
+    {
+        BigMapControl map = ThreeZones(true);
+        GameRun.Click("Node3");
+        GameRun.Click("Node2"); // a click while walking is not heeded
+        GameRun.Until(() => !Map().isMoving);
+        Assert.Equal(2, map.allMoveCount);
+        Assert.Equal(3, EOA4Application.instance.m_GameDataSystem.nowNodeID);
+        Assert.Null(GameObject.Find("UIStageList"));
+        Walk("Node1");
+        Assert.Equal(2, map.allMoveCount);
+        Assert.Equal(1, map.GetNowNode().ZoneDBFGUID);
+    }
+}
