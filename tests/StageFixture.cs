@@ -92,9 +92,6 @@ static class StageFixture
     public static void Prepare()
     {
         Art.Hold();
-        // The UI root's own camera, which the first scene holds beside the world camera.
-        Transform uiRoot = EOA4Application.instance.transform.Find("UI Root");
-        new GameObject("UICamera").AddComponent<Camera>().transform.parent = uiRoot;
         RangePrefab("Range_Single", (0, 0));
         RangePrefab("Range_Near1", (0, 1), (1, 0), (0, -1), (-1, 0));
         RangePrefab("Range_Near2", (0, 1), (1, 0), (0, -1), (-1, 0), (0, 2), (2, 0), (0, -2), (-2, 0), (1, 1), (1, -1), (-1, 1), (-1, -1));
@@ -151,11 +148,25 @@ static class StageFixture
     // the party acts by act when its command menu is up (false: it stands by).
     public static void Play(System.Func<UnitTB, bool> act, string state, float seconds = 30)
     {
+        Play(act, () => GameRun.State() == state, seconds);
+    }
+
+    // Plays on, every member standing by, until the party's member with this role has its command menu up.
+    public static UnitTB Turn(int role)
+    {
+        StageSystem stage = EOA4Application.instance.m_StageSystem;
+        Play(unit => false, () => GameRun.State() == "MoveState" && stage.getControlledUnit() != null && stage.getControlledUnit().GetRoleID() == role
+            && !stage.getControlledUnit().IsActionCompleted() && GameObject.Find("btnStandby") != null, 60);
+        return stage.getControlledUnit();
+    }
+
+    public static void Play(System.Func<UnitTB, bool> act, System.Func<bool> done, float seconds)
+    {
         StageSystem stage = EOA4Application.instance.m_StageSystem;
         GameRun.Until(() =>
         {
             string now = GameRun.State();
-            if (now == state) return true;
+            if (done()) return true;
             if (now == "StoryState") UICamera.Click(GameObject.Find("UIStory/background"));
             else if (now == "OKCancelBoxState") GameRun.Click("UIOKCancelBox/ButtonOK");
             else if (now == "MoveState" && stage.isPlayerPhase() && stage.getControlledUnit() != null && !stage.getControlledUnit().IsActionCompleted()

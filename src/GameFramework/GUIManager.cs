@@ -1,5 +1,6 @@
 /*
- * Makes and keeps the game's screens by name under one UI root, which has the UI camera. AddGUI instantiates the GUI prefab of
+ * Makes and keeps the game's screens by name under one UI root, a root object of its own kept across scene
+ * loads, which has the UI camera. AddGUI instantiates the GUI prefab of
  * that name from ResourceManager (keep: the prefab stays in the GUI cache) and hands back its T
  * component, adding one to a prefab that has none; layer is added to the depth of its panels.
  * Initialize initializes the screens added since the last call. A right click calls the
@@ -16,10 +17,10 @@ namespace GameFramework
         private Dictionary<string, MonoBehaviour> m_GUIs = new Dictionary<string, MonoBehaviour>();
         private List<BaseGUI> m_NewGUIs = new List<BaseGUI>();
 
-        public GUIManager(Transform parent)
+        public GUIManager()
         {
             m_Root = new GameObject("UI Root").transform;
-            m_Root.SetParent(parent, false);
+            Object.DontDestroyOnLoad(m_Root.gameObject);
             new GameObject("Camera").AddComponent<Camera>().transform.SetParent(m_Root, false);
         }
 

@@ -26,7 +26,7 @@ namespace GameFramework
         {
             _instance = this;
             DontDestroyOnLoad(gameObject);
-            guiManager = new GUIManager(transform);
+            guiManager = new GUIManager();
         }
 
         private void Start()
