@@ -4,7 +4,7 @@ using Xunit;
 public class ArmyTests
 {
     // A new game's party (NewGameScript), then the screens the big map's army button opens.
-    static EOA4Application NewParty()
+    internal static EOA4Application NewParty()
     {
         EOA4Application app = GameRun.Start();
         GameRun.NewParty();

@@ -28,12 +28,40 @@ static class Art
             label.maxLineCount = 3;
             label.width = 640;
         }
-        foreach (string model in new[] { "Body_Swordsman", "Parts_Sword" })
+        Meshes("Body_Swordsman", "Parts_Sword");
+    }
+
+    // Models (avatar bodies and parts) that hold a skinned mesh.
+    public static void Meshes(params string[] models)
+    {
+        foreach (string model in models)
         {
             if (Prefab("Character/" + model).transform.childCount > 0) continue;
             SkinnedMeshRenderer mesh = new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>();
             mesh.sharedMesh = new Mesh();
             mesh.transform.parent = Prefab("Character/" + model).transform;
         }
+    }
+
+    // The save screen's prefab holds its slot buttons in the wrap list; the test builds them as the prefab would.
+    public static void SaveSlots()
+    {
+        GameObject prefab = Prefab("GUI/UISaveLoad");
+        Component ui = prefab.GetComponent(typeof(EOA4Application).Assembly.GetType("UISaveLoad"));
+        UIWrapContentEX list = (UIWrapContentEX)ui.GetType().GetField("WCEXButtonList").GetValue(ui);
+        if (list.transform.childCount > 0) return;
+        SaveLoadButtonInfo[] buttons = new SaveLoadButtonInfo[4];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            GameObject slot = new GameObject("Slot" + i);
+            slot.transform.SetParent(list.transform, false);
+            SaveLoadButtonInfo info = buttons[i] = slot.AddComponent<SaveLoadButtonInfo>();
+            info.FileButton = slot.AddComponent<UIButton>();
+            info.FileNumber = new GameObject("FileNumber").AddComponent<UILabel>();
+            info.FileName = new GameObject("FileName").AddComponent<UILabel>();
+            info.FileNumber.transform.SetParent(slot.transform, false);
+            info.FileName.transform.SetParent(slot.transform, false);
+        }
+        ui.GetType().GetField("ButtonsList").SetValue(ui, buttons);
     }
 }

@@ -12,32 +12,10 @@ public class SaveLoadTests : IDisposable
         if (Directory.Exists(saves)) Directory.Delete(saves, true);
     }
 
-    // The save screen's prefab holds its slot buttons in the wrap list; the test builds them as the prefab would.
-    static void SlotButtons(EOA4Application app)
-    {
-        GameObject prefab = (GameObject)Resources.Load(Utility.LanguageTypeToFolderString(app.m_NowLanguageType) + "/GUI/UISaveLoad");
-        Component ui = prefab.GetComponent(typeof(EOA4Application).Assembly.GetType("UISaveLoad"));
-        UIWrapContentEX list = (UIWrapContentEX)ui.GetType().GetField("WCEXButtonList").GetValue(ui);
-        if (list.transform.childCount > 0) return;
-        SaveLoadButtonInfo[] buttons = new SaveLoadButtonInfo[4];
-        for (int i = 0; i < buttons.Length; i++)
-        {
-            GameObject slot = new GameObject("Slot" + i);
-            slot.transform.SetParent(list.transform, false);
-            SaveLoadButtonInfo info = buttons[i] = slot.AddComponent<SaveLoadButtonInfo>();
-            info.FileButton = slot.AddComponent<UIButton>();
-            info.FileNumber = new GameObject("FileNumber").AddComponent<UILabel>();
-            info.FileName = new GameObject("FileName").AddComponent<UILabel>();
-            info.FileNumber.transform.SetParent(slot.transform, false);
-            info.FileName.transform.SetParent(slot.transform, false);
-        }
-        ui.GetType().GetField("ButtonsList").SetValue(ui, buttons);
-    }
-
     static EOA4Application Start(bool keepData = false)
     {
         EOA4Application app = GameRun.Start(keepData);
-        SlotButtons(app);
+        Art.SaveSlots();
         Art.Hold();
         return app;
     }

@@ -1,0 +1,173 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The party's pet (its screen, its summons in battle), the leader change on the big map and the game-over screen's ways out.
+public class PetTests
+{
+    static GameDataSystem Data() { return EOA4Application.instance.m_GameDataSystem; }
+
+    // The pet screen's prefab holds its army buttons, skill icons, attribute rows and labels (children of the element's parts).
+    static void Slots(Component ui, string field, int n)
+    {
+        FieldInfo f = ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (((IList)f.GetValue(ui)).Count > 0) return;
+        Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+        IList items = f.FieldType.IsArray ? Array.CreateInstance(type, n) : (IList)Activator.CreateInstance(f.FieldType);
+        for (int i = 0; i < n; i++)
+        {
+            GameObject slot = new GameObject(field + i);
+            slot.transform.parent = ui.transform;
+            object item = type == typeof(UILabel) ? slot.AddComponent<UILabel>() : Activator.CreateInstance(type, true);
+            foreach (FieldInfo part in type == typeof(UILabel) ? new FieldInfo[0] : type.GetFields())
+            {
+                if (part.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(part.FieldType)) continue;
+                GameObject kid = new GameObject(part.Name);
+                kid.transform.parent = slot.transform;
+                Component c = part.FieldType == typeof(GameObject) ? null : kid.AddComponent(part.FieldType);
+                if (c is UIToggle) ((UIToggle)c).activeSprite = kid.AddComponent<UISprite>();
+                part.SetValue(item, c == null ? kid : c);
+            }
+            if (items is Array) items[i] = item; else items.Add(item);
+        }
+        f.SetValue(ui, items);
+    }
+
+    // A story gives the party a pet; the army screen's pet button shows it, and it takes an army of its tree once unlocked.
+    [Fact]
+    public void ThePetScreenShowsThePetAndChangesItsArmyToAnUnlockedOne()
+    {
+        EOA4Application app = ArmyTests.NewParty();
+        UIArmyInfoPet ui = Art.Prefab("GUI/UIArmyInfoPet").GetComponent<UIArmyInfoPet>();
+        Slots(ui, "ArmyButton", 3);
+        Slots(ui, "SpriteSkills", 4);
+        Slots(ui, "Attributes", 16);
+        Slots(ui, "stringLabels", 17);
+        Art.Meshes("m_EmberFox");
+        GameDataDB.RoleDB.GetData(21).ArmyTreeID1 = 21;
+        GameDataDB.ArmyTreeDB.AddData(new ArmyTreeDBF { GUID = 21, Armys = new[] { 21, 22, 23 } });
+        GameDataDB.ArmyDB.AddData(new ArmyDBF { GUID = 22, ArmyAbility = 21, Body = "m_EmberFox" });
+        GameDataDB.ArmyDB.AddData(new ArmyDBF { GUID = 23, ArmyAbility = 21, Body = "m_EmberFox" });
+        app.PushState("ArmyInfoState");
+        Assert.Null(GameObject.Find("UIArmyInfo/ButtonSelectPet"));
+        app.PopState();
+        EventCommand.SetPetData(3, 21, 21);
+        app.m_GameDataSystem.AddToPetArmys(22);
+        app.PushState("ArmyInfoState");
+        GameRun.Click("UIArmyInfo/ButtonSelectPet");
+        Assert.Equal("PetInfoState", GameRun.State());
+        Assert.Equal("Ember Fox", GameObject.Find("UIArmyInfoPet/LabelRoleName").GetComponent<UILabel>().text);
+        Assert.Equal("Lv 1", GameObject.Find("UIArmyInfoPet/LabelLevel").GetComponent<UILabel>().text);
+        Assert.Equal("Familiar", GameObject.Find("UIArmyInfoPet/Attributes0/Current").GetComponent<UILabel>().text);
+        GameRun.Click("UIArmyInfoPet/ArmyButton2/Button");
+        GameRun.Click("UIArmyInfoPet/ButtonChangeArmy");
+        Assert.Equal(21, app.m_GameDataSystem.pet.armyGUID);
+        GameRun.Click("UIArmyInfoPet/ArmyButton1/Button");
+        GameRun.Click("UIArmyInfoPet/ButtonChangeArmy");
+        Assert.Equal(22, app.m_GameDataSystem.pet.armyGUID);
+        Assert.True(GameObject.Find("UIArmyInfoPet/ArmyButton1/Current").activeSelf);
+        GameRun.Click("UIArmyInfoPet/ButtonBack");
+        Assert.Equal("ArmyInfoState", GameRun.State());
+    }
+
+    // Tab on the big map: the next member leads and the map's avatar is the new leader's model.
+    [Fact]
+    public void TabOnTheBigMapMakesTheNextMemberLeaderAndTheAvatarFollows()
+    {
+        GameRun.Start();
+        Art.Hold();
+        Art.Meshes("Body_Cleric", "Parts_Staff");
+        GameRun.NewGameToBigMap();
+        BigMapControl map = GameObject.Find("MapControl").GetComponent<BigMapControl>();
+        Assert.NotNull(GameObject.Find("Body_Swordsman"));
+        Assert.Equal(1, Data().leaderID);
+        Tab();
+        Assert.Equal(2, Data().leaderID);
+        Assert.Null(GameObject.Find("Body_Swordsman"));
+        Assert.Equal(map.moveObject.transform.position, GameObject.Find("Body_Cleric").transform.position);
+    }
+
+    static void Tab()
+    {
+        Input.SetKey(KeyCode.Tab, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.Tab, false);
+        PlayerLoop.Frame();
+        GameRun.Until(() => GameRun.State() == "BigMapState");
+    }
+
+    // A member who left the party is passed over, and after the last member the first leads again.
+    [Fact]
+    public void TheLeaderChangePassesOverAMemberWhoLeftAndComesRoundToTheFirst()
+    {
+        GameRun.Start();
+        Art.Hold();
+        Art.Meshes("Body_Artificer", "Parts_Wrench");
+        GameRun.NewGameToBigMap(() => EventCommand.LeaveParty(2));
+        Tab();
+        Assert.Equal(3, Data().leaderID);
+        Tab();
+        Assert.Equal(1, Data().leaderID);
+        Assert.NotNull(GameObject.Find("Body_Swordsman"));
+    }
+
+    // The artificer's summon of the pet's role calls it up with the army the pet screen gave it.
+    [Fact]
+    public void TheSummonedPetComesWithThePetsArmy()
+    {
+        StageSystem stage = StageFixture.Battle();
+        GameDataDB.ArmyDB.AddData(new ArmyDBF { GUID = 22, ArmyAbility = 21, Body = "m_EmberFox" });
+        EventCommand.SetPetData(3, 21, 22);
+        StageFixture.Turn(3);
+        UICamera.Click(UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.gameObject.activeInHierarchy
+            && b.GetComponentsInChildren<UISprite>().Any(s => s.spriteName == "Skill_CallFamiliar")).gameObject);
+        PlayerLoop.Frame();
+        GameRun.Click("Tile_1_2");
+        GameRun.Wait(3);
+        UnitTB fox = stage.getUnit(21);
+        Assert.True(fox.IsPet());
+        Assert.Equal(22, fox.ability.Role.armyGUID);
+    }
+
+    static StageSystem Lose()
+    {
+        StageSystem stage = EOA4Application.instance.m_StageSystem;
+        stage.getUnit(2).AddHP(-1000, false, false);
+        stage.getUnit(3).AddHP(-1000, false, false);
+        stage.getUnit(1).SetHP(1);
+        StageFixture.Play(unit => false, "StageFailState", 60);
+        return stage;
+    }
+
+    // The load screen opened from the game-over screen closes back to it; restart begins the stage again.
+    [Fact]
+    public void TheGameOverScreenOpensTheLoadScreenAndRestartsTheStage()
+    {
+        StageFixture.Battle();
+        StageSystem stage = Lose();
+        Assert.Null(GameObject.Find("UIGameOver/buttonContinue"));
+        Art.SaveSlots();
+        GameRun.Click("UIGameOver/buttonLoadSave");
+        GameRun.Until(() => GameRun.State() == "SaveLoadState");
+        GameRun.Wait(0.2f);
+        GameRun.Click("UISaveLoad/ButtonClose");
+        GameRun.Until(() => GameRun.State() == "StageFailState");
+        GameRun.Click("UIGameOver/buttonRestart");
+        GameRun.Until(() => GameRun.State() == "RoleListState");
+        Assert.Equal(STAGE_STATUS.NONE, stage.stageStatus);
+    }
+
+    // With "never game over" set, a lost main story stage may be passed over: its quest finishes and the party goes on.
+    [Fact]
+    public void ContinueAfterADefeatFinishesTheQuestWhenGameOverIsOff()
+    {
+        StageFixture.Battle();
+        EOA4Application.instance.m_NormalSettingSystem.GetNormalSetting().m_bNeverGameOver = true;
+        Lose();
+        GameRun.Click("UIGameOver/buttonContinue");
+        GameRun.Until(() => GameRun.State() == "BigMapState" && EOA4Application.instance.m_QuestSystem.IsFinishQuest(1), 60);
+    }
+}

@@ -1,0 +1,118 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Skills in a stage battle: the acting member opens a skill in its command menu and clicks the target's tile.
+public class SkillTests
+{
+    // The command menu's button of the skill (by its icon), or null when the menu shows none.
+    static GameObject Button(int skill)
+    {
+        string icon = GameDataDB.SkillDB.GetData(skill).SkillIcon;
+        return Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject)
+            .FirstOrDefault(b => b.name == "buttonPattern(Clone)" && b.activeInHierarchy && b.GetComponentsInChildren<UISprite>().Any(s => s.spriteName == icon));
+    }
+
+    static void Cast(int skill, UnitTB target) { Cast(skill, target.occupiedTile.name); }
+
+    static void Cast(int skill, string tile)
+    {
+        UICamera.Click(Button(skill));
+        PlayerLoop.Frame();
+        Assert.Equal("SelectTargetState", GameRun.State());
+        GameRun.Click(tile);
+        GameRun.Wait(3);
+    }
+
+    [Fact]
+    public void HealRestoresAnAllysHPUpToItsMaxAndCostsMP()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB rowan = stage.getUnit(1);
+        rowan.SetHP(rowan.MaxHP() - 5);
+        UnitTB cleric = StageFixture.Turn(2);
+        Cast(2, rowan);
+        Assert.Equal(rowan.MaxHP(), rowan.HP());
+        Assert.Equal(RoleAbility.MAX_MP - 2, cleric.ability.MP);
+        Assert.True(cleric.IsActionCompleted());
+    }
+
+    // Prayer (cost 1, cooldown 2) gives an ally 3 MP; next round it can't be chosen again, nor Cleanse (cost 3) with 2 MP.
+    [Fact]
+    public void RegainMPRestoresMPThenCoolsDownAndASkillWithoutMPCantBeChosen()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB rowan = stage.getUnit(1);
+        rowan.AddMP(-RoleAbility.MAX_MP, false);
+        UnitTB cleric = StageFixture.Turn(2);
+        Cast(3, rowan);
+        Assert.Equal(3, rowan.ability.MP);
+        Assert.Equal(RoleAbility.MAX_MP - 1, cleric.ability.MP);
+        cleric.AddMP(-RoleAbility.MAX_MP, false);
+        StageFixture.Turn(2);
+        Assert.Equal(2, cleric.ability.MP);
+        foreach (int skill in new[] { 3, 6 })
+        {
+            GameObject button = Button(skill);
+            Assert.True(button.transform.Find("RedMask").gameObject.activeSelf);
+            UICamera.Click(button);
+            PlayerLoop.Frame();
+            Assert.Equal("MoveState", GameRun.State());
+        }
+        Assert.Equal(1, cleric.getSkillSystem().GetSkillByGUID(3).cooldown);
+    }
+
+    // Battle Cry raises an ally's attack for 3 rounds; Hex lowers the enemy's attack and dodge for 2.
+    [Fact]
+    public void BuffAndDebuffChangeTheStatForTheirRoundsThenWearOff()
+    {
+        StageSystem stage = StageFixture.Battle();
+        StageFixture.Turn(1);
+        UnitTB cleric = stage.getUnit(2), bandit = stage.getUnit(11);
+        int atk = cleric.ATK(), banditAtk = bandit.ATK();
+        float dodge = bandit.AVE();
+        Cast(10, cleric);
+        Assert.Equal(atk + 10, cleric.ATK());
+        StageFixture.Turn(2);
+        Cast(11, bandit);
+        Assert.Equal(banditAtk - 10, bandit.ATK());
+        Assert.Equal(dodge - 5, bandit.AVE());
+        for (int round = 2; round <= 4; round++)
+        {
+            StageFixture.Turn(1);
+            Assert.Equal(round, stage.roundID);
+            Assert.Equal(round < 3 ? banditAtk - 10 : banditAtk, bandit.ATK());
+            Assert.Equal(round < 4 ? atk + 10 : atk, cleric.ATK());
+            GameRun.Click("btnStandby");
+        }
+    }
+
+    // Call Familiar (cost 4) brings the Ember Fox (role 21) onto an empty tile as the party's pet.
+    [Fact]
+    public void SummonCallsThePetOntoAnEmptyTile()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB artificer = StageFixture.Turn(3);
+        Cast(7, "Tile_1_2");
+        UnitTB fox = stage.getUnit(21);
+        Assert.Equal("Tile_1_2", fox.occupiedTile.name);
+        Assert.True(fox.IsPet() && fox.isFriend(artificer));
+        Assert.Equal(RoleAbility.MAX_MP - 4, artificer.ability.MP);
+    }
+
+    // Transmute Ground turns the wounded cleric's tile into a healing spring, which gives 10 HP at the round's end.
+    [Fact]
+    public void AlchemyMakesAHealingSpringUnderAnAlly()
+    {
+        StageSystem stage = StageFixture.Battle();
+        stage.getUnit(11).SetOccupiedTile(GameObject.Find("Tile_5_5").GetComponent<Tile>());
+        UnitTB cleric = stage.getUnit(2);
+        cleric.SetHP(cleric.MaxHP() - 20);
+        StageFixture.Turn(3);
+        Cast(8, "Tile_0_1");
+        Assert.Equal(2, cleric.occupiedTile.tileEffectGUID);
+        Assert.Equal(cleric.MaxHP() - 20, cleric.HP());
+        StageFixture.Turn(3);
+        Assert.Equal(cleric.MaxHP() - 10, cleric.HP());
+    }
+}
