@@ -47,10 +47,6 @@ public class PetTests
         Slots(ui, "Attributes", 16);
         Slots(ui, "stringLabels", 17);
         Art.Meshes("m_EmberFox");
-        GameDataDB.RoleDB.GetData(21).ArmyTreeID1 = 21;
-        GameDataDB.ArmyTreeDB.AddData(new ArmyTreeDBF { GUID = 21, Armys = new[] { 21, 22, 23 } });
-        GameDataDB.ArmyDB.AddData(new ArmyDBF { GUID = 22, ArmyAbility = 21, Body = "m_EmberFox" });
-        GameDataDB.ArmyDB.AddData(new ArmyDBF { GUID = 23, ArmyAbility = 21, Body = "m_EmberFox" });
         app.PushState("ArmyInfoState");
         Assert.Null(GameObject.Find("UIArmyInfo/ButtonSelectPet"));
         app.PopState();
