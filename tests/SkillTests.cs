@@ -115,4 +115,49 @@ public class SkillTests
         StageFixture.Turn(3);
         Assert.Equal(cleric.MaxHP() - 10, cleric.HP());
     }
+
+    // Cleanse (cost 3) turns the nearly beaten bandit (purgeable, role 12 when cleansed) into a member of the party.
+    [Fact]
+    public void PurgeTurnsAPurgeableEnemyIntoAPartyMember()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB bandit = stage.getUnit(11);
+        bandit.SetHP(1);
+        UnitTB cleric = StageFixture.Turn(2);
+        Cast(6, bandit);
+        UnitTB cleansed = stage.getUnit(12);
+        Assert.True(bandit.IsDestroyed());
+        Assert.Equal("Tile_2_1", cleansed.occupiedTile.name);
+        Assert.True(cleansed.IsPurge() && cleansed.isFriend(cleric));
+        Assert.Equal(RoleAbility.MAX_MP - 3, cleric.ability.MP);
+    }
+
+    // Pilfer hurts the bandit and takes its 50 money into the stage's purse.
+    [Fact]
+    public void RobHurtsAUnitThatCanBeRobbedAndTakesItsMoney()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB bandit = stage.getUnit(11);
+        bandit.SetOccupiedTile(GameObject.Find("Tile_1_1").GetComponent<Tile>());
+        StageFixture.Turn(2);
+        Cast(9, bandit);
+        Assert.Equal(50, stage.AddOnMoney);
+        Assert.True(bandit.HP() < bandit.MaxHP());
+    }
+
+    // Pick Lock (cost 1) opens a lockable chest (role 31) beside the artificer: it is gone and its 30 money drops.
+    [Fact]
+    public void UnlockOpensALockableUnitAndDropsItsLoot()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB chest = stage.CreateUnit(31, UnitType.Normal, "Tile_1_2");
+        LootDrop loot = chest.gameObject.AddComponent<LootDrop>();
+        loot.MinMoney = loot.MaxMoney = 30;
+        UnitTB artificer = StageFixture.Turn(3);
+        Cast(5, chest);
+        Assert.True(chest.IsDestroyed());
+        Assert.Null(GameObject.Find("Tile_1_2").GetComponent<Tile>().unit);
+        Assert.Equal(30, stage.AddOnMoney);
+        Assert.Equal(RoleAbility.MAX_MP - 1, artificer.ability.MP);
+    }
 }

@@ -92,6 +92,10 @@ static class StageFixture
     public static void Prepare()
     {
         Art.Hold();
+        // A fresh process has no stage listening yet: drop the handlers of earlier tests' stages, which never stopped.
+        UnitTB.onUnitCreatedE = UnitTB.onUnitDestroyedE = UnitTB.onActionCompletedE = null;
+        Tile.onMouseEnter = Tile.onMouseExit = Tile.onMouseOver = null;
+        Tile.onMouseDown = Tile.onMouseUp = null;
         RangePrefab("Range_Single", (0, 0));
         RangePrefab("Range_Near1", (0, 1), (1, 0), (0, -1), (-1, 0));
         RangePrefab("Range_Near2", (0, 1), (1, 0), (0, -1), (-1, 0), (0, 2), (2, 0), (0, -2), (-2, 0), (1, 1), (1, -1), (-1, 1), (-1, -1));
