@@ -101,6 +101,7 @@ static class StageFixture
         RangePrefab("Range_Near2", (0, 1), (1, 0), (0, -1), (-1, 0), (0, 2), (2, 0), (0, -2), (-2, 0), (1, 1), (1, -1), (-1, 1), (-1, -1));
         Slots<UIHUD>(3, "Buttons", "SpriteIcons", "SpriteMasks", "SpriteSelectMarks", "SpriteArmyIcons");
         Slots<UIUnitInfo>(5, "PentagonPoints", "skillIcon", "skillAttrIcon");
+        Slots<UIStageMap>(3, "VictoryInfos", "LoseInfos", "BonusInfos", "VictoryInfoTexts", "VictoryTexts", "LoseInfoTexts", "LoseTexts", "BonusInfoTexts", "BonusTexts");
         UICommand command = Art.Prefab("GUI/UICommand").GetComponent<UICommand>();
         command.btnStandby.GUID = -1;
         if (command.pages.Length == 0)
