@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The battle's menus: the stage map and the round history (F3/F4 or the HUD), a unit's info and the system
-// option's save, loaded back from the main menu into the stage at the saved round.
+// option's save, loaded back from the main menu into the stage at the saved round, and its ways out of the battle.
 public class BattleMenuTests
 {
     static void Key(KeyCode key)
@@ -114,5 +114,21 @@ public class BattleMenuTests
         Assert.Equal(banditHP, stage.getUnit(11).HP());
         Assert.Equal(banditTile, stage.getUnit(11).occupiedTile.name);
         Assert.Equal(to, stage.getUnit(role).occupiedTile.name);
+    }
+
+    [Fact]
+    public void TheOptionMenuLeavesTheBattleForTheBigMapAndTheBigMapForTheMainMenu()
+    {
+        StageFixture.Battle();
+        Key(KeyCode.Escape);
+        GameRun.Click("buttonSysGotoBigMap");
+        GameRun.Click("UIOKCancelBox/ButtonOK");
+        GameRun.Until(() => GameRun.State() == "BigMapState");
+        GameRun.Wait(0.5f);
+        GameRun.Click("UIBigMapMenu/buttonOptions");
+        Assert.Equal("SysOptionState", GameRun.State());
+        GameRun.Click("buttonSysBackToMenu");
+        GameRun.Click("UIOKCancelBox/ButtonOK");
+        GameRun.Until(() => GameRun.State() == "GameMenuState");
     }
 }

@@ -132,7 +132,11 @@ static class StageFixture
         GameRun.Start();
         Prepare();
         GameRun.NewParty();
-        EOA4Application.instance.m_GameDataSystem.nowNodeID = 2;
+        EOA4Application app = EOA4Application.instance;
+        app.m_GameDataSystem.nowNodeID = 2;
+        // As the big map sends the party in: from its state, with the backup save made first.
+        app.m_GameDataSystem.currentState = "BigMapState";
+        app.m_SaveloadSystem.Save(app.m_SaveloadSystem.GetBackupSaveFileName());
         EventCommand.EnterStage(1, 1);
         GameRun.Until(() => GameRun.State() == "RoleListState");
         return EOA4Application.instance.m_StageSystem;

@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The start: the application initializes its systems and states, goes through the logo and the table load
-// and shows the main menu; from then on the P key saves a screenshot to the album.
+// and shows the main menu; from then on the P key saves a screenshot to the album, and a finished game's
+// staff roll plays from the menu.
 public class StartTests
 {
     [Fact]
@@ -28,5 +29,23 @@ public class StartTests
         string[] shots = Directory.GetFiles(album, "*.png");
         Assert.Equal(before + 1, shots.Length);
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(shots[0])[..4]);
+    }
+
+    [Fact]
+    public void AFinishedGamesStaffRollShowsTheCreditsUntilEscape()
+    {
+        EOA4Application app = GameRun.Start();
+        Assert.Null(GameObject.Find("UIMain/buttonStaff"));
+        app.FinishTheGame = true;
+        app.m_SaveloadSystem.SaveSystemData();
+        GameRun.Start(keepData: true);
+        GameRun.Click("UIMain/buttonStaff");
+        Assert.Equal("StaffState", GameRun.State());
+        GameRun.Wait(24f);
+        Assert.Equal("Design and Programming\nThe Program team\n\n", GameObject.Find("UIStaff").GetComponentsInChildren<StaffData>()[^1].NameList.text.Replace("\r", ""));
+        Input.SetKey(KeyCode.Escape, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.Escape, false);
+        GameRun.Until(() => GameRun.State() == "GameMenuState");
     }
 }
