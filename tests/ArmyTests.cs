@@ -10,15 +10,15 @@ public class ArmyTests
         GameRun.NewParty();
         // The prefabs hold their stat pentagon's corners, skill slots and army tree slots.
         UIUnitInfo unitInfo = ResourceManager.Instance.GetGUI("UIUnitInfo").GetComponent<UIUnitInfo>();
-        Slots(unitInfo, 5, "PentagonPoints");
-        Slots(unitInfo, 8, "skillIcon", "skillAttrIcon");
+        Art.Slots(unitInfo, 5, "PentagonPoints");
+        Art.Slots(unitInfo, 8, "skillIcon", "skillAttrIcon");
         foreach (UISprite icon in unitInfo.skillIcon) icon.gameObject.AddComponent<UIEventTrigger>();
         foreach (UILabel label in new[] { unitInfo.atk_B, unitInfo.hit_B, unitInfo.heal_B, unitInfo.ave_B })
-            Slots(label, 1, "Label(value)");
+            if (label.transform.childCount == 0) Art.Kids(label, "Label(value)");
         UIArmyTree tree = ResourceManager.Instance.GetGUI("UIArmyTree").GetComponent<UIArmyTree>();
-        Slots(tree, 3, "PageButtons", "PageLabels", "PageCheckMarks");
+        Art.Slots(tree, 3, "PageButtons", "PageLabels", "PageCheckMarks");
         foreach (UIButton page in tree.PageButtons) page.gameObject.AddComponent<UIToggle>();
-        Slots(tree, 11, "ArmyButtons", "SpriteUseMarks", "SpriteArmyIcon", "LabelSpriteArmyNames", "SpriteLock", "SpriteJobRanks", "SpriteCanChanges", "SpriteCanLearns", "SpriteNoUse");
+        Art.Slots(tree, 11, "ArmyButtons", "SpriteUseMarks", "SpriteArmyIcon", "LabelSpriteArmyNames", "SpriteLock", "SpriteJobRanks", "SpriteCanChanges", "SpriteCanLearns", "SpriteNoUse");
         foreach (UIButton army in tree.ArmyButtons) army.gameObject.AddComponent<UISprite>();
         // The bodies, heads and parts of the party's models hold a skinned mesh.
         System.Collections.Generic.List<string> models = new System.Collections.Generic.List<string> { "default_b", "changearmy_b", "changearmy_f" };
@@ -30,11 +30,7 @@ public class ArmyTests
             RoleImageDBF image = app.m_GameDataSystem.GetRole(role).getRoleImage();
             models.AddRange(new[] { image.DieBody, image.Face, image.Hair });
         }
-        foreach (string model in models)
-        {
-            GameObject prefab = model == "" ? null : Resources.Load(Utility.LanguageTypeToFolderString(app.m_NowLanguageType) + "/Character/" + model) as GameObject;
-            if (prefab != null) Slots(prefab.transform, 1, "Mesh");
-        }
+        Art.Meshes(models.FindAll(model => model != "").ToArray());
         return app;
     }
 
@@ -101,25 +97,4 @@ public class ArmyTests
     }
 
     static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
-
-    // Gives a prefab's array or list field as many slots (children carrying the element type) as the prefab holds.
-    static void Slots(Component prefab, int count, params string[] fields)
-    {
-        foreach (string name in fields)
-        {
-            System.Reflection.FieldInfo f = prefab.GetType().GetField(name);
-            if (f == null ? prefab.transform.childCount > 0 : ((System.Collections.IList)f.GetValue(prefab)).Count > 0) continue;
-            System.Type type = prefab is Transform ? typeof(SkinnedMeshRenderer) : f == null ? typeof(UILabel) : f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-            System.Collections.IList slots = f == null || f.FieldType.IsArray ? System.Array.CreateInstance(type, count) : (System.Collections.IList)System.Activator.CreateInstance(f.FieldType);
-            for (int i = 0; i < count; i++)
-            {
-                GameObject go = new GameObject(f == null ? name : name + i);
-                go.transform.parent = prefab.transform;
-                Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-                if (c is SkinnedMeshRenderer) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
-                if (slots is System.Array) slots[i] = c; else slots.Add(c);
-            }
-            if (f != null) f.SetValue(prefab, slots);
-        }
-    }
 }

@@ -43,6 +43,60 @@ static class Art
         }
     }
 
+    // A prefab's array or list fields with n slots each, as the prefab holds them: children named after the field
+    // carrying the element type (a serializable element gets a child for each of its parts). A field the prefab
+    // already fills is kept.
+    public static void Slots(Component prefab, int n, params string[] fields)
+    {
+        foreach (string name in fields)
+        {
+            System.Reflection.FieldInfo f = prefab.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f.GetValue(prefab) is System.Collections.IList filled && filled.Count > 0) continue;
+            System.Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+            System.Collections.IList items = f.FieldType.IsArray ? System.Array.CreateInstance(type, n) : (System.Collections.IList)System.Activator.CreateInstance(f.FieldType);
+            for (int i = 0; i < n; i++)
+            {
+                GameObject slot = new GameObject(name + i);
+                slot.transform.parent = prefab.transform;
+                object item = Part(slot, type);
+                if (item == null)
+                {
+                    item = System.Activator.CreateInstance(type, true);
+                    foreach (System.Reflection.FieldInfo part in type.GetFields())
+                    {
+                        if (part.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(part.FieldType)) continue;
+                        GameObject kid = new GameObject(part.Name);
+                        kid.transform.parent = slot.transform;
+                        object value = Part(kid, part.FieldType);
+                        if (value is UIToggle) ((UIToggle)value).activeSprite = kid.AddComponent<UISprite>();
+                        part.SetValue(item, value);
+                    }
+                }
+                if (items is System.Array) items[i] = item; else items.Add(item);
+            }
+            f.SetValue(prefab, items);
+        }
+    }
+
+    // An object as a part of that type: the object, its transform or a component added to it; null for another type.
+    static object Part(GameObject go, System.Type type)
+    {
+        if (type == typeof(GameObject)) return go;
+        if (type == typeof(Transform)) return go.transform;
+        return typeof(Component).IsAssignableFrom(type) ? go.AddComponent(type) : null;
+    }
+
+    // Named children as a screen's prefab holds them: labels, sprites and progress bars, by the name's start.
+    public static void Kids(Component parent, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            GameObject kid = new GameObject(name);
+            kid.transform.parent = parent.transform;
+            kid.AddComponent(name.StartsWith("Label") ? typeof(UILabel) : name.StartsWith("Sprite") ? typeof(UISprite) : typeof(UISlider));
+        }
+    }
+
     // The save screen's prefab holds its slot buttons in the wrap list; the test builds them as the prefab would.
     public static void SaveSlots()
     {

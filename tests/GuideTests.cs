@@ -12,19 +12,11 @@ public class GuideTests
         EOA4Application app = GameRun.Start();
         Art.Hold();
         UIGuideCard card = ResourceManager.Instance.GetGUI("UIMainGuide").GetComponent<UIMainGuide>().CardPrefab;
-        for (int i = card.Stars.Count; i < 4; i++) card.Stars.Add(Child<UISprite>(card.gameObject, "Star" + i));
+        Art.Slots(card, 4, "Stars");
         GameObject toggle = ResourceManager.Instance.GetGUI("UIHelp").GetComponent<UIHelp>().CloneToggle;
-        Child<UILabel>(toggle, "Label(Name)");
-        Child<UISprite>(toggle, "Sprite(Picture)");
+        Art.Kids(toggle.transform, "Label(Name)", "Sprite(Picture)");
         GameRun.NewGameToBigMap();
         return app;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        T c = new GameObject(name).AddComponent<T>();
-        c.transform.parent = parent.transform;
-        return c;
     }
 
     static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }

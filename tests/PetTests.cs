@@ -10,42 +10,17 @@ public class PetTests
 {
     static GameDataSystem Data() { return EOA4Application.instance.m_GameDataSystem; }
 
-    // The pet screen's prefab holds its army buttons, skill icons, attribute rows and labels (children of the element's parts).
-    static void Slots(Component ui, string field, int n)
-    {
-        FieldInfo f = ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (((IList)f.GetValue(ui)).Count > 0) return;
-        Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-        IList items = f.FieldType.IsArray ? Array.CreateInstance(type, n) : (IList)Activator.CreateInstance(f.FieldType);
-        for (int i = 0; i < n; i++)
-        {
-            GameObject slot = new GameObject(field + i);
-            slot.transform.parent = ui.transform;
-            object item = type == typeof(UILabel) ? slot.AddComponent<UILabel>() : Activator.CreateInstance(type, true);
-            foreach (FieldInfo part in type == typeof(UILabel) ? new FieldInfo[0] : type.GetFields())
-            {
-                if (part.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(part.FieldType)) continue;
-                GameObject kid = new GameObject(part.Name);
-                kid.transform.parent = slot.transform;
-                Component c = part.FieldType == typeof(GameObject) ? null : kid.AddComponent(part.FieldType);
-                if (c is UIToggle) ((UIToggle)c).activeSprite = kid.AddComponent<UISprite>();
-                part.SetValue(item, c == null ? kid : c);
-            }
-            if (items is Array) items[i] = item; else items.Add(item);
-        }
-        f.SetValue(ui, items);
-    }
-
     // A story gives the party a pet; the army screen's pet button shows it, and it takes an army of its tree once unlocked.
     [Fact]
     public void ThePetScreenShowsThePetAndChangesItsArmyToAnUnlockedOne()
     {
         EOA4Application app = ArmyTests.NewParty();
         UIArmyInfoPet ui = Art.Prefab("GUI/UIArmyInfoPet").GetComponent<UIArmyInfoPet>();
-        Slots(ui, "ArmyButton", 3);
-        Slots(ui, "SpriteSkills", 4);
-        Slots(ui, "Attributes", 16);
-        Slots(ui, "stringLabels", 17);
+        // The pet screen's prefab holds its army buttons, skill icons, attribute rows and labels.
+        Art.Slots(ui, 3, "ArmyButton");
+        Art.Slots(ui, 4, "SpriteSkills");
+        Art.Slots(ui, 16, "Attributes");
+        Art.Slots(ui, 17, "stringLabels");
         Art.Meshes("m_EmberFox");
         app.PushState("ArmyInfoState");
         Assert.Null(GameObject.Find("UIArmyInfo/ButtonSelectPet"));

@@ -58,34 +58,10 @@ static class StageFixture
         }
     }
 
-    // A screen's prefab with n slots in each of these arrays or lists (blank children of the element type).
+    // A screen's prefab with n slots in each of these arrays or lists.
     public static void Slots<T>(int n, params string[] fields) where T : Component
     {
-        T gui = Art.Prefab("GUI/" + typeof(T).Name).GetComponent<T>();
-        foreach (string name in fields)
-        {
-            System.Reflection.FieldInfo f = typeof(T).GetField(name);
-            System.Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-            System.Array items = System.Array.CreateInstance(type, n);
-            for (int i = 0; i < n; i++)
-            {
-                GameObject slot = new GameObject(name + i);
-                slot.transform.parent = gui.transform;
-                items.SetValue(type == typeof(Transform) ? slot.transform : slot.AddComponent(type), i);
-            }
-            f.SetValue(gui, f.FieldType.IsArray ? items : System.Activator.CreateInstance(f.FieldType, items));
-        }
-    }
-
-    // Named children as the screen's prefab holds them: labels, sprites and a progress bar.
-    static void Kids(Component parent, params string[] names)
-    {
-        foreach (string name in names)
-        {
-            GameObject kid = new GameObject(name);
-            kid.transform.parent = parent.transform;
-            kid.AddComponent(name.StartsWith("Label") ? typeof(UILabel) : name.StartsWith("Sprite") ? typeof(UISprite) : typeof(UISlider));
-        }
+        Art.Slots(Art.Prefab("GUI/" + typeof(T).Name).GetComponent<T>(), n, fields);
     }
 
     // What the stage's scene and the prefabs its screens use hold.
@@ -118,9 +94,9 @@ static class StageFixture
         if (clear.victoryInfos.Length == 0)
         {
             Slots<UIStageClear>(2, "victoryInfos", "bonusInfos");
-            foreach (UISprite info in clear.victoryInfos.Concat(clear.bonusInfos)) Kids(info, "Label(Info)", "Sprite(Victory)");
-            Kids(clear.roleInfo, "Sprite(RolePic)", "Sprite(Roleoccupation)", "Label(RoleName)", "Label(LV)", "Label(PlusEXP)", "Sprite(LevelUp)", "Progress Bar(EXP)");
-            Kids(clear.roleInfo.transform.Find("Progress Bar(EXP)"), "Label(EXP)");
+            foreach (UISprite info in clear.victoryInfos.Concat(clear.bonusInfos)) Art.Kids(info, "Label(Info)", "Sprite(Victory)");
+            Art.Kids(clear.roleInfo, "Sprite(RolePic)", "Sprite(Roleoccupation)", "Label(RoleName)", "Label(LV)", "Label(PlusEXP)", "Sprite(LevelUp)", "Progress Bar(EXP)");
+            Art.Kids(clear.roleInfo.transform.Find("Progress Bar(EXP)"), "Label(EXP)");
             clear.gameObject.SetActive(false);
         }
         Object.DontDestroyOnLoad(new GameObject("StageScene", typeof(StageScene)));
