@@ -1,11 +1,12 @@
-// Stand-in for the Unity engine: asset loading. The game's art, sound and prefabs don't exist here, so
-// every load of a name gives a blank placeholder named after what was asked (an empty name gives nothing; a typed load a blank of that type,
-// an untyped load a blank of the type that the game keeps in that folder, else a blank prefab). A component added to an instance of a blank prefab gets a blank child
-// for each null serialized reference field (and each empty element of an array the class sizes itself),
-// named after the field and carrying its type (a serializable class field gets an instance whose first Transform or
-// GameObject field is a child named after the field, which also carries the components of the types only one of its
-// fields has; its other references are blanks under that child), and a null serialized array or list becomes empty; asked
-// for a component it lacks, a blank object gets it.
+// Stand-in for the Unity engine: asset loading. The game's art, sound and prefabs don't exist here, so every
+// load of a name gives a blank placeholder named after what was asked (an empty name gives nothing): a typed load a
+// blank of that type, an untyped load a blank of the type that the game keeps in that folder, else a blank prefab.
+// A component added to an instance of a blank prefab gets a blank child for each null serialized reference field
+// (and each empty element of an array the class sizes itself), named after the field and carrying its type. A
+// serializable class field gets an instance whose first Transform or GameObject field is a child named after the
+// field, which also carries the components of the types only one of its fields has; its other references are
+// blanks under that child. A null serialized array or list becomes empty. Asked for a component it lacks, a blank
+// object gets it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,13 +26,17 @@ namespace UnityEngine
             { "Texture", "UnityEngine.Texture2D" }, { "Material", "UnityEngine.Material" }, { "ActData", "ActData" },
         };
 
+        static readonly Dictionary<string, Type> s_FolderTypeCache = new Dictionary<string, Type>();
+
         static Type TypeOfFolder(string path)
         {
             string[] parts = path.Split('/');
             if (parts.Length < 2 || !s_FolderTypes.TryGetValue(parts[parts.Length - 2], out string typeName)) return typeof(Object);
+            if (s_FolderTypeCache.TryGetValue(typeName, out Type found)) return found;
+            found = typeof(Object);
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-                if (assembly.GetType(typeName) is Type type) return type;
-            return typeof(Object);
+                if (assembly.GetType(typeName) is Type type) { found = type; break; }
+            return s_FolderTypeCache[typeName] = found;
         }
 
         internal static Object Blank(string path, Type type)
