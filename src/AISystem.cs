@@ -1,6 +1,7 @@
 /*
  * Plays every faction but the player's. The stage hands it the faction whose turn it is
- * (SetFaction) and each battle state as it begins (SetCurrentState); on later frames it acts on
+ * (SetFaction) and each battle state as it begins (SetCurrentState); the AI's loading panel stands
+ * from the start of a faction's phase that it plays until that phase ends. On later frames it acts on
  * the state on top, as a player would: in the phase it picks the next unit that has not acted
  * (ending the phase when none is left), in the move state it plans the unit's turn (the skill,
  * the tile to stand on and the target that score best for its AIInfo, else a walk toward its
@@ -37,6 +38,10 @@ public class AISystem : MonoBehaviour
 		state = null;
 		planUnit = null;
 		tried.Clear();
+		if (!stageSystem.isPlayerPhase())
+		{
+			stageSystem.showAILoading();
+		}
 	}
 
 	public void SetCurrentState(FSM_State current)
@@ -47,8 +52,15 @@ public class AISystem : MonoBehaviour
 
 	void Update()
 	{
-		if (null == state || null == faction || stageSystem.isPlayerPhase() || stageSystem.isEndBattle())
+		if (null == state || null == faction || stageSystem.isPlayerPhase())
 		{
+			return;
+		}
+		if (faction.factionDone || stageSystem.isEndBattle())
+		{
+			// the faction's phase is over: its panel goes, and nothing is done until the next phase
+			stageSystem.hideAILoading();
+			state = null;
 			return;
 		}
 		if (moving && Time.time - moveStart < MoveTimeout)

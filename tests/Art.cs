@@ -19,10 +19,11 @@ static class Art
     }
 
     // The big map scene's "MapControl", the story screen's dialogue labels (which the prefab limits to a few
-    // lines) and the leader's avatar models (skinned meshes).
+    // lines), the AI's loading panel (hidden until shown) and the leader's avatar models (skinned meshes).
     public static void Hold()
     {
         Object.DontDestroyOnLoad(new GameObject("Scenes", typeof(Scenes)));
+        Prefab("GUI/UIAILoading").SetActive(false);
         foreach (UILabel label in Prefab("GUI/UIStory").GetComponent(System.Type.GetType("UIStory, Game")).GetComponentsInChildren<UILabel>(true))
         {
             label.maxLineCount = 3;

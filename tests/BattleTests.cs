@@ -23,9 +23,11 @@ public class BattleTests
         GameRun.Wait(3);
         Assert.True(bandit.HP() < bandit.MaxHP());
         Assert.True(rowan.IsActionCompleted());
-        // Rowan strikes each player turn, the others stand by, until the bandit falls.
+        // Rowan strikes each player turn, the others stand by, until the bandit falls; the AI's loading panel has
+        // gone with the enemy's turn.
         StageFixture.Play(unit =>
         {
+            Assert.False(stage.uiAILoading.gameObject.activeSelf);
             if (unit != rowan) return false;
             GameRun.Click("buttonPattern(Clone)");
             GameRun.Click(bandit.occupiedTile.name);
@@ -54,7 +56,8 @@ public class BattleTests
         }
     }
 
-    // Two members fall to damage; Rowan, left at 1 HP, stands by until the bandit comes and strikes him.
+    // Two members fall to damage; Rowan, left at 1 HP, stands by until the bandit comes and strikes him. The AI's
+    // loading panel stands through the enemy's turn only.
     [Fact]
     public void ThePartyFallsAndTheGameOverScreenLeadsToTheMainMenu()
     {
@@ -69,7 +72,10 @@ public class BattleTests
         stage.getUnit(3).AddHP(-1000, false, false);
         Assert.False(stage.getFaction(0).isAllDie());
         stage.getUnit(1).SetHP(1);
+        StageFixture.Play(unit => false, () => stage.isEnemyPhase() && GameRun.State() == "MoveState", 60);
+        Assert.True(stage.uiAILoading.gameObject.activeSelf);
         StageFixture.Play(unit => false, "StageFailState", 60);
+        Assert.False(stage.uiAILoading.gameObject.activeSelf);
         Assert.True(stage.getUnit(1).IsDestroyed());
         Assert.Equal(STAGE_STATUS.FAIL, stage.stageStatus);
         GameRun.Click("UIGameOver/buttonMainMenu");
