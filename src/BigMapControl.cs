@@ -1,8 +1,7 @@
 /*
  * The big map: its zone nodes, the roads between them and the object that walks the roads (the
  * avatar follows it). A click on a node walks the object there along the open roads, one road
- * animation after another; nowMoveCount counts the roads done of allMoveCount. A map laid out
- * without nodes gets one node per ZoneDBF row, in a line, with a road from each to the next.
+ * animation after another; nowMoveCount counts the roads done of allMoveCount.
  */
 using UnityEngine;
 using System.Collections;
@@ -12,8 +11,6 @@ public class BigMapControl : MonoBehaviour
 {
     // Where the moving object stands against the node it is at.
     static readonly Vector3 NodeOffset = new Vector3(0f, -1.75f, 1.75f);
-    const float NodeSpacing = 10f;
-    const float RoadTime = 2f;
 
     public List<Node> allNodes = new List<Node>();
     public List<MapPath> allPaths = new List<MapPath>();
@@ -26,49 +23,6 @@ public class BigMapControl : MonoBehaviour
     Node nowNode;
     List<Node> route = new List<Node>();
     List<MapPath> roads = new List<MapPath>();
-
-    void Awake()
-    {
-        allNodes.AddRange(GetComponentsInChildren<Node>(true));
-        allPaths.AddRange(GetComponentsInChildren<MapPath>(true));
-        if (allNodes.Count == 0)
-            BuildFromZones();
-        if (null == mainCamera)
-            mainCamera = new GameObject("MapCamera").AddComponent<Camera>();
-        mainCamera.transform.parent = transform;
-        if (null == moveObject)
-        {
-            moveObject = new GameObject("MoveObject");
-            moveObject.transform.parent = transform;
-        }
-    }
-
-    void BuildFromZones()
-    {
-        Node last = null;
-        GameDataDB.ZoneDB.ResetByOrder();
-        for (int i = 0; i < GameDataDB.ZoneDB.GetDataSize(); i++)
-        {
-            ZoneDBF zone = GameDataDB.ZoneDB.GetDataByOrder();
-            Node node = new GameObject("Node" + zone.GUID).AddComponent<Node>();
-            node.ZoneDBFGUID = zone.GUID;
-            node.transform.parent = transform;
-            node.transform.localPosition = new Vector3(i * NodeSpacing, 0f, 0f);
-            node.gameObject.AddComponent<BoxCollider>();
-            allNodes.Add(node);
-            if (null != last)
-            {
-                MapPath path = new GameObject("Path" + last.ZoneDBFGUID + "_" + zone.GUID).AddComponent<MapPath>();
-                path.transform.parent = transform;
-                path.begin = last;
-                path.end = node;
-                path.cpBezierAnimator = path.gameObject.AddComponent<CameraPathBezierAnimator>();
-                path.cpBezierAnimator.animationTime = RoadTime;
-                allPaths.Add(path);
-            }
-            last = node;
-        }
-    }
 
     public Node FindNode(int zoneGUID)
     {

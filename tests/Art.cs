@@ -8,8 +8,46 @@ static class Art
     {
         void OnLevelWasLoaded(int level)
         {
-            if (Application.loadedLevelName == "BigMap") new GameObject("MapControl").AddComponent<BigMapControl>();
+            if (Application.loadedLevelName == "BigMap") BigMap();
         }
+    }
+
+    // The big map scene's "MapControl": one node a zone row, 10 apart in a line, with a road from each to the next
+    // (2 s a walk), the map's camera, and the moving object under a parent scaled x10, as BigMapState implies (it
+    // clamps the object's local position to the map and puts it at the avatar's position divided by 10).
+    static void BigMap()
+    {
+        BigMapControl map = new GameObject("MapControl").AddComponent<BigMapControl>();
+        Node last = null;
+        GameDataDB.ZoneDB.ResetByOrder();
+        for (int i = 0; i < GameDataDB.ZoneDB.GetDataSize(); i++)
+        {
+            ZoneDBF zone = GameDataDB.ZoneDB.GetDataByOrder();
+            Node node = new GameObject("Node" + zone.GUID).AddComponent<Node>();
+            node.ZoneDBFGUID = zone.GUID;
+            node.transform.parent = map.transform;
+            node.transform.localPosition = new Vector3(i * 10f, 0f, 0f);
+            node.gameObject.AddComponent<BoxCollider>();
+            map.allNodes.Add(node);
+            if (last != null)
+            {
+                MapPath path = new GameObject("Path" + last.ZoneDBFGUID + "_" + zone.GUID).AddComponent<MapPath>();
+                path.transform.parent = map.transform;
+                path.begin = last;
+                path.end = node;
+                path.cpBezierAnimator = path.gameObject.AddComponent<CameraPathBezierAnimator>();
+                path.cpBezierAnimator.animationTime = 2f;
+                map.allPaths.Add(path);
+            }
+            last = node;
+        }
+        map.mainCamera = new GameObject("MapCamera").AddComponent<Camera>();
+        map.mainCamera.transform.parent = map.transform;
+        Transform scaled = new GameObject("MoveParent").transform;
+        scaled.parent = map.transform;
+        scaled.localScale = new Vector3(10f, 10f, 10f);
+        map.moveObject = new GameObject("MoveObject");
+        map.moveObject.transform.parent = scaled;
     }
 
     // A prefab (a blank) as the game loads it from its language's folder.

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -45,6 +46,27 @@ public class TravelTests
         Assert.Equal(map.moveObject.transform.position, GameObject.Find("Node2").transform.position + new Vector3(0f, -1.75f, 1.75f));
         GameRun.Click("UIStageList/StageButtons");
         GameRun.Until(() => GameRun.State() == "RoleListState");
+    }
+
+    // The avatar stays with the moving object on a walk to zone 2 and back; once the map is moved away (as a drag
+    // moves it), Return brings the moving object back over the avatar.
+    [Fact]
+    public void TheAvatarKeepsWithTheMovingObjectAndReturnComesBackOverIt()
+    {
+        BigMapControl map = NewGame();
+        Transform avatar = ((GameObject)typeof(BigMapState).GetField("avatar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Map())).transform;
+        Transform moving = map.moveObject.transform;
+        Walk("Node2");
+        GameRun.Wait(0.1f);
+        Assert.True(Vector3.Distance(avatar.position, moving.position) < 0.01f);
+        Walk("Node1");
+        GameRun.Wait(0.1f);
+        Assert.True(Vector3.Distance(avatar.position, moving.position) < 0.01f);
+        moving.localPosition = new Vector3(2.2f, 0f, -3.3f);
+        GameRun.Click("UIBigMapMenu/buttonReturn");
+        GameRun.Wait(1.5f);
+        Vector3 ground = new Vector3(1f, 0f, 1f);
+        Assert.True(Vector3.Distance(Vector3.Scale(avatar.position, ground), Vector3.Scale(moving.position, ground)) < 0.01f);
     }
 
     [Fact]
