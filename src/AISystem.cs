@@ -169,7 +169,15 @@ public class AISystem : MonoBehaviour
 			{
 				List<Tile> range;
 				skillSystem.GetRange(out range);
-				target = range.Find(t => skillSystem.CurrentSkill.isValidHitTarget(t, unit));
+				target = null;
+				foreach (Tile tile in range)
+				{
+					if (skillSystem.CurrentSkill.isValidHitTarget(tile, unit))
+					{
+						target = tile;
+						break;
+					}
+				}
 			}
 			else
 			{
@@ -281,7 +289,14 @@ public class AISystem : MonoBehaviour
 		{
 			return null;
 		}
-		return range.Find(t => null != t.unit && t.unit != unit && skill.isValidHitTarget(t, unit));
+		foreach (Tile tile in range)
+		{
+			if (null != tile.unit && tile.unit != unit && skill.isValidHitTarget(tile, unit))
+			{
+				return tile;
+			}
+		}
+		return null;
 	}
 
 	float Score(SkillDBF skill, UnitTB target, AIType type, AIInfo ai)

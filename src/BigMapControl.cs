@@ -26,7 +26,12 @@ public class BigMapControl : MonoBehaviour
 
     public Node FindNode(int zoneGUID)
     {
-        return allNodes.Find(n => n.ZoneDBFGUID == zoneGUID);
+        foreach (Node node in allNodes)
+        {
+            if (node.ZoneDBFGUID == zoneGUID)
+                return node;
+        }
+        return null;
     }
 
     public Node GetNowNode()
