@@ -17,9 +17,18 @@ public class DestroySkill : BaseSkill
 
 	protected override void Calculate(SkillDBF Skill, GameObject Destination, List<GameObject> Targets)
 	{
+		foreach (GameObject Target in Targets)
+		{
+			ValueInfo Info = new ValueInfo();
+			Info.Target = Target;
+			AddToResult(Info);
+		}
 	}
 
 	public override void Implement(GameObject target)
 	{
+		UnitTB unit = target.GetComponentInChildren<UnitTB>();
+		unit.RunDeadEvent();
+		unit.DestroySelf(true, true, true);
 	}
 }

@@ -160,4 +160,24 @@ public class SkillTests
         Assert.Equal(30, stage.AddOnMoney);
         Assert.Equal(RoleAbility.MAX_MP - 1, artificer.ability.MP);
     }
+
+    // Demolish (cost 2) knocks down a destructible unit (role 32) beside the artificer; a chest (role 31) it can't target.
+    [Fact]
+    public void DestroyRemovesADestructibleUnitAndIsRefusedOnAnother()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB barricade = stage.CreateUnit(32, UnitType.Normal, "Tile_1_2");
+        UnitTB chest = stage.CreateUnit(31, UnitType.Normal, "Tile_0_3");
+        UnitTB artificer = StageFixture.Turn(3);
+        UICamera.Click(Button(4));
+        PlayerLoop.Frame();
+        GameRun.Click(chest.occupiedTile.name);
+        Assert.Equal("SelectTargetState", GameRun.State());
+        GameRun.Click(barricade.occupiedTile.name);
+        GameRun.Wait(3);
+        Assert.True(barricade.IsDestroyed());
+        Assert.Null(GameObject.Find("Tile_1_2").GetComponent<Tile>().unit);
+        Assert.False(chest.IsDestroyed());
+        Assert.Equal(RoleAbility.MAX_MP - 2, artificer.ability.MP);
+    }
 }
