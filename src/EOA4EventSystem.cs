@@ -1,8 +1,9 @@
 /*
  * Runs the game's event scripts one after another. A script is named: an active scene object of that
- * name with an EventObject, else an EventObject class of that name put on a new object (removed when
- * its script ends). AddScript queues it, or with now runs it at once beside the queue; a sequence
- * given with it pauses until the script ends. It answers whether the script exists.
+ * name with an EventObject, whose script it starts, else an EventObject class of that name put on a new
+ * object when its turn comes, which runs its own script (the object is removed when the script ends).
+ * AddScript queues it, or with now runs it at once beside the queue; a sequence given with it pauses
+ * until the script ends. It answers whether the script exists.
  */
 using UnityEngine;
 using System;
@@ -39,16 +40,16 @@ public class EOA4EventSystem
 
     bool AddScript(string name, object obj, bool now, USSequencer sequencer)
     {
-        bool created;
-        EventObject script = FindScript(name, out created);
-        if (null == script)
+        EventObject script = FindScript(name);
+        Type type = Type.GetType(name);
+        if (null == script && (null == type || !typeof(EventObject).IsAssignableFrom(type)))
         {
             Debug.LogWarning("EOA4EventSystem: no script " + name);
             return false;
         }
         if (null != sequencer)
             sequencer.Pause();
-        IEnumerator run = Run(script, created, sequencer);
+        IEnumerator run = Run(script, type, sequencer);
         if (now)
         {
             EOA4Application.instance.StartCoroutine(run);
@@ -62,17 +63,10 @@ public class EOA4EventSystem
         return true;
     }
 
-    static EventObject FindScript(string name, out bool created)
+    static EventObject FindScript(string name)
     {
         GameObject go = GameObject.Find(name);
-        EventObject script = null != go ? go.GetComponent<EventObject>() : null;
-        created = null == script;
-        if (!created)
-            return script;
-        Type type = Type.GetType(name);
-        if (null == type || !typeof(EventObject).IsAssignableFrom(type))
-            return null;
-        return (EventObject)new GameObject(name).AddComponent(type);
+        return null != go ? go.GetComponent<EventObject>() : null;
     }
 
     IEnumerator RunQueue()
@@ -83,11 +77,20 @@ public class EOA4EventSystem
         running = false;
     }
 
-    static IEnumerator Run(EventObject script, bool created, USSequencer sequencer)
+    static IEnumerator Run(EventObject script, Type type, USSequencer sequencer)
     {
-        yield return script.StartCoroutine(script.Script());
-        if (created)
-            UnityEngine.Object.Destroy(script.gameObject);
+        if (null != script)
+        {
+            yield return script.StartCoroutine(script.Script());
+        }
+        else
+        {
+            GameObject go = new GameObject(type.Name);
+            script = (EventObject)go.AddComponent(type);
+            while (null != script)
+                yield return null;
+            UnityEngine.Object.Destroy(go);
+        }
         if (null != sequencer)
             sequencer.Play();
     }

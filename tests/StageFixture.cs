@@ -160,3 +160,31 @@ static class StageFixture
         }, seconds);
     }
 }
+
+// The ending's scene (EndingScene): its scene array, with one scene whose cutscene plays for two seconds.
+static class EndingFixture
+{
+    class EndingScene : MonoBehaviour
+    {
+        void OnLevelWasLoaded(int level)
+        {
+            if (Application.loadedLevelName != "EndingScene") return;
+            GameObject root = new GameObject("SceneArray");
+            root.SetActive(false);
+            GameObject cut = new GameObject("Cutscene");
+            cut.transform.parent = root.transform;
+            WellFired.USSequencer sequencer = new GameObject("Sequencer").AddComponent<WellFired.USSequencer>();
+            sequencer.transform.parent = cut.transform;
+            sequencer.Duration = 2;
+            SceneData scene = new SceneData { scene = new GameObject("Scene"), sceneName = "Ending_Harbor", cutscene = new[] { sequencer } };
+            scene.scene.transform.parent = root.transform;
+            root.AddComponent<SceneArray>().scenes = new[] { scene };
+            root.SetActive(true);
+        }
+    }
+
+    public static void Prepare()
+    {
+        Object.DontDestroyOnLoad(new GameObject("EndingScene", typeof(EndingScene)));
+    }
+}
