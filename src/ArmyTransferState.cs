@@ -376,7 +376,7 @@ public class ArmyTransferState : EOA4ScenesState
         roled.armyGUID = NewArmyID;
 
 
-        if (roled.Type == UnitType.Normal) 
+        if (roled.Type == UnitType.eAlloy) 
         {
             m_changeJobStyle = ChangeJobStyle.Watch;
             ChangeDieAvatar(roled);

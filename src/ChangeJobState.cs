@@ -557,7 +557,7 @@ public class ChangeJobState : EOA4ScenesState
 		originalRoleData.armyGUID = chooseArmyID;					//直接转职
 		
 		//if player, show the motion, if not, show the dialog
-		if (originalRoleData.Type == UnitType.Normal)			
+		if (originalRoleData.Type == UnitType.eAlloy)			
 		{
 			SetUIStyle(ChangeJobStyle.Watch);
 			

@@ -23,7 +23,7 @@ public class ChangeLeaderState : EOA4ScenesState
 					newLeaderID = party.Key;			//get some place first
 
 				
-				if (found && party.Value.Type == UnitType.Normal)		
+				if (found && party.Value.Type == UnitType.eAlloy)		
 				{
 					newLeaderID = party.Key;
 					break;

@@ -142,7 +142,7 @@ public class GameDataSystem : ISerializeGameFileStream
 
     public RoleData CreateRoleData(int roleGUID, int armyGUID, int level, bool unlockArmy)
     {
-        RoleData role = new RoleData(roleGUID, armyGUID, UnitType.Normal);
+        RoleData role = new RoleData(roleGUID, armyGUID, UnitType.eAlloy);
         role.Lv = level;
         if (unlockArmy)
         {
@@ -222,7 +222,7 @@ public class GameDataSystem : ISerializeGameFileStream
 
     public RoleAbility CreateRoleAbility(int roleGUID, int armyGUID, int level)
     {
-        RoleData role = new RoleData(roleGUID, armyGUID, UnitType.Normal);
+        RoleData role = new RoleData(roleGUID, armyGUID, UnitType.eAlloy);
         role.Lv = level;
         return new RoleAbility(role);
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -92,5 +93,23 @@ public class BattleTests
         GameRun.Click(Tile(ap, 0).name);
         GameRun.Wait(2);
         Assert.Same(Tile(ap, 0), rowan.occupiedTile);
+    }
+
+    // A stage whose scene places no member offers the whole party in its role list; the members picked start the battle.
+    [Fact]
+    public void AStageThatPlacesNoMemberOffersThePartyAndStartsWithThosePicked()
+    {
+        StageSystem stage = StageFixture.EnterStage(placeParty: false);
+        UIRoleList list = Object.FindObjectOfType<UIRoleList>();
+        Assert.Equal(new[] { 1, 2, 3 }, list.toggleList.Select(toggle => toggle.GUID));
+        foreach (UIToggleObject toggle in list.toggleList.Where(toggle => toggle.GUID != 3))
+        {
+            UICamera.Click(toggle.m_main.gameObject);
+            PlayerLoop.Frame();
+        }
+        StageFixture.StartBattle();
+        Assert.NotNull(stage.getUnit(1));
+        Assert.NotNull(stage.getUnit(2));
+        Assert.Null(stage.getUnit(3));
     }
 }

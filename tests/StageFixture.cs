@@ -5,9 +5,12 @@ using UnityEngine;
 static class StageFixture
 {
     // What the stage's scene holds when its level loads: the stage's info with its grid
-    // (party tiles Tile_0_0..2), the camera and the units loader with the party's and the enemy's placements.
+    // (party tiles Tile_0_0..2), the camera and the units loader with the party's (unless placesParty is off)
+    // and the enemy's placements.
     class StageScene : MonoBehaviour
     {
+        public bool placesParty = true;
+
         void OnLevelWasLoaded(int level)
         {
             if (Application.loadedLevelName != "Map_ForestRoad") return;
@@ -18,7 +21,7 @@ static class StageFixture
             info.gridManager.width = info.gridManager.length = 6;
             info.gridManager.placementTiles = new[] { "Tile_0_0", "Tile_0_1", "Tile_0_2" };
             info.unitsLoader = Child(root, "UnitsLoader").AddComponent<UnitsLoader>();
-            for (int i = 1; i <= 3; i++) Place(info.unitsLoader, i, "Tile_0_" + (i - 1));
+            if (placesParty) for (int i = 1; i <= 3; i++) Place(info.unitsLoader, i, "Tile_0_" + (i - 1));
             Place(info.unitsLoader, 11, "Tile_2_1").gameObject.AddComponent<AIInfo>();
             GameObject cam = Child(root, "CameraControl");
             CameraControl control = cam.AddComponent<CameraControl>();
@@ -103,10 +106,11 @@ static class StageFixture
     }
 
     // A new game's party sent from zone 2 into stage 1 of quest 1, as the big map sends it.
-    public static StageSystem EnterStage()
+    public static StageSystem EnterStage(bool placeParty = true)
     {
         GameRun.Start();
         Prepare();
+        Object.FindObjectOfType<StageScene>().placesParty = placeParty;
         GameRun.NewParty();
         EOA4Application app = EOA4Application.instance;
         app.m_GameDataSystem.nowNodeID = 2;
@@ -122,11 +126,17 @@ static class StageFixture
     public static StageSystem Battle()
     {
         StageSystem stage = EnterStage();
+        StartBattle();
+        return stage;
+    }
+
+    // The role list's choice is confirmed and the battle begins at the first player turn.
+    public static void StartBattle()
+    {
         GameRun.Click("UIRoleList/ok");
         GameRun.Until(() => GameRun.State() == "SelectRolesState");
         GameRun.Click("UISelectRoles/startBattle");
         Play(unit => false, "MoveState");
-        return stage;
     }
 
     // Plays on until the state: the player clicks through stories and message boxes, and each unit of
