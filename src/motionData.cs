@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class motionData
+public struct motionData
 {
     public string actName;
     public GameObject sourceActor;

@@ -69,6 +69,11 @@ public class ArmyTests
         Assert.Equal(4, app.m_GameDataSystem.GetRole(1).armyGUID);
         Assert.Equal(50, app.m_GameDataSystem.GetMoney());
         GameRun.Until(() => GameRun.State() == "PlayMotionState");
+        // The acts: the old look dies away, the colour form, then the new job's look finishes.
+        System.Collections.Generic.List<motionData> acts = ((PlayMotionState)app.GetGameStateByName("PlayMotionState")).data;
+        Assert.Equal(new[] { "changearmy", "changearmy", "changearmy_finish" }, acts.ConvertAll(act => act.actName));
+        Assert.Equal(new[] { app.m_GameDataSystem.GetRole(1).getRoleImage().DieBody, "changearmy_b", "Body_Knight" },
+            new[] { acts[0].sourceActor.transform.GetChild(0).name, acts[1].sourceActor.transform.GetChild(0).name, acts[2].sourceActor.name });
         GameRun.Until(() => GameRun.State() == "ArmyTransferState");
         Assert.Equal("Knight", Label("UIUnitInfo/LabelAdvanceArmy"));
         Assert.Equal("50", Label("UIArmyInfo/LabelMoney"));
