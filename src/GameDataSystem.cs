@@ -1,11 +1,12 @@
 /*
  * The player's game data: chapter progress, money, feat (the troop rank follows from it), the roles
- * (RoleData by role GUID) and which of them have left the party, the unlocked armies, the pet and
- * the big-map nodes. NewGame resets it; the new-game script then adds the roles, the leader and the
+ * (RoleData by role GUID) and which of them have left the party, the unlocked armies, the pet,
+ * the big-map nodes and the time played. NewGame resets it; the new-game script then adds the roles, the leader and the
  * start zone. Save writes it whole as one object through GameFileStream, Load reads it back.
  */
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine;
 
 public class GameDataSystem : ISerializeGameFileStream
 {
@@ -17,7 +18,6 @@ public class GameDataSystem : ISerializeGameFileStream
     public int stageID;
     public int RoundID;
     public int PurgeCount;
-    public float PlayTimes;
     public PetData pet;
     public Dictionary<int, RoleData> roleList;
     /// <summary>
@@ -34,6 +34,16 @@ public class GameDataSystem : ISerializeGameFileStream
     private HashSet<int> m_MyArmys;
     private int m_Money;
     private int m_Feat;
+    private float m_PlayTimes;
+    private float m_PlayStartTime;
+
+    /// <summary>
+    /// Seconds played: the total at the last new game, load or save, and the real time since.
+    /// </summary>
+    public float PlayTimes
+    {
+        get { return m_PlayTimes + Time.realtimeSinceStartup - m_PlayStartTime; }
+    }
 
     public bool EnableArmyUI
     {
@@ -55,7 +65,8 @@ public class GameDataSystem : ISerializeGameFileStream
         stageID = 0;
         RoundID = 0;
         PurgeCount = 0;
-        PlayTimes = 0f;
+        m_PlayTimes = 0f;
+        m_PlayStartTime = Time.realtimeSinceStartup;
         pet = new PetData();
         roleList = new Dictionary<int, RoleData>();
         enableNodeID = new HashSet<int>();
@@ -243,6 +254,8 @@ public class GameDataSystem : ISerializeGameFileStream
 
     public void Save(GameFileStream gameFilestream, string version)
     {
+        m_PlayTimes = PlayTimes;
+        m_PlayStartTime = Time.realtimeSinceStartup;
         gameFilestream.WriteObjData(this);
     }
 
@@ -254,5 +267,6 @@ public class GameDataSystem : ISerializeGameFileStream
         {
             field.SetValue(this, field.GetValue(data));
         }
+        m_PlayStartTime = Time.realtimeSinceStartup;
     }
 }

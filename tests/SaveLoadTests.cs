@@ -20,11 +20,13 @@ public class SaveLoadTests : IDisposable
         return app;
     }
 
+    // The save keeps the time played, which goes on from there after the load.
     [Fact]
     public void ASaveInASlotIsLoadedBackFromTheMainMenu()
     {
         EOA4Application app = Start();
         GameRun.NewParty();
+        GameRun.Wait(2f);
         app.m_GameDataSystem.currentState = "BigMapState";
         app.FinishTheGame = true;
         app.PushSaveState();
@@ -41,7 +43,10 @@ public class SaveLoadTests : IDisposable
         GameRun.Click("UIMain/buttonLoadGame");
         GameRun.Until(() => GameRun.State() == "SaveLoadState");
         GameRun.Wait(0.2f);
+        Assert.Equal("0:0:2", GameObject.Find("LabelPlayTimeValue").GetComponent<UILabel>().text);
+        float played = app.m_SaveloadSystem.LoadHeader(app.m_SaveloadSystem.GetSaveFileName(0)).m_PlayTimes;
         GameRun.Click("ButtonSave");
+        Assert.InRange(app.m_GameDataSystem.PlayTimes, played, played + 0.5f);
         Assert.Equal(new[] { 1, 2, 3 }, app.m_GameDataSystem.roleList.Keys);
         Assert.Equal(1, app.m_GameDataSystem.leaderID);
         Assert.Equal(1, app.m_GameDataSystem.nowNodeID);
