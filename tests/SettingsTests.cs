@@ -50,6 +50,7 @@ public class SettingsTests
         GameRun.Until(() => GameRun.State() == "LanguageState");
         GameRun.Click(other == ENUM_LanguageType.Japanese ? "buttonJapan" : "buttonEnglish");
         Assert.Equal("OKCancelBoxState", GameRun.State());
+        Assert.Equal("Switch to this language? The game's texts will be reloaded.", GameObject.Find("LabelMessage").GetComponent<UILabel>().text);
         GameRun.Click("ButtonOK");
         GameRun.Until(() => GameRun.State() == "LoadingDBFState");
         GameRun.Until(() => GameRun.State() == "GameMenuState");
@@ -73,7 +74,7 @@ public class SettingsTests
         EOA4Application app = GameRun.Start();
         GameRun.Click("buttonPurchase");
         GameRun.Until(() => GameRun.State() == "OKCancelBoxState");
-        Assert.Equal(GameDataDB.GetString(6012), GameObject.Find("LabelMessage").GetComponent<UILabel>().text);
+        Assert.Equal("The purchase did not go through. Try again?", GameObject.Find("LabelMessage").GetComponent<UILabel>().text);
         GameRun.Click("ButtonCancel");
         GameRun.Until(() => GameRun.State() == "GameMenuState");
         Assert.False(app.GetPurchasedState());
