@@ -19,13 +19,17 @@ public class EndingTests
         Input.SetKey(KeyCode.Escape, true);
         PlayerLoop.Frame();
         Input.SetKey(KeyCode.Escape, false);
-        // The closing story fades in; the player clicks through whatever lines it shows.
+        // The closing story fades in; the player clicks through its lines.
+        string lines = "";
         GameRun.Until(() =>
         {
             GameObject story = GameObject.Find("UIStory/background");
+            GameObject line = GameObject.Find("UIStory/content1_N");
+            if (line != null) lines += line.GetComponent<UILabel>().text;
             if (story != null) UICamera.Click(story);
             return GameRun.State() == "GameMenuState";
         }, 60);
+        Assert.Contains("harbor sleeps", lines);
         Assert.True(EOA4Application.instance.FinishTheGame);
         GameRun.Start(keepData: true);
         Assert.NotNull(GameObject.Find("UIMain/buttonStaff"));
