@@ -37,17 +37,60 @@ public class AvatarInfo : MonoBehaviour {
 		return null == part ? "" : part.name;
 	}
 	
-	public void SetBody(GameObject part) { Body = PartName(part); }
-	public void SetFace(GameObject part) { Face = PartName(part); }
-	public void SetHair(GameObject part) { Hair = PartName(part); }
-	public void SetParts1(GameObject part) { Parts1 = PartName(part); }
-	public void SetParts2(GameObject part) { Parts2 = PartName(part); }
-	public void SetParts3(GameObject part) { Parts3 = PartName(part); }
-	public void SetRParts1(GameObject part) { RParts1 = PartName(part); }
-	public void SetRParts2(GameObject part) { RParts2 = PartName(part); }
-	public void SetRParts3(GameObject part) { RParts3 = PartName(part); }
-	public void SetFitting(GameObject part) { Fitting = PartName(part); }
-	public void SetBlessEffect(GameObject part) { BlessEffect = PartName(part); }
+	public void SetBody(GameObject part)
+	{
+		Body = PartName(part);
+	}
+
+	public void SetFace(GameObject part)
+	{
+		Face = PartName(part);
+	}
+
+	public void SetHair(GameObject part)
+	{
+		Hair = PartName(part);
+	}
+
+	public void SetParts1(GameObject part)
+	{
+		Parts1 = PartName(part);
+	}
+
+	public void SetParts2(GameObject part)
+	{
+		Parts2 = PartName(part);
+	}
+
+	public void SetParts3(GameObject part)
+	{
+		Parts3 = PartName(part);
+	}
+
+	public void SetRParts1(GameObject part)
+	{
+		RParts1 = PartName(part);
+	}
+
+	public void SetRParts2(GameObject part)
+	{
+		RParts2 = PartName(part);
+	}
+
+	public void SetRParts3(GameObject part)
+	{
+		RParts3 = PartName(part);
+	}
+
+	public void SetFitting(GameObject part)
+	{
+		Fitting = PartName(part);
+	}
+
+	public void SetBlessEffect(GameObject part)
+	{
+		BlessEffect = PartName(part);
+	}
 	
 	public void addPartOfMaterials(string partName, Material[] materials)
 	{

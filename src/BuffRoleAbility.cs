@@ -21,20 +21,83 @@ public class BuffRoleAbility
 	public int Fire;
 	public int Wind;
 
-	public void AddATK(int value) { ATK += value; }
-	public void AddHeal(int value) { Heal += value; }
-	public void AddHit(int value) { Hit += value; }
-	public void AddAVE(int value) { AVE += value; }
-	public void AddCritical(int value) { Critical += value; }
-	public void AddRestoreMP(int value) { RestoreMP += value; }
-	public void AddAP(int value) { AP += value; }
-	public void AddWalk(int value) { Walk += value; }
-	public void AddHover(int value) { Hover += value; }
-	public void AddFly(int value) { Fly += value; }
-	public void AddLight(int value) { Light += value; }
-	public void AddDark(int value) { Dark += value; }
-	public void AddEarth(int value) { Earth += value; }
-	public void AddWater(int value) { Water += value; }
-	public void AddFire(int value) { Fire += value; }
-	public void AddWind(int value) { Wind += value; }
+	public void AddATK(int value)
+	{
+		ATK += value;
+	}
+
+	public void AddHeal(int value)
+	{
+		Heal += value;
+	}
+
+	public void AddHit(int value)
+	{
+		Hit += value;
+	}
+
+	public void AddAVE(int value)
+	{
+		AVE += value;
+	}
+
+	public void AddCritical(int value)
+	{
+		Critical += value;
+	}
+
+	public void AddRestoreMP(int value)
+	{
+		RestoreMP += value;
+	}
+
+	public void AddAP(int value)
+	{
+		AP += value;
+	}
+
+	public void AddWalk(int value)
+	{
+		Walk += value;
+	}
+
+	public void AddHover(int value)
+	{
+		Hover += value;
+	}
+
+	public void AddFly(int value)
+	{
+		Fly += value;
+	}
+
+	public void AddLight(int value)
+	{
+		Light += value;
+	}
+
+	public void AddDark(int value)
+	{
+		Dark += value;
+	}
+
+	public void AddEarth(int value)
+	{
+		Earth += value;
+	}
+
+	public void AddWater(int value)
+	{
+		Water += value;
+	}
+
+	public void AddFire(int value)
+	{
+		Fire += value;
+	}
+
+	public void AddWind(int value)
+	{
+		Wind += value;
+	}
 }

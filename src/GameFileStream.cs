@@ -16,13 +16,20 @@ using Newtonsoft.Json.Serialization;
 
 public class GameFileStream : IDisposable
 {
-	static JsonSerializerSettings m_JsonSettings = new JsonSerializerSettings { ContractResolver = new FieldResolver() };
+	static JsonSerializerSettings m_JsonSettings = CreateJsonSettings();
 
 	GameFileFormat m_Format;
 	FileStream m_File;
 	MemoryStream m_Body;
 	BinaryWriter m_Writer;
 	BinaryReader m_Reader;
+
+	static JsonSerializerSettings CreateJsonSettings()
+	{
+		JsonSerializerSettings Settings = new JsonSerializerSettings();
+		Settings.ContractResolver = new FieldResolver();
+		return Settings;
+	}
 
 	public static GameFileStream Create(string FileName, GameFileFormat Format)
 	{
@@ -62,7 +69,11 @@ public class GameFileStream : IDisposable
 		{
 			Header = ReadObject(m_Reader);
 		}
-		catch (Exception e) when (e is EndOfStreamException || e is JsonException)
+		catch (EndOfStreamException)
+		{
+			Header = null;
+		}
+		catch (JsonException)
 		{
 			Header = null;
 		}
@@ -76,7 +87,9 @@ public class GameFileStream : IDisposable
 		MemoryStream Body = new MemoryStream();
 		if (m_Format == GameFileFormat.Compress)
 		{
-			new InflaterInputStream(m_File) { IsStreamOwner = false }.CopyTo(Body);
+			InflaterInputStream Inflater = new InflaterInputStream(m_File);
+			Inflater.IsStreamOwner = false;
+			Inflater.CopyTo(Body);
 		}
 		else
 		{
@@ -128,8 +141,9 @@ public class GameFileStream : IDisposable
 			m_Body.Position = 0;
 			if (m_Format == GameFileFormat.Compress)
 			{
-				using (DeflaterOutputStream Deflater = new DeflaterOutputStream(m_File) { IsStreamOwner = false })
+				using (DeflaterOutputStream Deflater = new DeflaterOutputStream(m_File))
 				{
+					Deflater.IsStreamOwner = false;
 					m_Body.CopyTo(Deflater);
 				}
 			}
@@ -193,11 +207,29 @@ public class GameFileStream : IDisposable
 			JsonObjectContract Contract = base.CreateObjectContract(ObjectType);
 			if (Contract.DefaultCreator == null)
 			{
-				Contract.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(ObjectType);
+				Contract.DefaultCreator = new UninitializedCreator(ObjectType).Create;
 				Contract.CreatorParameters.Clear();
 				Contract.OverrideCreator = null;
 			}
 			return Contract;
+		}
+	}
+
+	/// <summary>
+	/// Makes an object of the type without running a constructor.
+	/// </summary>
+	class UninitializedCreator
+	{
+		Type m_Type;
+
+		public UninitializedCreator(Type ObjectType)
+		{
+			m_Type = ObjectType;
+		}
+
+		public object Create()
+		{
+			return RuntimeHelpers.GetUninitializedObject(m_Type);
 		}
 	}
 }

@@ -38,9 +38,15 @@ public class GridManager : MonoBehaviour
         allTiles.AddRange(GetComponentsInChildren<Tile>(true));
         if (allTiles.Count == 0)
             BuildTiles();
-        allPlaceableTiles = allTiles.FindAll(t => t.openForPlacement || System.Array.IndexOf(placementTiles, t.name) >= 0);
-        foreach (Tile t in allPlaceableTiles)
-            t.openForPlacement = true;
+        allPlaceableTiles = new List<Tile>();
+        foreach (Tile t in allTiles)
+        {
+            if (t.openForPlacement || System.Array.IndexOf(placementTiles, t.name) >= 0)
+            {
+                t.openForPlacement = true;
+                allPlaceableTiles.Add(t);
+            }
+        }
         if (null == indicatorCursor)
         {
             indicatorCursor = new GameObject("IndicatorCursor");
@@ -73,19 +79,34 @@ public class GridManager : MonoBehaviour
 
     public Tile GetTile(int row, int column)
     {
-        return allTiles.Find(t => t.row == row && t.column == column);
+        foreach (Tile t in allTiles)
+        {
+            if (t.row == row && t.column == column)
+                return t;
+        }
+        return null;
     }
 
     public Tile GetTile(string name)
     {
-        return allTiles.Find(t => t.name == name);
+        foreach (Tile t in allTiles)
+        {
+            if (t.name == name)
+                return t;
+        }
+        return null;
     }
 
     // The tile whose cell holds the position (height aside).
     public Tile GetTile(Vector3 position)
     {
         float half = gridSize * 0.5f;
-        return allTiles.Find(t => Mathf.Abs(t.transform.position.x - position.x) <= half && Mathf.Abs(t.transform.position.z - position.z) <= half);
+        foreach (Tile t in allTiles)
+        {
+            if (Mathf.Abs(t.transform.position.x - position.x) <= half && Mathf.Abs(t.transform.position.z - position.z) <= half)
+                return t;
+        }
+        return null;
     }
 
     // Steps between two tiles, sideways only.
@@ -96,7 +117,14 @@ public class GridManager : MonoBehaviour
 
     public static List<Tile> GetTilesWithinRange(Tile srcTile, int minRange, int maxRange)
     {
-        return stageSystem.gridManager.allTiles.FindAll(t => Distance(srcTile, t) >= minRange && Distance(srcTile, t) <= maxRange);
+        List<Tile> tiles = new List<Tile>();
+        foreach (Tile t in stageSystem.gridManager.allTiles)
+        {
+            int distance = Distance(srcTile, t);
+            if (distance >= minRange && distance <= maxRange)
+                tiles.Add(t);
+        }
+        return tiles;
     }
 
     // No closed tile lies on the straight line between the two.
@@ -120,11 +148,16 @@ public class GridManager : MonoBehaviour
         if (null == t)
             return;
         _TileState s = _TileState.Default;
-        if (walkableList.Contains(t)) s = _TileState.Walkable;
-        if (hostileList.Contains(t)) s = _TileState.Hostile;
-        if (abilityRangeList.Contains(t)) s = _TileState.AbilityRange;
-        if (aoeList.Contains(t)) s = aoeState;
-        if (t == selectedTile) s = _TileState.Selected;
+        if (walkableList.Contains(t))
+            s = _TileState.Walkable;
+        if (hostileList.Contains(t))
+            s = _TileState.Hostile;
+        if (abilityRangeList.Contains(t))
+            s = _TileState.AbilityRange;
+        if (aoeList.Contains(t))
+            s = aoeState;
+        if (t == selectedTile)
+            s = _TileState.Selected;
         t.SetState(s);
     }
 
@@ -134,8 +167,10 @@ public class GridManager : MonoBehaviour
         list.Clear();
         if (null != tiles)
             list.AddRange(tiles);
-        foreach (Tile t in old) Refresh(t);
-        foreach (Tile t in list) Refresh(t);
+        foreach (Tile t in old)
+            Refresh(t);
+        foreach (Tile t in list)
+            Refresh(t);
     }
 
     public void selectTile(Tile tile)
@@ -154,12 +189,33 @@ public class GridManager : MonoBehaviour
     // The tiles the unit can walk to from the tile, and the hostile units next to them.
     public void resetWalkableList(Tile tile, UnitTB unit)
     {
-        List<Tile> walk = allTiles.FindAll(t => t != tile && unit.canMoveable(t));
+        List<Tile> walk = new List<Tile>();
+        foreach (Tile t in allTiles)
+        {
+            if (t != tile && unit.canMoveable(t))
+                walk.Add(t);
+        }
         List<Tile> reach = new List<Tile>(walk);
         reach.Add(tile);
-        List<Tile> hostile = allTiles.FindAll(t => null != t.unit && !t.unit.IsDestroyed() && unit.isEnemy(t.unit) && reach.Exists(w => Distance(w, t) == 1));
+        List<Tile> hostile = new List<Tile>();
+        foreach (Tile t in allTiles)
+        {
+            if (null != t.unit && !t.unit.IsDestroyed() && unit.isEnemy(t.unit) && IsNextToAny(t, reach))
+                hostile.Add(t);
+        }
         Set(walkableList, walk);
         Set(hostileList, hostile);
+    }
+
+    // One of the tiles is a step away from the tile.
+    static bool IsNextToAny(Tile tile, List<Tile> tiles)
+    {
+        foreach (Tile t in tiles)
+        {
+            if (Distance(t, tile) == 1)
+                return true;
+        }
+        return false;
     }
 
     public void clearWalkableList()
@@ -175,7 +231,13 @@ public class GridManager : MonoBehaviour
     // Marks the tiles of the units that are not the player's.
     public void InitializeindicatorHostile()
     {
-        Set(hostileList, allTiles.FindAll(t => null != t.unit && !t.unit.isPlayerFaction()));
+        List<Tile> hostile = new List<Tile>();
+        foreach (Tile t in allTiles)
+        {
+            if (null != t.unit && !t.unit.isPlayerFaction())
+                hostile.Add(t);
+        }
+        Set(hostileList, hostile);
     }
 
     // Shows the party's placement tiles again, none selected.

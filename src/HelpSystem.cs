@@ -46,12 +46,18 @@ public class HelpSystem
         }
     }
 
+    // Opens the page when the stage is the one it teaches on.
+    private void OpenHelpOnStage(int stageGUID, int helpStage, int helpGUID)
+    {
+        if (stageGUID == helpStage)
+        {
+            OpenHelp(helpGUID);
+        }
+    }
+
     public void Help1(int stageGUID)
     {
-        if (stageGUID == Help1Stage)
-        {
-            OpenHelp(1);
-        }
+        OpenHelpOnStage(stageGUID, Help1Stage, 1);
     }
 
     public void Help2()
@@ -61,18 +67,12 @@ public class HelpSystem
 
     public void Help3(int stageGUID)
     {
-        if (stageGUID == Help3Stage)
-        {
-            OpenHelp(3);
-        }
+        OpenHelpOnStage(stageGUID, Help3Stage, 3);
     }
 
     public void Help4(int stageGUID)
     {
-        if (stageGUID == Help4Stage)
-        {
-            OpenHelp(4);
-        }
+        OpenHelpOnStage(stageGUID, Help4Stage, 4);
     }
 
     public void Help5()
@@ -82,10 +82,7 @@ public class HelpSystem
 
     public void Help6(int stageGUID)
     {
-        if (stageGUID == Help6Stage)
-        {
-            OpenHelp(6);
-        }
+        OpenHelpOnStage(stageGUID, Help6Stage, 6);
     }
 
     public void Help7()

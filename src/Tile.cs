@@ -1,21 +1,20 @@
 /*
  * One cell of the battle grid: its place (row, column), the unit on it, whether units may stand on
- * it, its terrain (TileDBF GUID in tileEffectGUID) and its highlight. A click on it (the host's
- * `click`) is the mouse leaving where it was and entering it, then pressing and releasing the left button on it; the stage
- * hears these through the static mouse events.
+ * it, its terrain (TileDBF GUID in tileEffectGUID) and its highlight. A click on it is the mouse
+ * leaving the tile it was over and entering this one, then pressing and releasing the left button
+ * on it; the stage hears these through the static mouse events.
  */
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 public class Tile : MonoBehaviour
 {
     public static StageSystem stageSystem;
-    public static Action<Tile> onMouseEnter;
-    public static Action<Tile> onMouseExit;
-    public static Action<Tile> onMouseOver;
-    public static Action<Tile, int> onMouseDown;
-    public static Action<Tile, int> onMouseUp;
+    public static StageSystem.TileEvent onMouseEnter;
+    public static StageSystem.TileEvent onMouseExit;
+    public static StageSystem.TileEvent onMouseOver;
+    public static StageSystem.TileMouseButtonEvent onMouseDown;
+    public static StageSystem.TileMouseButtonEvent onMouseUp;
     static Tile hovered;
 
     public UnitTB unit;

@@ -6,10 +6,11 @@ using System.Collections.Generic;
 public class UnitTB : MonoBehaviour
 {
     public static StageSystem stageSystem;
-    public static Action<UnitTB> onUnitCreatedE;
-    public static Action<UnitTB> onUnitDestroyedE;
-    public static Action<UnitTB> onActionCompletedE;
-    public Action<UnitTB> onMoveDone;
+    public delegate void UnitEvent(UnitTB unit);
+    public static UnitEvent onUnitCreatedE;
+    public static UnitEvent onUnitDestroyedE;
+    public static UnitEvent onActionCompletedE;
+    public UnitEvent onMoveDone;
 
     public RoleAbility ability;
     public Tile occupiedTile;
@@ -63,33 +64,125 @@ public class UnitTB : MonoBehaviour
     }
 
     #region 資料
-    public int GetRoleID() { return ability.Role.roleGUID; }
-    public int HP() { return ability.HP; }
-    public int MaxHP() { return ability.MaxHP; }
-    public int ATK() { return ability.ATK; }
-    public float Heal() { return ability.Heal; }
-    public float Hit() { return ability.Hit; }
-    public float AVE() { return ability.AVE; }
-    public float Critical() { return ability.Critical; }
-    public bool IsPet() { return ability.Role.Type == UnitType.Pet; }
-    public bool IsPurge() { return ability.Role.Type == UnitType.Purge; }
-    public bool CanBePurge() { return !IsPurge() && ability.CanbePurge(); }
-    public bool isShowTitleBar() { return ability.Role.getRole().isShowTitleBar(); }
-    public int GetUnitMovementRange() { return ability.AP; }
-    public bool canSwitch() { return switchPlacemnet; }
+    public int GetRoleID()
+    {
+        return ability.Role.roleGUID;
+    }
 
-    public bool isPlayerFaction() { return factionID == (int)Faction.FACTION.PLAYER; }
-    public bool isEnemy(UnitTB unit) { return ability.Role.getRole().CampID != unit.ability.Role.getRole().CampID; }
-    public bool isFriend(UnitTB unit) { return !isEnemy(unit); }
+    public int HP()
+    {
+        return ability.HP;
+    }
 
-    public SkillSystem getSkillSystem() { return GetComponent<SkillSystem>(); }
-    public BuffSystem getBuffSystem() { return GetComponent<BuffSystem>(); }
-    public AIInfo GetAIInfo() { return GetComponent<AIInfo>(); }
-    public SpawnInfo GetSpawnInfo() { return GetComponent<SpawnInfo>(); }
-    public LootDrop GetLootDrop() { return GetComponent<LootDrop>(); }
+    public int MaxHP()
+    {
+        return ability.MaxHP;
+    }
 
-    public Transform getPoint000() { return getPoint(RefPointType.none); }
-    public Transform getPoint001() { return getPoint(RefPointType.point001); }
+    public int ATK()
+    {
+        return ability.ATK;
+    }
+
+    public float Heal()
+    {
+        return ability.Heal;
+    }
+
+    public float Hit()
+    {
+        return ability.Hit;
+    }
+
+    public float AVE()
+    {
+        return ability.AVE;
+    }
+
+    public float Critical()
+    {
+        return ability.Critical;
+    }
+
+    public bool IsPet()
+    {
+        return ability.Role.Type == UnitType.Pet;
+    }
+
+    public bool IsPurge()
+    {
+        return ability.Role.Type == UnitType.Purge;
+    }
+
+    public bool CanBePurge()
+    {
+        return !IsPurge() && ability.CanbePurge();
+    }
+
+    public bool isShowTitleBar()
+    {
+        return ability.Role.getRole().isShowTitleBar();
+    }
+
+    public int GetUnitMovementRange()
+    {
+        return ability.AP;
+    }
+
+    public bool canSwitch()
+    {
+        return switchPlacemnet;
+    }
+
+    public bool isPlayerFaction()
+    {
+        return factionID == (int)Faction.FACTION.PLAYER;
+    }
+
+    public bool isEnemy(UnitTB unit)
+    {
+        return ability.Role.getRole().CampID != unit.ability.Role.getRole().CampID;
+    }
+
+    public bool isFriend(UnitTB unit)
+    {
+        return !isEnemy(unit);
+    }
+
+    public SkillSystem getSkillSystem()
+    {
+        return GetComponent<SkillSystem>();
+    }
+
+    public BuffSystem getBuffSystem()
+    {
+        return GetComponent<BuffSystem>();
+    }
+
+    public AIInfo GetAIInfo()
+    {
+        return GetComponent<AIInfo>();
+    }
+
+    public SpawnInfo GetSpawnInfo()
+    {
+        return GetComponent<SpawnInfo>();
+    }
+
+    public LootDrop GetLootDrop()
+    {
+        return GetComponent<LootDrop>();
+    }
+
+    public Transform getPoint000()
+    {
+        return getPoint(RefPointType.none);
+    }
+
+    public Transform getPoint001()
+    {
+        return getPoint(RefPointType.point001);
+    }
 
     Transform getPoint(RefPointType type)
     {

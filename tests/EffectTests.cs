@@ -5,8 +5,6 @@ using Xunit;
 // Jobs of the game's effect scripts that run through the plug-in stand-ins on the player loop.
 public class EffectTests
 {
-    static void Run(float seconds) { for (float t = 0; t < seconds; t += PlayerLoop.FrameTime) PlayerLoop.Frame(); }
-
     [Fact]
     public void RunNumberCountsTheLabelUpAndThenRemovesItself()
     {
@@ -14,10 +12,10 @@ public class EffectTests
         UILabel label = go.AddComponent<UILabel>();
         RunNumber run = go.AddComponent<RunNumber>();
         run.fromValue = 1; run.toValue = 9; run.speed = 8; run.updateStrings = new[] { "Lv ", "newValue" };
-        Run(0.5f);
+        GameRun.Wait(0.5f);
         Assert.StartsWith("Lv ", label.text);
         Assert.NotEqual("Lv 9", label.text);
-        Run(1.5f);
+        GameRun.Wait(1.5f);
         Assert.Equal("Lv 9", label.text);
         Assert.Null(go.GetComponent<RunNumber>());
         Object.Destroy(go);
@@ -31,10 +29,10 @@ public class EffectTests
         TypeEffect type = go.AddComponent<TypeEffect>();
         type.text = "Hello there";
         type.charsPerSecond = 10f;
-        Run(0.5f);
+        GameRun.Wait(0.5f);
         Assert.True(label.text.Length > 0 && label.text.Length < type.text.Length);
         Assert.StartsWith(label.text, type.text);
-        Run(1f);
+        GameRun.Wait(1f);
         Assert.Equal("Hello there", label.text);
         Assert.Null(go.GetComponent<TypeEffect>());
         Object.Destroy(go);
@@ -55,14 +53,14 @@ public class EffectTests
         CameraSwitchEvent cut = timeline.AddComponent<CameraSwitchEvent>();
         cut.FireTime = 1f; cut.Duration = 1f; cut.targetCamera = shot;
         sequence.Play();
-        Run(0.5f);
+        GameRun.Wait(0.5f);
         Assert.True(main.enabled);
         Assert.False(shot.enabled);
-        Run(1f);
+        GameRun.Wait(1f);
         Assert.False(main.enabled);
         Assert.True(ui.enabled);
         Assert.True(shot.enabled);
-        Run(1f);
+        GameRun.Wait(1f);
         Assert.True(main.enabled);
         Assert.False(shot.enabled);
         foreach (Camera c in new[] { main, ui, shot }) Object.Destroy(c.gameObject);

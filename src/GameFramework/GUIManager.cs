@@ -39,8 +39,6 @@ namespace GameFramework
             go.transform.SetParent(m_Root, false);
 
             T component = go.GetComponent<T>();
-            if (component == null)
-                component = go.AddComponent<T>();
 
             foreach (UIPanel panel in go.GetComponentsInChildren<UIPanel>(true))
                 panel.depth += layer;

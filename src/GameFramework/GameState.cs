@@ -1,7 +1,7 @@
 /*
  * One state of the game. GameStateService begins, suspends, resumes and ends it as the state stack
- * changes; the application updates the state on top every frame. isPlaying is true while the state is
- * begun and not suspended.
+ * changes; the application updates every state on the stack every frame, bottom first. isPlaying is
+ * true while the state is begun and not suspended.
  */
 namespace GameFramework
 {
