@@ -1,8 +1,9 @@
 /*
  * The player's game data: chapter progress, money, feat (the troop rank follows from it), the roles
  * (RoleData by role GUID) and which of them have left the party, the unlocked armies, the pet,
- * the big-map nodes and the time played. NewGame resets it; the new-game script then adds the roles, the leader and the
- * start zone. Save writes it whole as one object through GameFileStream, Load reads it back.
+ * the big-map nodes and the time played. NewGame resets it; the new-game script then adds the
+ * roles, the leader and the start zone. Save writes it whole as one object through GameFileStream,
+ * Load reads it back.
  */
 using System.Collections.Generic;
 using System.Reflection;
