@@ -27,7 +27,7 @@ namespace UnityEngine
                 return Directory.GetCurrentDirectory();
             }
         }
-        public static string dataPath { get { return Root; } }
+        public static string dataPath { get { return Path.Combine(Root, "Assets"); } }
         public static string streamingAssetsPath
         {
             get { return Environment.GetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH") ?? Path.Combine(Root, "StreamingAssets"); }
