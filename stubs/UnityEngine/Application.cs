@@ -48,7 +48,6 @@ namespace UnityEngine
         public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
         public static void LoadLevel(string name) { s_PendingLoad = () => Load(name, false); }
         public static void LoadLevel(int index) { LoadLevel(s_Levels[index]); }
-        public static void LoadLevelAdditive(string name) { s_PendingLoad = () => Load(name, true); }
         public static AsyncOperation LoadLevelAsync(string name) { return new AsyncOperation(() => Load(name, false), false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return new AsyncOperation(() => Load(name, true), false); }
 

@@ -45,13 +45,11 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal List<Coroutine> m_Coroutines = new List<Coroutine>();
-        internal List<PlayerLoop.Timer> m_Invokes = new List<PlayerLoop.Timer>();
 
         internal override void ResetState()
         {
             base.ResetState();
             m_Coroutines = new List<Coroutine>();
-            m_Invokes = new List<PlayerLoop.Timer>();
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
@@ -74,13 +72,5 @@ namespace UnityEngine
             foreach (Coroutine c in m_Coroutines) if (c.m_MethodName == methodName) c.m_Done = true;
         }
         public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines) c.m_Done = true; }
-
-        public void Invoke(string methodName, float time) { m_Invokes.Add(new PlayerLoop.Timer(this, methodName, time, -1f)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { m_Invokes.Add(new PlayerLoop.Timer(this, methodName, time, repeatRate)); }
-        public void CancelInvoke() { m_Invokes.Clear(); }
-        public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(t => t.Method == methodName); }
-        public bool IsInvoking(string methodName) { return m_Invokes.Exists(t => t.Method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

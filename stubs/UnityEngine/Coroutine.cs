@@ -75,8 +75,6 @@ namespace UnityEngine
         internal System.Action m_OnComplete;
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
         internal AsyncOperation(System.Action onComplete, bool now)
         {

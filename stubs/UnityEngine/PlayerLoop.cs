@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop: lifecycle messages, coroutines, invokes, deferred destruction
+// Stand-in for the Unity engine's player loop: lifecycle messages, coroutines, timers, deferred destruction
 // and scene loads, advanced a fixed 1/30 s a frame so that runs repeat. The host calls Frame().
 using System;
 using System.Collections;
@@ -21,15 +21,14 @@ namespace UnityEngine
 
         internal sealed class Timer
         {
-            public readonly MonoBehaviour Owner; public readonly string Method; public readonly Action Action;
-            public float Due; public readonly float Repeat;
-            public Timer(MonoBehaviour owner, string method, float delay, float repeat) { Owner = owner; Method = method; Due = Time.time + delay; Repeat = repeat; }
-            public Timer(float delay, Action action) { Action = action; Due = Time.time + delay; Repeat = -1f; }
+            public readonly Action Action;
+            public readonly float Due;
+            public Timer(float delay, Action action) { Action = action; Due = Time.time + delay; }
         }
 
         internal static void After(float seconds, Action action) { s_Timers.Add(new Timer(seconds, action)); }
 
-        // Runs one frame: Start, one fixed step (FixedUpdate), Update, invokes, coroutines, LateUpdate, end of frame, scene loads, destruction.
+        // Runs one frame: Start, one fixed step (FixedUpdate), Update, timers, coroutines, LateUpdate, end of frame, scene loads, destruction.
         public static void Frame()
         {
             s_Frame++;
@@ -55,13 +54,6 @@ namespace UnityEngine
         {
             foreach (Timer t in s_Timers.ToArray())
                 if (t.Due <= Time.time) { s_Timers.Remove(t); t.Action(); }
-            foreach (MonoBehaviour b in s_Behaviours.ToArray())
-                foreach (Timer t in b.m_Invokes.ToArray())
-                {
-                    if (t.Due > Time.time || !b.m_Live || !b.m_Invokes.Contains(t)) continue;
-                    if (t.Repeat > 0f) t.Due += t.Repeat; else b.m_Invokes.Remove(t);
-                    Call(b, t.Method, null);
-                }
         }
 
         internal static void DestroyPending()

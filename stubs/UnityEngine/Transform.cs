@@ -33,7 +33,6 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
-        public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.parent = null; }
 
         // Finds a child by name, or a descendant by a path of names, inactive ones included (a blank makes the missing ones).
         public Transform Find(string name)
