@@ -3,10 +3,11 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// Starts the game as the host does (the first scene's root object, then the player loop), with the plain
-// tables loaded behind its own table load, and drives it frame by frame as the host's commands do. Each start
-// first destroys what an earlier test left, and has a fresh persistent data folder (settings, saves) unless
-// keepData keeps the last one, as a player's next start would.
+// Starts the game as the host does (the first scene's quality check, which plays the benchmark on a first run and
+// then loads "Logo", whose root object is then built), with the plain tables loaded behind its own table load,
+// and drives it frame by frame as the host's commands do. Each start first destroys what an earlier test left,
+// and has a fresh persistent data folder (settings, saves) unless keepData keeps the last one, as a player's
+// next start would.
 static class GameRun
 {
     public static EOA4Application Start(bool keepData = false)
@@ -18,6 +19,8 @@ static class GameRun
         PlayerLoop.Frame();
         // What a fresh process would start with: the load progress list is static and filled by each start.
         GameDataDB.DBFLoadProgressList.Clear();
+        CheckQualitySetting check = new GameObject("CheckQualitySetting").AddComponent<CheckQualitySetting>();
+        Until(() => check == null && Application.loadedLevelName == "Logo");
         GameObject root = new GameObject("EOA4Application");
         root.AddComponent<EOA4_DebugSetting>();
         EOA4Application app = root.AddComponent<EOA4Application>();

@@ -13,7 +13,7 @@ public class SettingsTests
         GameRun.Click("buttonOption");
         GameRun.Until(() => GameRun.State() == "SysSettingState");
         GameRun.Wait(0.5f);
-        GameObject.Find("SliderSound").GetComponent<UISlider>().value = 0.3f;
+        UICamera.Drag(GameObject.Find("SliderSound"), new Vector2(-25f, 0f));
     }
 
     [Fact]
@@ -22,11 +22,11 @@ public class SettingsTests
         GameRun.Start();
         OpenSettings();
         GameRun.Click("ImageButtonOK");
-        Assert.Equal(0.3f, NGUITools.soundVolume, 3);
-        Assert.Contains("EffectVolumeRate=30", Ini());
+        Assert.Equal(0.25f, NGUITools.soundVolume, 3);
+        Assert.Contains("EffectVolumeRate=25", Ini());
         GameRun.Click("ImageButtonCancel");
         GameRun.Until(() => GameRun.State() == "GameMenuState");
-        Assert.Equal(30, GameRun.Start(true).m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate);
+        Assert.Equal(25, GameRun.Start(true).m_SoundSettingSystem.GetSoundSetting().m_EffectVolumeRate);
     }
 
     [Fact]
