@@ -6,10 +6,12 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
+        public static float realtimeSinceStartup { get; private set; }
         public static float unscaledDeltaTime { get { return PlayerLoop.FrameTime; } }
 
         internal static void Advance()
         {
+            realtimeSinceStartup += PlayerLoop.FrameTime;
             deltaTime = PlayerLoop.FrameTime * timeScale;
             time += deltaTime;
         }
