@@ -2,8 +2,9 @@
  * Runs the game's event scripts one after another. A script is named: an active scene object of that
  * name with an EventObject, whose script it starts, else an EventObject class of that name put on a new
  * object when its turn comes, which runs its own script (the object is removed when the script ends).
- * AddScript queues it, or with now runs it at once beside the queue; a sequence given with it pauses
- * until the script ends. It answers whether the script exists.
+ * AddScript queues it, or with now runs it at once beside the queue; one given a sequence pauses that
+ * sequence and runs at once beside the queue too, and the sequence plays on when the script ends. It
+ * answers whether the script exists.
  */
 using UnityEngine;
 using System;
@@ -50,7 +51,7 @@ public class EOA4EventSystem
         if (null != sequencer)
             sequencer.Pause();
         IEnumerator run = Run(script, type, sequencer);
-        if (now)
+        if (now || null != sequencer)
         {
             EOA4Application.instance.StartCoroutine(run);
         }

@@ -66,4 +66,42 @@ public class EffectTests
         foreach (Camera c in new[] { main, ui, shot }) Object.Destroy(c.gameObject);
         Object.Destroy(cutscene);
     }
+
+    // A scene's event scripts: one plays the cutscene, the other counts its runs.
+    class PlaysCutscene : EventObject
+    {
+        public bool ended;
+        public override System.Collections.IEnumerator Script() { yield return StartCoroutine(EventCommand.PlayCutscene("Cutscene")); ended = true; }
+    }
+
+    class CountsRuns : EventObject
+    {
+        public int runs;
+        public override System.Collections.IEnumerator Script() { runs++; yield return new WaitForSeconds(0.5f); }
+    }
+
+    [Fact]
+    public void AQueuedScriptPlaysACutsceneWhoseScriptEventPausesItToTheEnd()
+    {
+        GameRun.Start();
+        PlaysCutscene outer = new GameObject("Outer").AddComponent<PlaysCutscene>();
+        CountsRuns inner = new GameObject("Inner").AddComponent<CountsRuns>();
+        outer.runWhenAsked = inner.runWhenAsked = true;
+        USSequencer sequence = new GameObject("Cutscene").AddComponent<USSequencer>();
+        sequence.Duration = 2f;
+        GameObject timeline = new GameObject("Script");
+        timeline.transform.parent = sequence.transform;
+        RunScriptEvent run = timeline.AddComponent<RunScriptEvent>();
+        run.FireTime = 0.5f; run.scriptName = "Inner"; run.pauseSEQ = true;
+        Assert.True(EOA4Application.instance.m_EventSystem.AddScript("Outer"));
+        GameRun.Wait(1f);
+        Assert.Equal(1, inner.runs);
+        Assert.True(sequence.RunningTime < 1f);
+        GameRun.Until(() => outer.ended, 5f);
+        Assert.Equal(1, inner.runs);
+        Assert.Equal(2f, sequence.RunningTime);
+        Assert.True(EOA4Application.instance.m_EventSystem.AddScript("Inner"));
+        GameRun.Wait(0.1f);
+        Assert.Equal(2, inner.runs);
+    }
 }
