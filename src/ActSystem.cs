@@ -40,7 +40,7 @@ public class ActSystem{
 		{
 			return null;
 		}
-		return GetActProcessor(actData,new GameObject(actData.name));
+		return GetActProcessor(actData,null);
 		
 	}
 	

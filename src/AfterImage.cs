@@ -1,7 +1,7 @@
 /*
  * Makes a fading copy of a character's current pose. Each skinned mesh is baked and combined in
  * world space into one mesh on a new object. That object loses alpha every frame and destroys its
- * mesh and itself when alpha reaches zero.
+ * mesh, its material copy and itself when alpha reaches zero.
  */
 using UnityEngine;
 using System .Collections;
@@ -22,6 +22,7 @@ public class AfterImage : MonoBehaviour {
 		if (m_Alpha <= 0) {
 			MeshFilter mf = GetComponent<MeshFilter>();
 			Destroy(mf.sharedMesh);
+			Destroy(m_AfterImageMat);
 			Destroy(gameObject);
 		}
 	}

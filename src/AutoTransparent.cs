@@ -16,6 +16,13 @@ public class AutoTransparent : MonoBehaviour
 		Renderers.CopyTo(renderers);
 		
 		restoreMaterial(renderers);
+
+		foreach (var pair in CachedCollider)
+		{
+			if (null != pair.Key)
+				pair.Key.gameObject.layer = pair.Value;
+		}
+		CachedCollider.Clear();
 	}
     private void Awake()
     {

@@ -118,5 +118,7 @@ public class CloneSprite : MonoBehaviour {
 		}
 		Clones.Remove(newSprite);
 		Destroy(newSprite.gameObject);
+		Destroy(effectMaterial.shader);
+		Destroy(effectMaterial);
 	}
 }

@@ -1052,6 +1052,7 @@ public class EOA4Application : GameApplication
 
         File.WriteAllBytes(filename, m_CaptureImageData);
 
+        Destroy(m_CaptureTexture);
         m_CaptureTexture = null;
     }
 

@@ -602,6 +602,7 @@ public class GameDataDB
 		if (files != null)
 		{
 			string contents = files.ReadToEnd();
+			files.Close();
 			List<T> datas = CovertData<T>(contents);
 			GameDB.AddDataFromList(datas);
 

@@ -31,6 +31,7 @@ public class HealthBar {
 	{
 		if (maxValue != max) {
 			maxValue = max;
+			valueChange = true;
 		}
 	}
 	public void setPosition(Vector3 position)

@@ -157,7 +157,7 @@ public class LoadingState : EOA4ScenesState
                     yield return null;
                 }
 
-                uiLoading.progressbar.value = m_Async.progress;
+                uiLoading.progressbar.value = (allprogress + m_Async.progress) / nextSceneName.Length;
 
                 AdditiveLevel = true;
             }

@@ -47,7 +47,8 @@ public class UILootDrop : NGUIChildGUI
             PerMoney += Money;
             LabelPerMoney.text = "+" + PerMoney.ToString();
 
-            StartCoroutine(DeleteOnceMoney(LabelPerMoney.gameObject));
+            StopCoroutine("DeleteOnceMoney");
+            StartCoroutine("DeleteOnceMoney", LabelPerMoney.gameObject);
         }
     }
 
@@ -58,7 +59,8 @@ public class UILootDrop : NGUIChildGUI
             PerCard += Card;
             LabelPerCard.text = "+" + PerCard.ToString();
 
-            StartCoroutine(DeleteOnceCard(LabelPerCard.gameObject));
+            StopCoroutine("DeleteOnceCard");
+            StartCoroutine("DeleteOnceCard", LabelPerCard.gameObject);
         }
     }
 

@@ -27,7 +27,7 @@ public class UnitInfoState : EOA4ScenesState
         RoleAbility leftAbility = uiUnit.ability;
         RoleAbility rightAbility = gameApplication.m_GameDataSystem.CreateRoleAbility(uiUnit.ability.Role.roleGUID, uiUnit.ability.Role.armyGUID, uiUnit.ability.Role.Lv);
 
-        uiUnitInfo.CompareTwoArmy(rightAbility, leftAbility, UIUnitInfo.UITYPE.FULL);
+        uiUnitInfo.CompareTwoArmy(rightAbility, leftAbility, uiType);
         #region 回调设定emm..
 
         uiUnitInfo.OnClickButtonCloseDelegate += OnClickButtonClose;
