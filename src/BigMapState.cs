@@ -223,27 +223,27 @@ public class BigMapState : EOA4ScenesState
 
 			//按鍵控制
 			if (Input.GetKey (KeyCode.W) || Input.GetKey (KeyCode.UpArrow) || curMobileDirectV == Enum_MobileDirection.UP) {
-				if (Input.GetTouch (0).phase == TouchPhase.Moved) {
+				if (Input.touchCount == 0 || Input.GetTouch (0).phase == TouchPhase.Moved) {
 					Vector3 forward = new Vector3 (0, 0, -bigMapControl.speed);
 					bigMapControl.moveObject.transform.localPosition += forward * Time.deltaTime;
 				}
 			}
 			if (Input.GetKey (KeyCode.S) || Input.GetKey (KeyCode.DownArrow) || curMobileDirectV == Enum_MobileDirection.DOWN) {
-				if (Input.GetTouch (0).phase == TouchPhase.Moved) {
+				if (Input.touchCount == 0 || Input.GetTouch (0).phase == TouchPhase.Moved) {
 					
 					Vector3 back = new Vector3 (0, 0, bigMapControl.speed);
 					bigMapControl.moveObject.transform.localPosition += back * Time.deltaTime;
 				}
 			}
 			if (Input.GetKey (KeyCode.A) || Input.GetKey (KeyCode.LeftArrow) || curMobileDirectH == Enum_MobileDirection.LEFT) {
-				if (Input.GetTouch (0).phase == TouchPhase.Moved) {
+				if (Input.touchCount == 0 || Input.GetTouch (0).phase == TouchPhase.Moved) {
 					Vector3 left = new Vector3 (bigMapControl.speed, 0, 0);
 					bigMapControl.moveObject.transform.localPosition += left * Time.deltaTime;
 				}
 			}
 
 			if (Input.GetKey (KeyCode.D) || Input.GetKey (KeyCode.RightArrow) || curMobileDirectH == Enum_MobileDirection.RIGHT) {
-				if (Input.GetTouch (0).phase == TouchPhase.Moved) {
+				if (Input.touchCount == 0 || Input.GetTouch (0).phase == TouchPhase.Moved) {
 					Vector3 right = new Vector3 (-bigMapControl.speed, 0, 0);
 					bigMapControl.moveObject.transform.localPosition += right * Time.deltaTime;
 				}
@@ -325,7 +325,7 @@ public class BigMapState : EOA4ScenesState
 				else
 				{
 					sumY += deltaPos.y;
-					if (sumY > (bound))
+					if (Mathf.Abs (sumY) > (bound))
 						bMoveY = true;
 				}
 				if (Mathf.Abs (deltaPos.x) > bound || bMoveX ) 
@@ -336,19 +336,19 @@ public class BigMapState : EOA4ScenesState
 				else
 				{
 					sumX += deltaPos.x;
-					if (sumX > (bound))
+					if (Mathf.Abs (sumX) > (bound))
 						bMoveX = true;
 				}
 
 				
 				if (bMoveY) 
 				{					
-					vector += Vector3.forward * Mathf.Sign (deltaPos.y) * this.forwardMoveSpeedFactor * Time.deltaTime *(sumY / divF);
+					vector += Vector3.forward * Mathf.Sign (deltaPos.y) * this.forwardMoveSpeedFactor * Time.deltaTime *(Mathf.Abs (sumY) / divF);
 				}
 
 				if (bMoveX) 
 				{
-					vector += Vector3.right * Mathf.Sign (deltaPos.x) * this.rightMoveSpeedFactor * Time.deltaTime * (sumX / divR) ;
+					vector += Vector3.right * Mathf.Sign (deltaPos.x) * this.rightMoveSpeedFactor * Time.deltaTime * (Mathf.Abs (sumX) / divR) ;
 				}
 
 

@@ -176,12 +176,18 @@ public class ResourceManager
 
         AssetBundle outBundle = AssetBundle.CreateFromFile(filePath);
 
-        m_Shaders = outBundle.mainAsset;
+        if (outBundle != null)
+        {
+            m_Shaders = outBundle.mainAsset;
+        }
 
         //-- load main font
         filePath = ResourceLocPath.GetAssetBundleCompleteFilePath("Font", "Font.unity3d");
         outBundle = AssetBundle.CreateFromFile(filePath);
-        m_Font = outBundle.mainAsset;
+        if (outBundle != null)
+        {
+            m_Font = outBundle.mainAsset;
+        }
 
         //-- load Atlas
 

@@ -269,7 +269,7 @@ public class SaveloadSystem
 
     public void LoadAlbumScreenShot(string name, Texture2D texture)
     {
-        string l_File_Name = name + "png";
+        string l_File_Name = name + ".png";
         FileStream l_File = new FileStream(l_File_Name, FileMode.Open, FileAccess.Read);
         if (null != l_File)
         {
@@ -282,7 +282,7 @@ public class SaveloadSystem
 
     public string LoadAlbumScreenShotText(string name)
     {
-        string l_File_Name = name + "txt";
+        string l_File_Name = name + ".txt";
         string l_Text = string.Empty;
 
         StreamReader l_File = File.OpenText(l_File_Name);
@@ -297,7 +297,7 @@ public class SaveloadSystem
 
     public void SaveAlbumScreenShotText(string name, string text)
     {
-        string l_File_Name = name + "txt";
+        string l_File_Name = name + ".txt";
 
         StreamWriter l_File = File.CreateText(l_File_Name);
         if (null != l_File)

@@ -31,6 +31,26 @@ public class StartTests
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(shots[0])[..4]);
     }
 
+    // A screenshot named as the album's file list names it loads back, with the caption saved for it, and its
+    // deletion leaves no file behind.
+    [Fact]
+    public void AnAlbumScreenshotFromTheFileListLoadsWithItsCaptionAndIsDeleted()
+    {
+        EOA4Application app = GameRun.Start();
+        Input.SetKey(KeyCode.P, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.P, false);
+        GameRun.Wait(0.5f);
+        string name = Assert.Single(app.m_SaveloadSystem.GetAlbumScreenShotFileList());
+        Texture2D texture = new Texture2D(2, 2);
+        app.m_SaveloadSystem.LoadAlbumScreenShot(name, texture);
+        Assert.Equal(Screen.width, texture.width);
+        app.m_SaveloadSystem.SaveAlbumScreenShotText(name, "At the harbour");
+        Assert.Equal("At the harbour", app.m_SaveloadSystem.LoadAlbumScreenShotText(name));
+        app.m_SaveloadSystem.DelAlbumScreenShot(name);
+        Assert.Empty(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "ScreenShot")));
+    }
+
     [Fact]
     public void AFinishedGamesStaffRollShowsTheCreditsUntilEscape()
     {

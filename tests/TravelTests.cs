@@ -93,4 +93,20 @@ public class TravelTests
         Assert.Equal(2, map.allMoveCount);
         Assert.Equal(1, map.GetNowNode().ZoneDBFGUID);
     }
+
+    // On a keyboard, with no finger on the screen, the arrow keys and WASD move the map.
+    [Fact]
+    public void TheKeysMoveTheMap()
+    {
+        BigMapControl map = NewGame();
+        Transform moving = map.moveObject.transform;
+        moving.localPosition = Vector3.zero;
+        Input.SetKey(KeyCode.A, true);
+        Input.SetKey(KeyCode.UpArrow, true);
+        GameRun.Wait(0.1f);
+        Input.SetKey(KeyCode.A, false);
+        Input.SetKey(KeyCode.UpArrow, false);
+        PlayerLoop.Frame();
+        Assert.True(moving.localPosition.x > 0.5f && moving.localPosition.z < -0.5f);
+    }
 }
