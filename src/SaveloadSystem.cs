@@ -240,10 +240,12 @@ public class SaveloadSystem
     public IEnumerator SaveAlbumScreenShot()
     {
         string l_Name = DateTime.Now.Year.ToString();
-        l_Name += DateTime.Now.Month.ToString();
-        l_Name += DateTime.Now.Day.ToString();
-        l_Name += DateTime.Now.Minute.ToString();
-        l_Name += DateTime.Now.Millisecond.ToString();
+        l_Name += DateTime.Now.Month.ToString("00");
+        l_Name += DateTime.Now.Day.ToString("00");
+        l_Name += DateTime.Now.Hour.ToString("00");
+        l_Name += DateTime.Now.Minute.ToString("00");
+        l_Name += DateTime.Now.Second.ToString("00");
+        l_Name += DateTime.Now.Millisecond.ToString("000");
 
         string l_Path = string.Format(m_ScreenShotPath + "eoa4" + l_Name + ".png");
         string l_SmallPath = string.Format(m_ScreenShotPath + "eoa4" + l_Name + "_s.png");
