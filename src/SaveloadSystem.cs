@@ -240,10 +240,12 @@ public class SaveloadSystem
     public IEnumerator SaveAlbumScreenShot()
     {
         string l_Name = DateTime.Now.Year.ToString();
-        l_Name += DateTime.Now.Month.ToString();
-        l_Name += DateTime.Now.Day.ToString();
-        l_Name += DateTime.Now.Minute.ToString();
-        l_Name += DateTime.Now.Millisecond.ToString();
+        l_Name += DateTime.Now.Month.ToString("00");
+        l_Name += DateTime.Now.Day.ToString("00");
+        l_Name += DateTime.Now.Hour.ToString("00");
+        l_Name += DateTime.Now.Minute.ToString("00");
+        l_Name += DateTime.Now.Second.ToString("00");
+        l_Name += DateTime.Now.Millisecond.ToString("000");
 
         string l_Path = string.Format(m_ScreenShotPath + "eoa4" + l_Name + ".png");
         string l_SmallPath = string.Format(m_ScreenShotPath + "eoa4" + l_Name + "_s.png");
@@ -269,7 +271,7 @@ public class SaveloadSystem
 
     public void LoadAlbumScreenShot(string name, Texture2D texture)
     {
-        string l_File_Name = name + "png";
+        string l_File_Name = name + ".png";
         FileStream l_File = new FileStream(l_File_Name, FileMode.Open, FileAccess.Read);
         if (null != l_File)
         {
@@ -282,7 +284,7 @@ public class SaveloadSystem
 
     public string LoadAlbumScreenShotText(string name)
     {
-        string l_File_Name = name + "txt";
+        string l_File_Name = name + ".txt";
         string l_Text = string.Empty;
 
         StreamReader l_File = File.OpenText(l_File_Name);
@@ -297,7 +299,7 @@ public class SaveloadSystem
 
     public void SaveAlbumScreenShotText(string name, string text)
     {
-        string l_File_Name = name + "txt";
+        string l_File_Name = name + ".txt";
 
         StreamWriter l_File = File.CreateText(l_File_Name);
         if (null != l_File)
