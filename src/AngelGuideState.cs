@@ -104,7 +104,7 @@ public class AngelGuideState : EOA4ScenesState
         if (isStoryState)
         {
             isStoryState = false;
-            GuideButton.SpriteStoryBG.gameObject.SetActive(!isStoryState);
+            GuideButton.SpriteStoryBG.gameObject.SetActive(isStoryState);
             GuideButton.PanelCardInfo.gameObject.SetActive(true);
             GuideStory.gameObject.SetActive(true);
         }

@@ -111,6 +111,10 @@ public class UIMainGuide : NGUIChildGUI
             count++;
         }
 
+        for (int i = count; i < CardList.Count; i++)
+        {
+            CardList[i].gameObject.SetActive(false);
+        }
     }
 
     public bool IsOpenPicture(int index)

@@ -39,6 +39,7 @@ public class UIShowPic : NGUIChildGUI {
     bool delayFinish = false;
 
     if (null != tween) {
+      tween.onFinished.Clear();
       EventDelegate.Add(tween.onFinished, onFinish);
       tween.tweenGroup = groupID;
       for (int i = 0; i < PicArray.Length; i++) {

@@ -351,6 +351,7 @@ internal class UIStory : NGUIChildGUI
         if(AutoLoadNextStoryHandle != null)
         {
             StopCoroutine(AutoLoadNextStoryHandle);
+            AutoLoadNextStoryHandle = null;
         }
 
         StoryDefine.StoryDBF        dbf = GameDataDB.StoryDB.GetData(NextGUID);
@@ -360,7 +361,8 @@ internal class UIStory : NGUIChildGUI
                 Debug.LogError("storyDBF[" + NextGUID + "] Error!!");
             return 0;
         }
-        DialogueBoxType = (StoryDefine.DIALOGUEBOX_TYPE)dbf.DialogueBoxType;
+        if (dbf.DialogueBoxType != 0)
+            DialogueBoxType = (StoryDefine.DIALOGUEBOX_TYPE)dbf.DialogueBoxType;
 
         AudioClip clip;
         if (!string.IsNullOrEmpty(dbf.EventMusic))
@@ -584,7 +586,7 @@ internal class UIStory : NGUIChildGUI
         TypewriterEffect[] target = GetComponentsInChildren<TypewriterEffect>();
         foreach (TypewriterEffect tar in target)
         {
-            DestroyImmediate(tar);
+            DestroyImmediate(tar.gameObject);
         }
 
         TypewriterEffect temp = null;
@@ -789,7 +791,7 @@ internal class UIStory : NGUIChildGUI
         switch (type)
         {
             case StoryDefine.DIALOGUEBOX_TYPE.SameAsPrevious:
-                break;
+                return;
             case StoryDefine.DIALOGUEBOX_TYPE.Generally:
                 if (stringBackground == stringBackground1)
                 {
@@ -1028,7 +1030,7 @@ internal class UIStory : NGUIChildGUI
         TypewriterEffect[] target = GetComponentsInChildren<TypewriterEffect>();
         foreach(TypewriterEffect tar in target)
         {
-            DestroyImmediate(tar);
+            DestroyImmediate(tar.gameObject);
         }
         TypewriterEffect temp = tmp.gameObject.AddComponent<TypewriterEffect>();
         temp.charsPerSecond = charsPerSecond;

@@ -144,4 +144,31 @@ public class GuideTests
         GameRun.Click("UISystemOption/buttonHelp");
         Assert.Equal("HelpState", GameRun.State());
     }
+
+    [Fact]
+    public void TheStoryBackgroundIsHiddenAgainWhenACardsStoryEnds()
+    {
+        EOA4Application app = BigMap();
+        WinCard(app, 4);
+        app.m_AngelGuideSystem.SetQuestFinish(1);
+        OpenCard("ButtonStory");
+        GameRun.Click("UIGuideStory/ButtonStory1");
+        ReadStory("GuideState");
+        Assert.Null(GameObject.Find("UIGuideButton/SpriteStoryBG"));
+        Assert.NotNull(GameObject.Find("UIGuideStory/ButtonStory1"));
+    }
+
+    // A second role card: the monster page (one card) shows no card left from the role page (two cards).
+    [Fact]
+    public void APageWithFewerCardsHidesTheCardsOfTheLastPage()
+    {
+        EOA4Application app = BigMap();
+        GameDataDB.AngelPictureDB.AddData(new AngelPictureDBF { GUID = 3, RoleID = 2, PictureName = 10001, TexManager = 12 });
+        app.m_AngelGuideSystem.SetAllNewGuide();
+        GameRun.Click("UIBigMapMenu/buttonGuide");
+        Assert.NotNull(GameObject.Find("card01"));
+        GameRun.Click("UIGuideButton/ButtonMonster");
+        Assert.NotNull(GameObject.Find("card00"));
+        Assert.Null(GameObject.Find("card01"));
+    }
 }

@@ -82,4 +82,81 @@ public class NewGameTests
         GameRun.Until(() => GameRun.State() == "BigMapState");
         Assert.Equal(1, app.m_GameDataSystem.leaderID);
     }
+
+    // Dialogue steps, each (GUID, line, speech box, auto-play), each leading to the next; the last ends the story.
+    static void Steps(params (int guid, int note, int box, int auto)[] steps)
+    {
+        for (int i = 0; i < steps.Length; i++)
+            GameDataDB.StoryDB.AddData(new StoryDefine.StoryDBF { GUID = steps[i].guid, StoryNote = steps[i].note, NextEvent = i + 1 < steps.Length ? steps[i + 1].guid : 0,
+                EventType = 1, DialogueBoxType = steps[i].box, TalkRole = 2, ShowBust = 1, BackGround = "0", BackGround2 = "0", LeftRole = 1, AutoPlay = steps[i].auto });
+    }
+
+    static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text.Replace("\n", ""); }
+
+    // A plain box, then a step that keeps it; a shout box, then a step that keeps it (each step typed out by a click).
+    [Fact]
+    public void AStepThatKeepsThePreviousSpeechBoxKeepsItsPictureAndLabel()
+    {
+        Begin();
+        GameDataDB.TextureManagerDB.AddData(new TextureManagerDBF { GUID = 2007, AtlasName = "Atlas_Story01", TextureName = "Box_Normal" });
+        GameDataDB.TextureManagerDB.AddData(new TextureManagerDBF { GUID = 2009, AtlasName = "Atlas_Story01", TextureName = "Box_Shout" });
+        Steps((901, 11001, 1, 0), (902, 11002, 0, 0), (903, 11003, 3, 0), (904, 11002, 0, 0));
+        EventCommand.StoryUI(901, false);
+        GameRun.Until(() => Line() != null);
+        Advance();
+        Advance();
+        Advance();
+        Assert.Equal(GameDataDB.GetString(11002), Label("UIStory/content1_N"));
+        Assert.Equal("Box_Normal", GameObject.Find("UIStory/stringBackground1_N").GetComponent<UISprite>().spriteName);
+        Advance();
+        Advance();
+        Advance();
+        Advance();
+        Assert.Equal(GameDataDB.GetString(11002), Label("UIStory/content1_S"));
+        Assert.Equal("Box_Shout", GameObject.Find("UIStory/stringBackground1_S").GetComponent<UISprite>().spriteName);
+    }
+
+    // An auto-play step clicked on before its wait is over, then a step without auto-play: no wait is left pending.
+    [Fact]
+    public void AnAutoPlayStepClickedOnBeforeItsWaitEndsLeavesNoWaitPending()
+    {
+        Begin();
+        Steps((911, 11003, 1, 1), (912, 11002, 1, 0));
+        EventCommand.StoryUI(911, false);
+        GameRun.Until(() => Line() == GameDataDB.GetString(11003));
+        GameRun.Wait(0.2f);
+        Advance();
+        Assert.StartsWith(Line(), GameDataDB.GetString(11002));
+        GameRun.Wait(5f);
+        Component story = GameObject.Find("UIStory").GetComponent(Type.GetType("UIStory, Game"));
+        Assert.True((bool)story.GetType().GetMethod("isAutoLoadNextStoryFinish").Invoke(story, null));
+    }
+
+    // The opening story left with Escape while its first line types, then a help's story read to its end.
+    [Fact]
+    public void ALineLeftWhileItTypesLeavesNoCopyOfItsLabel()
+    {
+        Begin();
+        GameRun.NewGameToBigMap(() => GameRun.Until(() => Line() != null));
+        EventCommand.StartHelp2();
+        GameRun.Until(() => Line() == GameDataDB.GetString(11102));
+        GameRun.Wait(0.2f);
+        Advance();
+        GameRun.Until(() => GameRun.State() == "BigMapState");
+        Assert.Equal(0, EOA4Application.instance.guiManager.GetGUI("UIStory").transform.Find("content1_N").childCount);
+    }
+
+    // The picture shown when a battle begins, played twice: each play calls its own finish handler alone.
+    [Fact]
+    public void EachPlayOfAPictureCallsOnlyItsOwnFinishHandler()
+    {
+        EOA4Application app = Begin();
+        if (Art.Prefab("GUI/UIShowPic").GetComponent<UIPlayTween>() == null) Art.Prefab("GUI/UIShowPic").AddComponent<UIPlayTween>();
+        UIShowPic pic = app.guiManager.AddGUI<UIShowPic>("UIShowPic");
+        app.guiManager.Initialize();
+        int first = 0, second = 0;
+        pic.PlayTween(1, () => first++);
+        pic.PlayTween(2, () => second++);
+        Assert.Equal((1, 1), (first, second));
+    }
 }
