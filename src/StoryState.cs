@@ -176,6 +176,8 @@ public class StoryState : EOA4ScenesState
         gameApplication.StartToFade(null, 0, 1.0f, 1, null);
         yield return new WaitForSeconds(1.5f);
         gameApplication.StartToFade(null, 1.0f, 0, 1, null);
+        if (readyToPopState)
+            yield break;
 
         uiStory.BeginStory(iStartGUID);
         uiStory.StartCoroutine(uiStory.AutoLoadNextStory());

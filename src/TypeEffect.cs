@@ -47,7 +47,7 @@ public class TypeEffect : MonoBehaviour
 			{
 				charsPerSecond = Mathf.Min(float.PositiveInfinity, charsPerSecond);
 				float delay = 1f / charsPerSecond;
-				char c = text[mOffset];
+				char c = text[cancelIndex + mOffset];
 				if (c == '.' || c == '\n' || c == '!' || c == '?')
 					delay *= 4f;
 				mNextChar += delay;
