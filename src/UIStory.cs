@@ -1015,7 +1015,7 @@ internal class UIStory : NGUIChildGUI
                         for (int i = 0; i < iWrapNum; ++i)
                         {
                             int index = result.IndexOf(strSplit[i]);
-                            result = result.Remove(0, index + 1);
+                            result = result.Remove(0, index);
                         }
                     }
                 }

@@ -159,4 +159,18 @@ public class NewGameTests
         pic.PlayTween(2, () => second++);
         Assert.Equal((1, 1), (first, second));
     }
+
+    // A line of five box lines (40 characters each) in a box of three: once typed, the box shows its last three lines whole.
+    [Fact]
+    public void ALineLongerThanTheBoxShowsItsLastLinesWhole()
+    {
+        Begin();
+        string text = new string('a', 40) + new string('b', 40) + new string('c', 40) + new string('d', 40) + new string('e', 10);
+        GameDataDB.StringTableDB.AddData(new StringTableDBF { GUID = 99001, Data = text });
+        Steps((921, 99001, 1, 0));
+        EventCommand.StoryUI(921, false);
+        GameRun.Until(() => Line() != null);
+        Advance();
+        Assert.Equal(text.Substring(80), Label("UIStory/content1_N"));
+    }
 }
