@@ -154,7 +154,7 @@ public class BulletPath : MonoBehaviour {
 			
 			// A target listed twice makes Dictionary.Add throw.
 			hitData.Add(target, isMiss);
-			if(!isMiss)
+			if(isMiss)
 			{
 				target.SendMessageUpwards("NotifyMiss", Effect.HitActData.Name, SendMessageOptions.DontRequireReceiver);
 			}

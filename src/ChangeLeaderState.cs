@@ -19,7 +19,7 @@ public class ChangeLeaderState : EOA4ScenesState
 			bool found = false;
 			foreach (var party in gameApplication.m_GameDataSystem.GetRolesInParty())
 			{
-				if (newLeaderID == 0)
+				if (newLeaderID == 0 && party.Value.Type == UnitType.eAlloy)
 					newLeaderID = party.Key;			//get some place first
 
 				

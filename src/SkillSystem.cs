@@ -252,16 +252,16 @@ public class SkillSystem : MonoBehaviour
     private void DetectAttackRange(Tile SourceTile, Tile TargetTile)
     {
         Range = new List<Tile>();
-        DetectAttackRange(CurrentSkill.dbf, SourceTile, TargetTile, Range);
+        DetectAttackRange(CurrentSkill.dbf, SourceTile, TargetTile, Distance, Range);
     }
 
-    private void DetectAttackRange(SkillDBF dbf, Tile SourceTile, Tile TargetTile, List<Tile> OutRange)
+    private void DetectAttackRange(SkillDBF dbf, Tile SourceTile, Tile TargetTile, List<Tile> distance, List<Tile> OutRange)
     {
         UsingRangeCenter = false;
         List<Tile> candidates = new List<Tile>();
         if (dbf.IsAllRange())
         {
-            candidates.AddRange(Distance);
+            candidates.AddRange(distance);
         }
         else
         {
@@ -703,7 +703,7 @@ public class SkillSystem : MonoBehaviour
             List<Tile> Distance;
             DetectAttackDistance(skill, Owner.occupiedTile, out Distance);
             List<Tile> rangeTiles = new List<Tile>();
-            DetectAttackRange(skill, Owner.occupiedTile, DestinationTile, rangeTiles);
+            DetectAttackRange(skill, Owner.occupiedTile, DestinationTile, Distance, rangeTiles);
             List<Tile> realRange = GetRealRange(skill, rangeTiles);
             getRealRangeAndDestination(skill, DestinationTile, realRange, out destination, out range);
             nextSkillFactory.CalculateAndCheck(skill, destination, range);
@@ -720,7 +720,7 @@ public class SkillSystem : MonoBehaviour
                 Tile tmpTile = gameObject.GetComponent<Tile>();
                 if (null == tmpTile)
                 {
-                    tmpTile = unit.occupiedTile;
+                    tmpTile = tmpUnit.occupiedTile;
                 }
                 DoNextSkill(tmpUnit, tmpTile, skill);
             }

@@ -323,7 +323,7 @@ public class UIArmyInfoPet : NGUIChildGUI
             List<int> skillList = new List<int>();
             skillList.Add(role.RoleSkill);
             skillList.AddRange(a.SkillList);
-            foreach (int ID in a.SkillList)
+            foreach (int ID in skillList)
             {
                 SkillDBF dbf = GameDataDB.SkillDB.GetData(ID);
                 if (dbf != null)

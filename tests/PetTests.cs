@@ -141,4 +141,37 @@ public class PetTests
         GameRun.Click("UIGameOver/buttonContinue");
         GameRun.Until(() => GameRun.State() == "BigMapState" && EOA4Application.instance.m_QuestSystem.IsFinishQuest(1), 60);
     }
+
+    // A first member who is no player role (a guest) is passed over when the leader change comes round.
+    [Fact]
+    public void TheLeaderChangeComesRoundPastAFirstMemberWhoIsNoPlayerRole()
+    {
+        GameRun.Start();
+        Art.Hold();
+        Art.Meshes("Body_Artificer", "Parts_Wrench", "Body_Cleric", "Parts_Staff");
+        GameRun.NewGameToBigMap();
+        EventCommand.SetUnitType(1, UnitType.Normal);
+        EventCommand.SetLeader(3);
+        Tab();
+        Assert.Equal(2, Data().leaderID);
+    }
+
+    // The pet screen shows the pet's own skill before its army's.
+    [Fact]
+    public void ThePetScreenShowsThePetsOwnSkill()
+    {
+        EOA4Application app = ArmyTests.NewParty();
+        UIArmyInfoPet ui = Art.Prefab("GUI/UIArmyInfoPet").GetComponent<UIArmyInfoPet>();
+        Art.Slots(ui, 3, "ArmyButton");
+        Art.Slots(ui, 4, "SpriteSkills");
+        Art.Slots(ui, 16, "Attributes");
+        Art.Slots(ui, 17, "stringLabels");
+        Art.Meshes("m_EmberFox");
+        GameDataDB.RoleDB.GetData(21).RoleSkill = 7;
+        EventCommand.SetPetData(3, 21, 21);
+        app.PushState("ArmyInfoState");
+        GameRun.Click("UIArmyInfo/ButtonSelectPet");
+        Assert.Equal(new[] { "Skill_CallFamiliar", "Skill_Slash" }, Enumerable.Range(0, 4).Select(i => GameObject.Find("UIArmyInfoPet/SpriteSkills" + i + "/Icon"))
+            .Where(icon => icon != null).Select(icon => icon.GetComponent<UISprite>().spriteName));
+    }
 }

@@ -180,4 +180,67 @@ public class SkillTests
         Assert.False(chest.IsDestroyed());
         Assert.Equal(RoleAbility.MAX_MP - 2, artificer.ability.MP);
     }
+
+    // Mend chained to an all-round skill that gives 3 MP within its own reach, the cleric's tile alone: the
+    // members within Mend's reach regain no MP, the cleric does.
+    [Fact]
+    public void AChainedAllRoundSkillReachesAsFarAsItsOwnDistance()
+    {
+        StageSystem stage = StageFixture.Battle();
+        GameDataDB.SkillDB.AddData(new SkillDBF { GUID = 13, AttackDistance = "Range_Single", EffectRange = "Range_Single", skillType = _SkillType.RegainMP, RestoreMP = 3, SkillFlag = 16 });
+        GameDataDB.SkillDB.GetData(2).NextSkill = 13;
+        UnitTB rowan = stage.getUnit(1), cleric = stage.getUnit(2), artificer = stage.getUnit(3);
+        rowan.SetHP(rowan.MaxHP() - 5);
+        rowan.AddMP(-RoleAbility.MAX_MP, false);
+        artificer.AddMP(-RoleAbility.MAX_MP, false);
+        cleric.AddMP(-5, false);
+        StageFixture.Turn(2);
+        Cast(2, rowan);
+        Assert.Equal(0, rowan.ability.MP);
+        Assert.Equal(0, artificer.ability.MP);
+        Assert.Equal(RoleAbility.MAX_MP - 5 - 2 + 3, cleric.ability.MP);
+    }
+
+    // Transmute Ground chained to Mend, then Prayer: the chain goes on from the cleric whom Mend reached.
+    [Fact]
+    public void ASkillChainedFromATileGoesOnThroughTheUnitsItReaches()
+    {
+        StageSystem stage = StageFixture.Battle();
+        GameDataDB.SkillDB.GetData(8).NextSkill = 2;
+        GameDataDB.SkillDB.GetData(2).NextSkill = 3;
+        stage.getUnit(11).SetOccupiedTile(GameObject.Find("Tile_5_5").GetComponent<Tile>());
+        UnitTB cleric = stage.getUnit(2);
+        cleric.AddMP(-RoleAbility.MAX_MP, false);
+        StageFixture.Turn(3);
+        Cast(8, "Tile_0_1");
+        Assert.Equal(3, cleric.ability.MP);
+        Assert.Equal(2, cleric.occupiedTile.tileEffectGUID);
+    }
+
+    class Heard : MonoBehaviour
+    {
+        public System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+        void NotifyMiss(string act) { messages.Add("miss"); }
+        void NotifyHit(string act) { messages.Add("hit"); }
+        void ShowDamage(GameObject target) { messages.Add("damage " + target.name); }
+    }
+
+    // A bullet tells the target it reached that it was hit and has its damage shown; the one that dodged, that it was missed.
+    [Fact]
+    public void ABulletHitsTheTargetItReachesAndMissesTheOneThatDodged()
+    {
+        Heard owner = new GameObject("Archer").AddComponent<Heard>();
+        Heard struck = new GameObject("Struck").AddComponent<Heard>();
+        Heard dodger = new GameObject("Dodger").AddComponent<Heard>();
+        dodger.transform.position = new Vector3(1f, 0f, 0f);
+        BulletPath bullet = new GameObject("Bullet").AddComponent<BulletPath>();
+        bullet.HitTrigger += (GameObject target, out bool isMiss) => isMiss = target == dodger.gameObject;
+        ActEffectClip.BulletEffect effect = new ActEffectClip.BulletEffect { Speed = 10f };
+        effect.HitActData.Name = "hurt";
+        bullet.Launch(effect, dodger.gameObject, owner.gameObject, new System.Collections.Generic.List<GameObject> { struck.gameObject, dodger.gameObject });
+        GameRun.Wait(1);
+        Assert.Equal(new[] { "hit" }, struck.messages);
+        Assert.Equal(new[] { "miss" }, dodger.messages);
+        Assert.Equal(new[] { "damage Struck" }, owner.messages);
+    }
 }
