@@ -67,6 +67,7 @@ public class ArmyTransferState : EOA4ScenesState
 
         m_uiArmyInfo.ButtonClose.gameObject.SetActive(false);
         DestroyAvator();
+        GameObject.DestroyImmediate(m_objCamera);
         uiHide();
 
         result = ENUM_UnlockResult.Success;

@@ -179,7 +179,8 @@ public class UIArmyInfoPet : NGUIChildGUI
             {
                 int ArmyGUID = models[i];
                 ArmyPattern pat = SetArmyPattern(i, CurrentPet.roleGUID, ArmyGUID, CurrentPet.unLockArmy.Contains(ArmyGUID), CurrentPet.armyGUID == ArmyGUID);
-                pat.Selected.value = SelectedArmy == ArmyGUID;
+                if (pat != null)
+                    pat.Selected.value = SelectedArmy == ArmyGUID;
             }
             
             SetInfo(CurrentPet, SelectedArmy);

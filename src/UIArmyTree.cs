@@ -85,9 +85,9 @@ public class UIArmyTree : NGUIChildGUI {
 	
 	//顏色定義
 	private Color lockColor = new Color(0.0f/255.0f, 0.0f, 0.0f/255.0f, 1.0f);
-	private Color hoverColor = new Color(225f, 200f, 150f, 255f);
-	private Color pressedColor = new Color(183f, 163f, 123f, 255f);
-	private Color normalColor = new Color(255f, 255f, 255f, 255f);
+	private Color hoverColor = new Color(225f/255f, 200f/255f, 150f/255f, 1.0f);
+	private Color pressedColor = new Color(183f/255f, 163f/255f, 123f/255f, 1.0f);
+	private Color normalColor = new Color(255f/255f, 255f/255f, 255f/255f, 1.0f);
 
     private List<ArmyTreeDBF> armyTreeList = new List<ArmyTreeDBF>();
     private HashSet<int> myArmys = new HashSet<int>();
