@@ -179,7 +179,8 @@ public class UIArmyInfoPet : NGUIChildGUI
             {
                 int ArmyGUID = models[i];
                 ArmyPattern pat = SetArmyPattern(i, CurrentPet.roleGUID, ArmyGUID, CurrentPet.unLockArmy.Contains(ArmyGUID), CurrentPet.armyGUID == ArmyGUID);
-                pat.Selected.value = SelectedArmy == ArmyGUID;
+                if (pat != null)
+                    pat.Selected.value = SelectedArmy == ArmyGUID;
             }
             
             SetInfo(CurrentPet, SelectedArmy);
@@ -323,7 +324,7 @@ public class UIArmyInfoPet : NGUIChildGUI
             List<int> skillList = new List<int>();
             skillList.Add(role.RoleSkill);
             skillList.AddRange(a.SkillList);
-            foreach (int ID in a.SkillList)
+            foreach (int ID in skillList)
             {
                 SkillDBF dbf = GameDataDB.SkillDB.GetData(ID);
                 if (dbf != null)
