@@ -308,7 +308,7 @@ public class CameraControl : MonoBehaviour
             }
             else
             {
-                sumY += deltaPos.y;
+                sumY += Mathf.Abs(deltaPos.y);
                 if (sumY > bound)
                 {
                     bMoveY = true;
@@ -322,7 +322,7 @@ public class CameraControl : MonoBehaviour
             }
             else
             {
-                sumX += deltaPos.x;
+                sumX += Mathf.Abs(deltaPos.x);
                 if (sumX > bound)
                 {
                     bMoveX = true;

@@ -45,7 +45,7 @@ public class CameraFollowTarget : MonoBehaviour {
             Vector3 Pos = new Vector3();
             Vector3 FixPos = new Vector3();
             Pos = rotation * direction + target.position;
-            if (target.position.z > zMinLimit || target.position.z < zMaxLimit)
+            if (target.position.z > zMinLimit && target.position.z < zMaxLimit)
             {
                 yLimit = target.position.y;
             }

@@ -667,7 +667,10 @@ public class FSM_Move : FSM_State
             UIEventListener.Get(uiHUD.Option.gameObject).onClick += onClick;
             UIEventListener.Get(uiHUD.StageInfo.gameObject).onClick += onClick;
             UIEventListener.Get(uiHUD.RoundRecord.gameObject).onClick += onClick;
-            unit.onMoveDone += MoveDone;
+            if (null != unit)
+            {
+                unit.onMoveDone += MoveDone;
+            }
 
             uiHUD.showCommands();
             uiLootDrop.Show();

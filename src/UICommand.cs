@@ -247,10 +247,8 @@ public class UICommand : NGUIChildGUI
     {
         for (int i = 0; i < buttons.Count; i++)
         {
-            if (sButton == buttons[i])
-                (buttons[i].Highligh).gameObject.SetActive(true);
-            else
-                (buttons[i].BlackMask).gameObject.SetActive(true);
+            (buttons[i].Highligh).gameObject.SetActive(sButton == buttons[i]);
+            (buttons[i].BlackMask).gameObject.SetActive(sButton != buttons[i]);
         }
         bSelectSkill = true;
         SwitchIdleCancelSprite();

@@ -218,7 +218,7 @@ public class UIHUD : NGUIChildGUI
     {
         ClearSpriteMasks();
 
-        for (int i = 0; i < petList.Count; i++)
+        for (int i = 0; i < petList.Count && i < PetMasks.Count; i++)
         {
             bool IsComplete = petList[i].IsActionCompleted();
             if (IsComplete == true)
@@ -345,7 +345,7 @@ public class UIHUD : NGUIChildGUI
         {
             for (int i = 0; i < petList.Count; i++)
             {
-                if (petList[i] == unit)
+                if (petList[i] == unit && i < PetSelectMarks.Count)
                 {
                     SetPetSelectMark(i);
                 }
@@ -492,7 +492,7 @@ public class UIHUD : NGUIChildGUI
     public void SetPetMasks()
     {
         ClearPetMasks();
-        for (int i = 0; i < petList.Count; i++)
+        for (int i = 0; i < petList.Count && i < PetMasks.Count; i++)
         {
             if ((petList[i] != null) && (petList[i].IsActionCompleted() == true))
             {

@@ -24,7 +24,7 @@ public class UIRoleList : CommonBackgroundGUI
 
     private HashSet<int> m_ignoreGUID;                                  // 不要出現的會員
     private HashSet<int> m_forceChooseGUID;                             // 強制選取出場會員
-    private int m_maxChooseCount;                                       // 最大可選取角色(不包含強制出場會員)
+    private int m_maxChooseCount;                                       // 最大可選取角色(包含強制出場會員)
     #region private func
     private UIRoleList() : base(GUI_ROLELIST_NAME)
     {
@@ -55,6 +55,14 @@ public class UIRoleList : CommonBackgroundGUI
         m_ignoreGUID = EOA4Application.instance.m_StageSystem.ignoreGUID;
         m_forceChooseGUID = EOA4Application.instance.m_StageSystem.forceChooseGUID;
         m_maxChooseCount = EOA4Application.instance.m_StageSystem.maxChooseCount;
+        // 強制出場會員不在出場位置上時不佔名額，上限加一
+        foreach (int forceChooseGUID in m_forceChooseGUID)
+        {
+            if (!EOA4Application.instance.m_StageSystem.getUnit(forceChooseGUID).occupiedTile.openForPlacement)
+            {
+                m_maxChooseCount++;
+            }
+        }
 
         LoadRoleListData();
         StartCoroutine(GenerateToggles());
@@ -86,6 +94,10 @@ public class UIRoleList : CommonBackgroundGUI
     /// </summary>
     private IEnumerator GenerateToggles()
     {
+        foreach (UIToggleObject toggleData in toggleList)
+        {
+            NGUITools.Destroy(toggleData.m_main.gameObject);
+        }
         toggleList.Clear();
         for (int i = 0; i < m_showRoleAbilitys.Count; i++ )
         {

@@ -131,4 +131,37 @@ public class BattleMenuTests
         GameRun.Click("UIOKCancelBox/ButtonOK");
         GameRun.Until(() => GameRun.State() == "GameMenuState");
     }
+
+    // The unit's command menu: a second skill clicked while the first one's target is chosen is highlighted, and
+    // the first is darkened.
+    [Fact]
+    public void ASecondSkillClickedMovesTheHighlightToIt()
+    {
+        StageFixture.Battle();
+        StageFixture.Turn(1);
+        GameObject[] skills = Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject)
+            .Where(b => b.name == "buttonPattern(Clone)" && b.activeInHierarchy).ToArray();
+        UICamera.Click(skills[0]);
+        PlayerLoop.Frame();
+        Assert.Equal("SelectTargetState", GameRun.State());
+        UICamera.Click(skills[1]);
+        PlayerLoop.Frame();
+        Assert.True(skills[1].transform.Find("Highligh").gameObject.activeSelf);
+        Assert.False(skills[1].transform.Find("BlackMask").gameObject.activeSelf);
+        Assert.False(skills[0].transform.Find("Highligh").gameObject.activeSelf);
+        Assert.True(skills[0].transform.Find("BlackMask").gameObject.activeSelf);
+    }
+
+    // The unit in command is let go while the round history is up: closing it goes back to choosing a unit.
+    [Fact]
+    public void ClosingTheRoundHistoryAfterTheUnitInCommandWasLetGoGoesBackToChoosingAUnit()
+    {
+        StageSystem stage = StageFixture.Battle();
+        StageFixture.Turn(1);
+        Key(KeyCode.F4);
+        Assert.Equal("RoundHistoryState", GameRun.State());
+        stage.setControlledUnit(null);
+        GameRun.Click("UIRoundHistory/btnClose");
+        Assert.Equal("PhaseState", GameRun.State());
+    }
 }

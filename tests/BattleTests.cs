@@ -118,4 +118,89 @@ public class BattleTests
         Assert.NotNull(stage.getUnit(2));
         Assert.Null(stage.getUnit(3));
     }
+
+    // More pets than the HUD has member buttons: the HUD shows as many as it has buttons, and the last pet still
+    // takes its turn.
+    [Fact]
+    public void MorePetsThanTheHUDsButtonsShowInItsButtonsAndTheLastStillActs()
+    {
+        StageSystem stage = StageFixture.Battle();
+        UnitTB pet = null;
+        for (int i = 0; i < 4; i++) pet = stage.CreateUnit(21, UnitType.Pet, "Tile_4_" + i);
+        Assert.Equal(3, stage.uiHUD.PetBtns.Count(button => button.gameObject.activeSelf));
+        GameRun.Click("Tile_4_3");
+        Assert.Same(pet, stage.getControlledUnit());
+        GameRun.Click("Tile_5_3");
+        GameRun.Wait(1);
+        Assert.Equal("Tile_5_3", pet.occupiedTile.name);
+        GameRun.Click("btnStandby");
+        Assert.True(pet.IsActionCompleted());
+    }
+
+    // The role list shown again lists each member once.
+    [Fact]
+    public void TheRoleListShownAgainListsEachMemberOnce()
+    {
+        StageFixture.EnterStage(placeParty: false);
+        UIRoleList list = Object.FindObjectOfType<UIRoleList>();
+        list.Show();
+        PlayerLoop.Frame();
+        Assert.Equal(new[] { 1, 2, 3 }, list.toggleList.Select(toggle => toggle.GUID));
+        Assert.Equal(3, list.Grid.transform.childCount);
+    }
+
+    // The stage's scene with two placement tiles and Rowan standing elsewhere: he is chosen by force and both
+    // placement tiles are still free to pick.
+    class ForcedOffThePlacementTiles : MonoBehaviour
+    {
+        void OnLevelWasLoaded(int level)
+        {
+            if (Application.loadedLevelName != "Map_ForestRoad") return;
+            GameObject.Find("Stage_ForestRoad/GridManager").GetComponent<GridManager>().placementTiles = new[] { "Tile_0_0", "Tile_0_1" };
+            Transform loader = GameObject.Find("Stage_ForestRoad/UnitsLoader").transform;
+            loader.Find("Role1").GetComponent<UnitInfo>().m_TitleName = "Tile_3_3";
+            Object.DestroyImmediate(loader.Find("Role2").gameObject);
+            Object.DestroyImmediate(loader.Find("Role3").gameObject);
+        }
+    }
+
+    [Fact]
+    public void AForcedMemberOffThePlacementTilesLeavesThemAllToPick()
+    {
+        GameRun.Start();
+        StageFixture.Prepare();
+        Object.DontDestroyOnLoad(new GameObject("Forced", typeof(ForcedOffThePlacementTiles)));
+        GameRun.NewParty();
+        EOA4Application app = EOA4Application.instance;
+        app.m_GameDataSystem.nowNodeID = 2;
+        app.m_GameDataSystem.currentState = "BigMapState";
+        app.m_SaveloadSystem.Save(app.m_SaveloadSystem.GetBackupSaveFileName());
+        EventCommand.EnterStage(1, 1);
+        GameRun.Until(() => GameRun.State() == "RoleListState");
+        StageSystem stage = app.m_StageSystem;
+        UIRoleList list = Object.FindObjectOfType<UIRoleList>();
+        foreach (UIToggleObject toggle in list.toggleList.Where(toggle => toggle.GUID != 1))
+        {
+            UICamera.Click(toggle.m_main.gameObject);
+            PlayerLoop.Frame();
+        }
+        Assert.Equal(new[] { 1, 2, 3 }, stage.chooseGUID.OrderBy(guid => guid));
+        Assert.Equal("3/3", list.count.text);
+        Assert.Equal("Tile_0_1", stage.getUnit(3).occupiedTile.name);
+    }
+
+    // The follow camera keeps the height the target had in the depth range once the target passes its limit.
+    [Fact]
+    public void TheFollowCameraKeepsItsHeightPastTheDepthLimit()
+    {
+        GameRun.Start();
+        Transform target = new GameObject("Target").transform;
+        target.position = new Vector3(0f, 2f, 0f);
+        CameraFollowTarget follow = new GameObject("FollowCamera").AddComponent<CameraFollowTarget>();
+        follow.target = target;
+        PlayerLoop.Frame();
+        target.position = new Vector3(0f, 5f, 30f);
+        PlayerLoop.Frame();
+        Assert.Equal(new Vector3(0f, 2f, follow.zMaxLimit - follow.distance), follow.transform.position);
+    }
 }
