@@ -247,6 +247,13 @@ public class CameraControl : MonoBehaviour
                 {
                     MovebyGoogleMode();
                 }
+                else
+                {
+                    bMoveX = false;
+                    bMoveY = false;
+                    sumX = 0;
+                    sumY = 0;
+                }
             }
         }
 

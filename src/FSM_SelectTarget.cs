@@ -307,7 +307,7 @@ public class FSM_SelectTarget : FSM_State
                 unitrotation.x = 0;
                 unitrotation.z = 0;
 
-                unitrotation.y = (Mathf.Floor(unitrotation.y / 90)) * 90;
+                unitrotation.y = (Mathf.Round(unitrotation.y / 90)) * 90;
                 fsm_fight.unit.transform.localEulerAngles = unitrotation;
 
                 stageSystem.gridManager.hideIndicatorCursor();

@@ -164,6 +164,7 @@ public class UICommand : NGUIChildGUI
     {
         if (unit.IsActionCompleted())
         {
+            buttonCount = 0;
             clearButtons();
             return;
         }
