@@ -247,6 +247,13 @@ public class CameraControl : MonoBehaviour
                 {
                     MovebyGoogleMode();
                 }
+                else
+                {
+                    bMoveX = false;
+                    bMoveY = false;
+                    sumX = 0;
+                    sumY = 0;
+                }
             }
         }
 
@@ -308,7 +315,7 @@ public class CameraControl : MonoBehaviour
             }
             else
             {
-                sumY += deltaPos.y;
+                sumY += Mathf.Abs(deltaPos.y);
                 if (sumY > bound)
                 {
                     bMoveY = true;
@@ -322,7 +329,7 @@ public class CameraControl : MonoBehaviour
             }
             else
             {
-                sumX += deltaPos.x;
+                sumX += Mathf.Abs(deltaPos.x);
                 if (sumX > bound)
                 {
                     bMoveX = true;

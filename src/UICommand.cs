@@ -164,6 +164,7 @@ public class UICommand : NGUIChildGUI
     {
         if (unit.IsActionCompleted())
         {
+            buttonCount = 0;
             clearButtons();
             return;
         }
@@ -247,10 +248,8 @@ public class UICommand : NGUIChildGUI
     {
         for (int i = 0; i < buttons.Count; i++)
         {
-            if (sButton == buttons[i])
-                (buttons[i].Highligh).gameObject.SetActive(true);
-            else
-                (buttons[i].BlackMask).gameObject.SetActive(true);
+            (buttons[i].Highligh).gameObject.SetActive(sButton == buttons[i]);
+            (buttons[i].BlackMask).gameObject.SetActive(sButton != buttons[i]);
         }
         bSelectSkill = true;
         SwitchIdleCancelSprite();
