@@ -4,10 +4,10 @@
  * percent of HP (SupportTarget's role first), Assist allies with buffs, Random any, None stands
  * by. It waits until one of its triggers fires: a hostile within AttackTriggerBySight tiles,
  * a unit of group AttackTriggerByGroup woken or hurt, round AttackTriggerByRoundNumber reached,
- * or (AttackTriggerByHit) being hurt; with no trigger set it acts at once. With nothing to do it
- * walks toward the tile Destination. UsingSkillCooldown holds the rounds it waits after using each
- * skill (by index), UsingCooldown the rounds left, UsingSkillAffect the chance in percent that it
- * uses each skill (100 when not given).
+ * or (AttackTriggerByHit) being hurt; a fired trigger stays fired, and with no trigger set it acts
+ * at once. With nothing to do it walks toward the tile Destination. UsingSkillCooldown holds the
+ * rounds it waits after using each skill (by index), UsingCooldown the rounds left,
+ * UsingSkillAffect the chance in percent that it uses each skill (100 when not given).
  */
 using UnityEngine;
 
@@ -29,12 +29,13 @@ public class AIInfo : MonoBehaviour
 	public bool TriggerFromGroup;
 	public bool TriggerFromSight;
 	public bool TriggerFromRound;
+	public bool TriggerFromHit;
 	public int Sight;
 
 	public void Initialize()
 	{
 		Sight = AttackTriggerBySight;
-		TriggerFromGroup = TriggerFromSight = TriggerFromRound = false;
+		TriggerFromGroup = TriggerFromSight = TriggerFromRound = TriggerFromHit = false;
 		if (null == UsingCooldown || UsingCooldown.Length != UsingSkillCooldown.Length)
 		{
 			UsingCooldown = new int[UsingSkillCooldown.Length];
@@ -58,6 +59,7 @@ public class AIInfo : MonoBehaviour
 		TriggerFromGroup = ai.GroupTrigger;
 		TriggerFromSight = ai.SightTrigger;
 		TriggerFromRound = ai.RoundTrigger;
+		TriggerFromHit = ai.HitTrigger;
 		Sight = ai.Sight;
 	}
 
@@ -71,7 +73,7 @@ public class AIInfo : MonoBehaviour
 	/// </summary>
 	public bool IsTriggered(UnitTB unit, StageSystem stageSystem)
 	{
-		if (TriggerFromGroup || TriggerFromSight || TriggerFromRound)
+		if (TriggerFromGroup || TriggerFromSight || TriggerFromRound || TriggerFromHit)
 		{
 			return true;
 		}
@@ -106,7 +108,11 @@ public class AIInfo : MonoBehaviour
 				}
 			}
 		}
-		return !hasTrigger || TriggerFromGroup || TriggerFromSight || TriggerFromRound || (AttackTriggerByHit && Hurt(unit));
+		if (AttackTriggerByHit && Hurt(unit))
+		{
+			TriggerFromHit = true;
+		}
+		return !hasTrigger || TriggerFromGroup || TriggerFromSight || TriggerFromRound || TriggerFromHit;
 	}
 
 	/// <summary>

@@ -324,8 +324,8 @@ public class BigMapState : EOA4ScenesState
 				}
 				else
 				{
-					sumY += deltaPos.y;
-					if (Mathf.Abs (sumY) > (bound))
+					sumY += Mathf.Abs (deltaPos.y);
+					if (sumY > (bound))
 						bMoveY = true;
 				}
 				if (Mathf.Abs (deltaPos.x) > bound || bMoveX ) 
@@ -335,20 +335,20 @@ public class BigMapState : EOA4ScenesState
 				}
 				else
 				{
-					sumX += deltaPos.x;
-					if (Mathf.Abs (sumX) > (bound))
+					sumX += Mathf.Abs (deltaPos.x);
+					if (sumX > (bound))
 						bMoveX = true;
 				}
 
 				
 				if (bMoveY) 
 				{					
-					vector += Vector3.forward * Mathf.Sign (deltaPos.y) * this.forwardMoveSpeedFactor * Time.deltaTime *(Mathf.Abs (sumY) / divF);
+					vector += Vector3.forward * Mathf.Sign (deltaPos.y) * this.forwardMoveSpeedFactor * Time.deltaTime *(sumY / divF);
 				}
 
 				if (bMoveX) 
 				{
-					vector += Vector3.right * Mathf.Sign (deltaPos.x) * this.rightMoveSpeedFactor * Time.deltaTime * (Mathf.Abs (sumX) / divR) ;
+					vector += Vector3.right * Mathf.Sign (deltaPos.x) * this.rightMoveSpeedFactor * Time.deltaTime * (sumX / divR) ;
 				}
 
 

@@ -111,7 +111,7 @@ public class AIInfoSaveData {
 		}
 		GroupTrigger = ai.TriggerFromGroup;
 		SightTrigger = ai.TriggerFromSight;
-		HitTrigger = ai.TriggerFromRound;
+		HitTrigger = ai.TriggerFromHit;
 		RoundTrigger = ai.TriggerFromRound;
 		Sight = ai.Sight;
 	}

@@ -75,6 +75,8 @@ public class BattleMenuTests
     public void ABattleSavedFromTheOptionMenuLoadsBackIntoTheStageAtItsRound()
     {
         StageSystem stage = StageFixture.Battle();
+        // Hurt before its first turn, the bandit's hit trigger fires in round 1 and is saved with it.
+        stage.getUnit(11).AddHP(-1, false, false);
         StageFixture.Play(u => false, () => stage.roundID == 2 && GameObject.Find("btnStandby") != null, 60);
         UnitTB unit = stage.getControlledUnit();
         int role = unit.GetRoleID();
@@ -112,6 +114,7 @@ public class BattleMenuTests
         StageFixture.Play(u => false, "MoveState", 60);
         Assert.Equal(2, stage.roundID);
         Assert.Equal(banditHP, stage.getUnit(11).HP());
+        Assert.True(stage.getUnit(11).GetAIInfo().TriggerFromHit);
         Assert.Equal(banditTile, stage.getUnit(11).occupiedTile.name);
         Assert.Equal(to, stage.getUnit(role).occupiedTile.name);
     }
