@@ -167,17 +167,7 @@ public class BattleTests
     [Fact]
     public void AForcedMemberOffThePlacementTilesLeavesThemAllToPick()
     {
-        GameRun.Start();
-        StageFixture.Prepare();
-        Object.DontDestroyOnLoad(new GameObject("Forced", typeof(ForcedOffThePlacementTiles)));
-        GameRun.NewParty();
-        EOA4Application app = EOA4Application.instance;
-        app.m_GameDataSystem.nowNodeID = 2;
-        app.m_GameDataSystem.currentState = "BigMapState";
-        app.m_SaveloadSystem.Save(app.m_SaveloadSystem.GetBackupSaveFileName());
-        EventCommand.EnterStage(1, 1);
-        GameRun.Until(() => GameRun.State() == "RoleListState");
-        StageSystem stage = app.m_StageSystem;
+        StageSystem stage = StageFixture.EnterStage(true, typeof(ForcedOffThePlacementTiles));
         UIRoleList list = Object.FindObjectOfType<UIRoleList>();
         foreach (UIToggleObject toggle in list.toggleList.Where(toggle => toggle.GUID != 1))
         {

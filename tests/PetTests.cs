@@ -10,18 +10,24 @@ public class PetTests
 {
     static GameDataSystem Data() { return EOA4Application.instance.m_GameDataSystem; }
 
-    // A story gives the party a pet; the army screen's pet button shows it, and it takes an army of its tree once unlocked.
-    [Fact]
-    public void ThePetScreenShowsThePetAndChangesItsArmyToAnUnlockedOne()
+    // A new party, with what the pet screen's prefab holds: its army buttons, skill icons, attribute rows and labels.
+    static EOA4Application PetScreen()
     {
         EOA4Application app = ArmyTests.NewParty();
         UIArmyInfoPet ui = Art.Prefab("GUI/UIArmyInfoPet").GetComponent<UIArmyInfoPet>();
-        // The pet screen's prefab holds its army buttons, skill icons, attribute rows and labels.
         Art.Slots(ui, 3, "ArmyButton");
         Art.Slots(ui, 4, "SpriteSkills");
         Art.Slots(ui, 16, "Attributes");
         Art.Slots(ui, 17, "stringLabels");
         Art.Meshes("m_EmberFox");
+        return app;
+    }
+
+    // A story gives the party a pet; the army screen's pet button shows it, and it takes an army of its tree once unlocked.
+    [Fact]
+    public void ThePetScreenShowsThePetAndChangesItsArmyToAnUnlockedOne()
+    {
+        EOA4Application app = PetScreen();
         app.PushState("ArmyInfoState");
         Assert.Null(GameObject.Find("UIArmyInfo/ButtonSelectPet"));
         app.PopState();
@@ -160,13 +166,7 @@ public class PetTests
     [Fact]
     public void ThePetScreenShowsThePetsOwnSkill()
     {
-        EOA4Application app = ArmyTests.NewParty();
-        UIArmyInfoPet ui = Art.Prefab("GUI/UIArmyInfoPet").GetComponent<UIArmyInfoPet>();
-        Art.Slots(ui, 3, "ArmyButton");
-        Art.Slots(ui, 4, "SpriteSkills");
-        Art.Slots(ui, 16, "Attributes");
-        Art.Slots(ui, 17, "stringLabels");
-        Art.Meshes("m_EmberFox");
+        EOA4Application app = PetScreen();
         GameDataDB.RoleDB.GetData(21).RoleSkill = 7;
         EventCommand.SetPetData(3, 21, 21);
         app.PushState("ArmyInfoState");

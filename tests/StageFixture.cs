@@ -105,12 +105,14 @@ static class StageFixture
         Object.DontDestroyOnLoad(new GameObject("StageScene", typeof(StageScene)));
     }
 
-    // A new game's party sent from zone 2 into stage 1 of quest 1, as the big map sends it.
-    public static StageSystem EnterStage(bool placeParty = true)
+    // A new game's party sent from zone 2 into stage 1 of quest 1, as the big map sends it; a scene hook (a
+    // behaviour) may change the stage's scene once it has loaded.
+    public static StageSystem EnterStage(bool placeParty = true, System.Type sceneHook = null)
     {
         GameRun.Start();
         Prepare();
         Object.FindObjectOfType<StageScene>().placesParty = placeParty;
+        if (sceneHook != null) Object.DontDestroyOnLoad(new GameObject("SceneHook", sceneHook));
         GameRun.NewParty();
         EOA4Application app = EOA4Application.instance;
         app.m_GameDataSystem.nowNodeID = 2;
