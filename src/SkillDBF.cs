@@ -121,10 +121,10 @@ public class SkillDBF : BaseDBF
 
             if (this.BuffCritical != 0)
             {
-                EffectValue ciritical = new EffectValue();
-                ciritical.Attribute = AbilityAttribute.Critical;
-                ciritical.Value = BuffCritical;
-                effect.Add(ciritical);
+                EffectValue critical = new EffectValue();
+                critical.Attribute = AbilityAttribute.Critical;
+                critical.Value = BuffCritical;
+                effect.Add(critical);
             }
 
             if (this.BuffRestoreMP != 0)
