@@ -90,20 +90,20 @@ public class Avatar
             flagEffect = "n000";
         }
 
-		RoleImageDBF roleImaged = GameDataDB.RoleImageDB.GetData(role.RoleImage);
-		GameObject ViewObj = GenerateAvatar(army.Body, roleImaged.Face, roleImaged.Hair,
-		                                 army.Parts1, army.Parts2, army.Parts3, roleImaged.Parts1, roleImaged.Parts2, roleImaged.Parts3, army.Fitting,
+		RoleImageDBF roleImage = GameDataDB.RoleImageDB.GetData(role.RoleImage);
+		GameObject ViewObj = GenerateAvatar(army.Body, roleImage.Face, roleImage.Hair,
+		                                 army.Parts1, army.Parts2, army.Parts3, roleImage.Parts1, roleImage.Parts2, roleImage.Parts3, army.Fitting,
          flagEffect, army.isAvatar);
 
 		string bodyMaterial = army.BodyMaterial;
-		string faceMaterial = roleImaged.FaceMaterial;
-		string hairMaterial = roleImaged.HairMaterial;
+		string faceMaterial = roleImage.FaceMaterial;
+		string hairMaterial = roleImage.HairMaterial;
 		string parts1Material = army.Parts1Material;
 		string parts2Material = army.Parts2Material;
 		string parts3Material = army.Parts3Material;
-		string rparts1Material = roleImaged.Parts1Material;
-		string rparts2Material = roleImaged.Parts2Material;
-		string rparts3Material = roleImaged.Parts3Material;
+		string rparts1Material = roleImage.Parts1Material;
+		string rparts2Material = roleImage.Parts2Material;
+		string rparts3Material = roleImage.Parts3Material;
 
         if ((role.Flag & (int)RoleFlag.IsBlueVIP) != 0)
         {
@@ -772,10 +772,10 @@ public class Avatar
             if (null != instanceEffectObj)
             {
                 Transform parent = instanceEffectObj.transform;
-                Transform[] boneArry=objCombine.GetComponentsInChildren<Transform>();
+                Transform[] boneArray=objCombine.GetComponentsInChildren<Transform>();
                 parent.parent = objCombine.transform;
                 parent.localRotation = Quaternion.identity;
-                foreach(var bone in boneArry)
+                foreach(var bone in boneArray)
                 {
                     if(bone.name=="point003")
                     {
@@ -1110,10 +1110,10 @@ public class Avatar
 			}
 			
 			Transform[] allChild = Target.GetComponentsInChildren<Transform>();
-			Dictionary<string, Transform> childDictionry = new Dictionary<string, Transform>();
+			Dictionary<string, Transform> childDictionary = new Dictionary<string, Transform>();
 			foreach (Transform child in allChild)
 			{
-				childDictionry.Add(child.name, child);
+				childDictionary.Add(child.name, child);
 			}
 
 			foreach (GameObject child in childList)
@@ -1122,16 +1122,16 @@ public class Avatar
 				foreach (SkinnedMeshRenderer skinMesh in skinMeshOfChild)
 				{					
 					//修复rootBone,如painting_01
-					if (childDictionry.ContainsKey(skinMesh.rootBone.name)) {
-						skinMesh.rootBone = childDictionry[skinMesh.rootBone.name];
+					if (childDictionary.ContainsKey(skinMesh.rootBone.name)) {
+						skinMesh.rootBone = childDictionary[skinMesh.rootBone.name];
 						break;
 					}
 					
 					for(int i=0;i<skinMesh.bones.Length;i++)
 					{
-						if (childDictionry.ContainsKey(skinMesh.bones[i].name))
+						if (childDictionary.ContainsKey(skinMesh.bones[i].name))
 						{
-							skinMesh.bones[i] = childDictionry[skinMesh.bones[i].name];
+							skinMesh.bones[i] = childDictionary[skinMesh.bones[i].name];
 						}
 					}
 				}
