@@ -1164,9 +1164,7 @@ public class Avatar
 	}
 	static private GameObject GetPlayerFromResources(string folder, string assetName)
 	{
-		GameObject obj = null;
-		
-		return obj;
+		return null;
 	}
 	#endregion
 }
