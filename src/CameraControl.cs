@@ -41,7 +41,7 @@ public class CameraControl : MonoBehaviour
 
 
     private int ZoomStep = 0;
-    private Transform OrigionPos;
+    private Transform OriginPos;
     private float radius;
 
 
@@ -269,7 +269,7 @@ public class CameraControl : MonoBehaviour
         camT.LookAt(this.transform);
     }
 
-    private float judueFinger(Vector2 nowFingerPos, bool bHorizontal)
+    private float judgeFinger(Vector2 nowFingerPos, bool bHorizontal)
     {
         float flip;
         if (bHorizontal)
@@ -458,15 +458,15 @@ public class CameraControl : MonoBehaviour
                 camT.Translate(-vector, Space.Self);//悔回原来的位置
 
                 moveMainCamera(vector, Space.Self);
-                if (bPlane && OrigionPos == null)
+                if (bPlane && OriginPos == null)
                 {
-                    OrigionPos = new GameObject("OrigionPos").transform;
-                    OrigionPos.parent = camT.parent;
-                    OrigionPos.position = camT.position;
-                    OrigionPos.localScale = camT.localScale;
-                    OrigionPos.rotation = camT.rotation;
+                    OriginPos = new GameObject("OrigionPos").transform;
+                    OriginPos.parent = camT.parent;
+                    OriginPos.position = camT.position;
+                    OriginPos.localScale = camT.localScale;
+                    OriginPos.rotation = camT.rotation;
                     //力Y圆弧Rg
-                    radius = OrigionPos.localPosition.magnitude;
+                    radius = OriginPos.localPosition.magnitude;
                 }
             }
             else
@@ -475,18 +475,18 @@ public class CameraControl : MonoBehaviour
                 float distance = vector.magnitude;
                 float XA = 0;
 
-                if (OrigionPos.localPosition.x > 1)
+                if (OriginPos.localPosition.x > 1)
                     XA = 1;
-                else if (OrigionPos.localPosition.x < -1)
+                else if (OriginPos.localPosition.x < -1)
                     XA = -1;
                 else
                     XA = 0;
 
                 float ZA = 0;
                 ZA = 0;
-                if (OrigionPos.localPosition.z > 1)
+                if (OriginPos.localPosition.z > 1)
                     ZA = 1;
-                else if (OrigionPos.localPosition.z < -1)
+                else if (OriginPos.localPosition.z < -1)
                     ZA = -1;
                 else
                     ZA = 0;
@@ -494,16 +494,16 @@ public class CameraControl : MonoBehaviour
                 Vector3 A = new Vector3(XA, radius, ZA);//求出高Y轴为最大时的摄像头中位置A
 
                 //求前方和后方移动方向的向量
-                Vector3 fontVector = (A - OrigionPos.localPosition).normalized;
-                Vector3 afterVector = (OrigionPos.localPosition - A).normalized;
+                Vector3 frontVector = (A - OriginPos.localPosition).normalized;
+                Vector3 afterVector = (OriginPos.localPosition - A).normalized;
 
                 float leftMaxLength = (A - camT.localPosition).magnitude;
-                float rightMaxLength = (OrigionPos.localPosition - camT.localPosition).magnitude;
+                float rightMaxLength = (OriginPos.localPosition - camT.localPosition).magnitude;
 
                 bool temp = false;
                 if (vector.z < 0)//拉近
                 {
-                    vector = fontVector;
+                    vector = frontVector;
                     if (leftMaxLength < distance)
                     {
                         vector = vector * leftMaxLength;
@@ -533,8 +533,8 @@ public class CameraControl : MonoBehaviour
 
                 if (temp)
                 {
-                    float curDVA = (camT.localPosition - OrigionPos.localPosition).magnitude;
-                    float MaxDVA = (A - OrigionPos.localPosition).magnitude;
+                    float curDVA = (camT.localPosition - OriginPos.localPosition).magnitude;
+                    float MaxDVA = (A - OriginPos.localPosition).magnitude;
                     if (curDVA > MaxDVA)
                     {
                         camT.localPosition = A;
@@ -543,10 +543,10 @@ public class CameraControl : MonoBehaviour
                 else
                 {
                     float curDVA = (camT.localPosition - A).magnitude;
-                    float MaxDVA = (OrigionPos.localPosition - A).magnitude;
+                    float MaxDVA = (OriginPos.localPosition - A).magnitude;
                     if (curDVA > MaxDVA)
                     {
-                        camT.localPosition = OrigionPos.localPosition;
+                        camT.localPosition = OriginPos.localPosition;
                         ZoomStep = 0;
                     }
                 }
