@@ -360,7 +360,7 @@ public class CameraControl : MonoBehaviour
 
     public static void controled(bool value)
     {
-        if ((bool)CameraControl.instance)
+        if (CameraControl.instance)
             CameraControl.instance.controllable = value;
     }
 

@@ -41,7 +41,7 @@ public class CameraControlSystem{
 	{
         // The negation uses UnityEngine.Object's implicit bool, so a destroyed object counts as
         // missing as well as null.
-        if ((bool)!obj) {
+        if (!obj) {
             return;
         }
 		// obj must already carry M_CameraRotateAround, or GetComponent yields null.
@@ -50,39 +50,39 @@ public class CameraControlSystem{
 
 	public static void StartToFollow(GameObject obj, GameObject target, float distance)
 	{
-        if ((bool)!obj) {
+        if (!obj) {
             return;
         }
 		obj.GetComponent<M_CameraFollow>().StartToFollow(target,distance);
 	}
 	public static void StopFollowing(GameObject obj)
 	{
-        if ((bool)!obj) {
+        if (!obj) {
             return;
         }
 		obj.GetComponent<M_CameraFollow>().StopFollowing();
 	}
 	public static void StartToLookAt(GameObject obj, GameObject target)
 	{
-        if ((bool)!obj) {
+        if (!obj) {
             return;
         }
 		obj.GetComponent<M_CameraLookAt>().StartToLookAt(target);
 	}
 	public static void StopLookingAt(GameObject obj)
 	{
-        if ((bool)!obj) {
+        if (!obj) {
             return;
         }
 		obj.GetComponent<M_CameraLookAt>().StopLookingAt();
 	}
 	public static void Teleport(GameObject obj,GameObject target)
 	{
-        if ((bool)!obj) {
+        if (!obj) {
             return;
         }
         // target is checked as well here because its transform is read.
-        if ((bool)!target) {
+        if (!target) {
             return;
         }
 		obj.transform.position = target.transform.position;
