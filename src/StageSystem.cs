@@ -306,7 +306,7 @@ public class StageSystem : ISerializeGameFileStream
 		InitializeSelectRoles();
 		gridManager.InitializeindicatorHostile();
 		// fake round 1
-		StartCoroutiine(FakeRound1());
+		StartCoroutine(FakeRound1());
 	}
 
 	IEnumerator FakeRound1()
@@ -544,7 +544,7 @@ public class StageSystem : ISerializeGameFileStream
 		return runEvent(stageDBF.EndEvent);
 	}
 
-	public Coroutine StartCoroutiine(IEnumerator enumerator)
+	public Coroutine StartCoroutine(IEnumerator enumerator)
 	{
 		return EOA4Application.instance.StartCoroutine(enumerator);
 	}
@@ -1318,7 +1318,7 @@ public class StageSystem : ISerializeGameFileStream
 			LayerSwitch.changeLayer(unit.gameObject, LayerManager.GetLayerUnitDie(),true);
 
 			unit.EnabledDeadCount = false;
-			StartCoroutiine(DelayToDie(unit));
+			StartCoroutine(DelayToDie(unit));
 		}
 		return unit;
 	}
