@@ -1023,7 +1023,7 @@ public class FSM_Round : FSM_State
 			return;
 		}
 		
-		if (stageSystem.isCurrnetPhaseDone())
+		if (stageSystem.isCurrentPhaseDone())
 		{
 			if (isPlaying && stageSystem.isEndBattle())
 			{

@@ -685,7 +685,7 @@ public class StageSystem : ISerializeGameFileStream
 		return getFaction(currentFactionID);
 	}
 
-	public bool isCurrnetPhaseDone() 
+	public bool isCurrentPhaseDone() 
 	{
 		Faction faction = getCurrentFaction();
 		if(faction != null) 
