@@ -425,7 +425,7 @@ public class FSM_Move : FSM_State
         {
             unit.keepLastPosition();
         }
-        stageSystem.showLeftUintInfo(unit);
+        stageSystem.showLeftUnitInfo(unit);
 
         uiHUD.GetPlayerDataAll();
 
@@ -674,9 +674,9 @@ public class FSM_Move : FSM_State
 
             uiHUD.showCommands();
             uiLootDrop.Show();
-            if (!stageSystem.CheckLeftUintInfo())
+            if (!stageSystem.CheckLeftUnitInfo())
             {
-                stageSystem.showLeftUintInfo(unit);
+                stageSystem.showLeftUnitInfo(unit);
             }
 
             
@@ -817,7 +817,7 @@ public class FSM_Move : FSM_State
             UnitTB uintcontrolled = this.stageSystem.getControlledUnit();
             if (tile.unit != uintcontrolled)
             {
-                this.stageSystem.showRightUintInfo(tile.unit);
+                this.stageSystem.showRightUnitInfo(tile.unit);
                 this.stageSystem.SetMouseCursor(this.stageSystem.CheckMouseCursor(tile));
             }
             else
@@ -873,7 +873,7 @@ public class FSM_Move : FSM_State
                     {
                         if (uiHUD.showInfoFlag)
                         {
-                            stageSystem.showFullUintInfo(tile.unit);
+                            stageSystem.showFullUnitInfo(tile.unit);
                         }
                     }
                     else if (stageSystem.canControl(tile.unit))
@@ -891,7 +891,7 @@ public class FSM_Move : FSM_State
                         {
                             if (uiHUD.showInfoFlag)
                             {
-                                stageSystem.showFullUintInfo(tile.unit);
+                                stageSystem.showFullUnitInfo(tile.unit);
                             }
                         }
                     }
@@ -899,7 +899,7 @@ public class FSM_Move : FSM_State
                     {
                         if (uiHUD.showInfoFlag)
                         {
-                            stageSystem.showFullUintInfo(tile.unit);
+                            stageSystem.showFullUnitInfo(tile.unit);
                         }
                     }
                 }
@@ -914,7 +914,7 @@ public class FSM_Move : FSM_State
                             {
                                 if (uiHUD.showInfoFlag)
                                 {
-                                    stageSystem.showFullUintInfo(tile.unit);
+                                    stageSystem.showFullUnitInfo(tile.unit);
                                 }
                                 else
                                 {
@@ -935,7 +935,7 @@ public class FSM_Move : FSM_State
                     {
                         if (uiHUD.showInfoFlag)
                         {
-                            stageSystem.showFullUintInfo(tile.unit);
+                            stageSystem.showFullUnitInfo(tile.unit);
                         }
                     }
                 }
@@ -1049,7 +1049,7 @@ public class FSM_Move : FSM_State
 
         if (selectRole != null && unit == selectRole)
         {
-            this.stageSystem.showFullUintInfo(unit);
+            this.stageSystem.showFullUnitInfo(unit);
             return;
         }
         selectRole = unit;

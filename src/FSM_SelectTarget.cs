@@ -193,13 +193,13 @@ public class FSM_SelectTarget : FSM_State
                     else
                     {
                         stageSystem.HideHitInfo();
-                        stageSystem.showRightUintInfo(tile.unit);
+                        stageSystem.showRightUnitInfo(tile.unit);
                     }
                 }
                 else
                 {
                     stageSystem.HideHitInfo();
-                    stageSystem.showRightUintInfo(tile.unit);
+                    stageSystem.showRightUnitInfo(tile.unit);
                 }             
                 stageSystem.SetMouseCursor(stageSystem.CheckMouseCursor_ST(tile));
             }
@@ -224,7 +224,7 @@ public class FSM_SelectTarget : FSM_State
             else
             {
                 stageSystem.HideHitInfo();
-                stageSystem.showRightUintInfo(tile.unit);
+                stageSystem.showRightUnitInfo(tile.unit);
             }
             stageSystem.SetMouseCursor(stageSystem.CheckMouseCursor_ST(tile));
         }

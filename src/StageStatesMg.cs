@@ -525,7 +525,7 @@ public class FSM_Phase : FSM_State
 	{
 		if (null != tile.unit)
 		{
-			stageSystem.showRightUintInfo(tile.unit);
+			stageSystem.showRightUnitInfo(tile.unit);
 			stageSystem.SetMouseCursor(stageSystem.CheckMouseCursor(tile));
 		}
 		else
@@ -568,7 +568,7 @@ public class FSM_Phase : FSM_State
 					{
 						if (uiHUD.showInfoFlag)
 						{
-							stageSystem.showFullUintInfo(tile.unit);
+							stageSystem.showFullUnitInfo(tile.unit);
 						}
 						
 						CameraControl.instance.AutoMoveCam(tile.transform.position);
@@ -581,7 +581,7 @@ public class FSM_Phase : FSM_State
 				}
 				else
 				{
-					stageSystem.showFullUintInfo(tile.unit);
+					stageSystem.showFullUnitInfo(tile.unit);
 					CameraControl.instance.AutoMoveCam(tile.transform.position);
 				}
 			}

@@ -1081,7 +1081,7 @@ public class StageSystem : ISerializeGameFileStream
 		uiVS.HideRight();
 	}
 	
-	public void hideLeftUintInfo()
+	public void hideLeftUnitInfo()
 	{
 		uiVS.HideLeft();
 	}
@@ -1091,7 +1091,7 @@ public class StageSystem : ISerializeGameFileStream
 		uiVS.HideHitInfo();
 	}
 
-	public bool CheckLeftUintInfo()
+	public bool CheckLeftUnitInfo()
 	{
 		if(uiVS.uiBase_L.gameObject.activeSelf)
 		{
@@ -2006,7 +2006,7 @@ public class StageSystem : ISerializeGameFileStream
 		gridManager.setAOETileGroup(tilelist, state);
 	}
 
-	public void showFullUintInfo(UnitTB unit)
+	public void showFullUnitInfo(UnitTB unit)
 	{
 		HideBackGroundUI();
 
@@ -2016,13 +2016,13 @@ public class StageSystem : ISerializeGameFileStream
 		EOA4Application.instance.PushState(typeof(UnitInfoState).Name);
 	}
 
-	public void showLeftUintInfo(UnitTB unit)
+	public void showLeftUnitInfo(UnitTB unit)
 	{
 		uiVS.setLeftUnits(unit);
 		uiVS.Show();
 	}
 
-	public void showRightUintInfo(UnitTB unit)
+	public void showRightUnitInfo(UnitTB unit)
 	{
 		uiVS.setRightUnits(unit);
 		uiVS.Show();
