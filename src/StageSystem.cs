@@ -36,7 +36,7 @@ public class StageSystem : ISerializeGameFileStream
 	public Dictionary<int, bool> victoryConditionList;
 	public Dictionary<int, bool> loseConditionList;
 	public Dictionary<int, bool> bonusConditionList;
-	private CheckConditionPurpose[] checkCondition = new CheckConditionPurpose[9];
+	private CheckConditionPurpose[] checkCondition = new CheckConditionPurpose[(int)StagePurposeType.MAX];
 	// end of conditions
 
 	// actions
@@ -89,7 +89,7 @@ public class StageSystem : ISerializeGameFileStream
 	private StageRuntimeData LoadData = null;
 
 	private UnitTB lastPlayerUnit = null;
-	public int[] userDefalutValue = new int[3]{0,0,0};
+	public int[] userDefalutValue = new int[UserDefaultCount]{0,0,0};
 	public int AddOnMoney = 0;
 	public List<int> AddOnAngelGuide = new List<int>();
 	private int PurgeCount = 0;
