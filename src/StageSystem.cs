@@ -390,7 +390,7 @@ public class StageSystem : ISerializeGameFileStream
 
 		if(null == guiManager.GetGUI(typeof(UIStory).Name))
 		{
-			UIStory uiStory = (UIStory)guiManager.AddGUI<UIStory>(typeof(UIStory).Name);
+			UIStory uiStory = guiManager.AddGUI<UIStory>(typeof(UIStory).Name);
 		}
 
 		guiManager.Initialize();
