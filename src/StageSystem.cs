@@ -1181,11 +1181,11 @@ public class StageSystem : ISerializeGameFileStream
 		return null;
 	}
 	
-	public void createChooseUnit(RoleAbility roleAB, bool switchPlacemnet) 
+	public void createChooseUnit(RoleAbility roleAB, bool switchPlacement) 
 	{
 		Tile tile = getplacement();
 		UnitTB unit = createUnit(roleAB, tile.name, Quaternion.identity);
-		unit.switchPlacemnet = switchPlacemnet;
+		unit.switchPlacemnet = switchPlacement;
 	}
 	
 	private UnitTB createUnit(RoleAbility roleAB, string tileName, Quaternion rotation) 
@@ -2245,12 +2245,12 @@ public class StageSystem : ISerializeGameFileStream
 		return stageInfo.cameraControl.mainCam;
 	}
 
-	public Tile GetEmptyTile(string m_TitleName)
+	public Tile GetEmptyTile(string tileName)
 	{
 		Tile mainlyTile = null;
 		foreach(Tile tile in gridManager.allTiles)
 		{
-			if(tile.name == m_TitleName)
+			if(tile.name == tileName)
 			{
 				mainlyTile = tile;
 				break;
