@@ -478,9 +478,9 @@ public class SkillSystem : MonoBehaviour
         return tiles;
     }
 
-    private void AddSkillState(int iD)
+    private void AddSkillState(int id)
     {
-        SkillDBF dbf = GameDataDB.SkillDB.GetData(iD);
+        SkillDBF dbf = GameDataDB.SkillDB.GetData(id);
         if (dbf != null)
         {
             SkillPool.Add(new SkillState(dbf));
