@@ -609,8 +609,7 @@ public class SkillSystem : MonoBehaviour
 
         if (skipActing)
         {
-            string NewActName=ConvertSkipActName(CurrentSkill.dbf);
-            waitTime = Owner.pushAttackState(NewActName, destination, range);
+            waitTime = Owner.pushAttackState(ConvertSkipActName(CurrentSkill.dbf), destination, range);
         }
         else
         { 
