@@ -166,18 +166,18 @@ public class BulletPath : MonoBehaviour {
 		}
 		if(hitData.ContainsKey(Destination) && !hitData[Destination])
 		{
-			GameObject Effect2 = ResourceManager.Instance.GetEffect(Effect.HitEffect.Name);
-			if(null != Effect2)
+			GameObject hitEffect = ResourceManager.Instance.GetEffect(Effect.HitEffect.Name);
+			if(null != hitEffect)
 			{
 				Transform hitPointT = Effect.HitPoint.GetReferenceTransform(Destination);
 				if(Effect.HitPoint.Follow)
 				{
-					Effect2.transform.parent = hitPointT;
-					Effect2.transform.localPosition = Vector3.zero;
+					hitEffect.transform.parent = hitPointT;
+					hitEffect.transform.localPosition = Vector3.zero;
 				}
 				else
 				{
-					Effect2.transform.position = hitPointT.position;
+					hitEffect.transform.position = hitPointT.position;
 				}
 			}
 		}
