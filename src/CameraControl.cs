@@ -677,9 +677,9 @@ public class CameraControl : MonoBehaviour
             Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
             Vector2 delta = Input.GetTouch(0).deltaPosition;
             Vector2 vfinalPos = center + delta;
-            Ray rayk = mainCam.ScreenPointToRay(vfinalPos);
+            Ray ray = mainCam.ScreenPointToRay(vfinalPos);
             RaycastHit hitInfo;
-            if (Physics.Raycast(rayk, out hitInfo, 1000f, 1 << LayerManager.GetLayerTile()))
+            if (Physics.Raycast(ray, out hitInfo, 1000f, 1 << LayerManager.GetLayerTile()))
             {
                 if (hitpoints != hitInfo.point)
                 {
