@@ -36,7 +36,7 @@ public class StageSystem : ISerializeGameFileStream
 	public Dictionary<int, bool> victoryConditionList;
 	public Dictionary<int, bool> loseConditionList;
 	public Dictionary<int, bool> bonusConditionList;
-	private CheckConditionPurpose[] checkCondition = new CheckConditionPurpose[9];
+	private CheckConditionPurpose[] checkCondition = new CheckConditionPurpose[(int)StagePurposeType.MAX];
 	// end of conditions
 
 	// actions
@@ -89,7 +89,7 @@ public class StageSystem : ISerializeGameFileStream
 	private StageRuntimeData LoadData = null;
 
 	private UnitTB lastPlayerUnit = null;
-	public int[] userDefalutValue = new int[3]{0,0,0};
+	public int[] userDefalutValue = new int[UserDefaultCount]{0,0,0};
 	public int AddOnMoney = 0;
 	public List<int> AddOnAngelGuide = new List<int>();
 	private int PurgeCount = 0;
@@ -306,7 +306,7 @@ public class StageSystem : ISerializeGameFileStream
 		InitializeSelectRoles();
 		gridManager.InitializeindicatorHostile();
 		// fake round 1
-		StartCoroutiine(FakeRound1());
+		StartCoroutine(FakeRound1());
 	}
 
 	IEnumerator FakeRound1()
@@ -390,7 +390,7 @@ public class StageSystem : ISerializeGameFileStream
 
 		if(null == guiManager.GetGUI(typeof(UIStory).Name))
 		{
-			UIStory uiStory = (UIStory)guiManager.AddGUI<UIStory>(typeof(UIStory).Name);
+			UIStory uiStory = guiManager.AddGUI<UIStory>(typeof(UIStory).Name);
 		}
 
 		guiManager.Initialize();
@@ -544,7 +544,7 @@ public class StageSystem : ISerializeGameFileStream
 		return runEvent(stageDBF.EndEvent);
 	}
 
-	public Coroutine StartCoroutiine(IEnumerator enumerator)
+	public Coroutine StartCoroutine(IEnumerator enumerator)
 	{
 		return EOA4Application.instance.StartCoroutine(enumerator);
 	}
@@ -685,7 +685,7 @@ public class StageSystem : ISerializeGameFileStream
 		return getFaction(currentFactionID);
 	}
 
-	public bool isCurrnetPhaseDone() 
+	public bool isCurrentPhaseDone() 
 	{
 		Faction faction = getCurrentFaction();
 		if(faction != null) 
@@ -1081,7 +1081,7 @@ public class StageSystem : ISerializeGameFileStream
 		uiVS.HideRight();
 	}
 	
-	public void hideLeftUintInfo()
+	public void hideLeftUnitInfo()
 	{
 		uiVS.HideLeft();
 	}
@@ -1091,7 +1091,7 @@ public class StageSystem : ISerializeGameFileStream
 		uiVS.HideHitInfo();
 	}
 
-	public bool CheckLeftUintInfo()
+	public bool CheckLeftUnitInfo()
 	{
 		if(uiVS.uiBase_L.gameObject.activeSelf)
 		{
@@ -1181,11 +1181,11 @@ public class StageSystem : ISerializeGameFileStream
 		return null;
 	}
 	
-	public void createChooseUnit(RoleAbility roleAB, bool switchPlacemnet) 
+	public void createChooseUnit(RoleAbility roleAB, bool switchPlacement) 
 	{
 		Tile tile = getplacement();
 		UnitTB unit = createUnit(roleAB, tile.name, Quaternion.identity);
-		unit.switchPlacemnet = switchPlacemnet;
+		unit.switchPlacemnet = switchPlacement;
 	}
 	
 	private UnitTB createUnit(RoleAbility roleAB, string tileName, Quaternion rotation) 
@@ -1318,7 +1318,7 @@ public class StageSystem : ISerializeGameFileStream
 			LayerSwitch.changeLayer(unit.gameObject, LayerManager.GetLayerUnitDie(),true);
 
 			unit.EnabledDeadCount = false;
-			StartCoroutiine(DelayToDie(unit));
+			StartCoroutine(DelayToDie(unit));
 		}
 		return unit;
 	}
@@ -2006,7 +2006,7 @@ public class StageSystem : ISerializeGameFileStream
 		gridManager.setAOETileGroup(tilelist, state);
 	}
 
-	public void showFullUintInfo(UnitTB unit)
+	public void showFullUnitInfo(UnitTB unit)
 	{
 		HideBackGroundUI();
 
@@ -2016,13 +2016,13 @@ public class StageSystem : ISerializeGameFileStream
 		EOA4Application.instance.PushState(typeof(UnitInfoState).Name);
 	}
 
-	public void showLeftUintInfo(UnitTB unit)
+	public void showLeftUnitInfo(UnitTB unit)
 	{
 		uiVS.setLeftUnits(unit);
 		uiVS.Show();
 	}
 
-	public void showRightUintInfo(UnitTB unit)
+	public void showRightUnitInfo(UnitTB unit)
 	{
 		uiVS.setRightUnits(unit);
 		uiVS.Show();
@@ -2245,12 +2245,12 @@ public class StageSystem : ISerializeGameFileStream
 		return stageInfo.cameraControl.mainCam;
 	}
 
-	public Tile GetEmptyTile(string m_TitleName)
+	public Tile GetEmptyTile(string tileName)
 	{
 		Tile mainlyTile = null;
 		foreach(Tile tile in gridManager.allTiles)
 		{
-			if(tile.name == m_TitleName)
+			if(tile.name == tileName)
 			{
 				mainlyTile = tile;
 				break;
