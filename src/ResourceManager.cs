@@ -60,7 +60,7 @@ public class ResourceManager
     private static ResourceManager instance = null;     // 간편하게 접근
 
     /// <summary>
-    /// Stays 0 until SetLayer is called; AssginLayer applies it only when EnableAssignLayer is
+    /// Stays 0 until SetLayer is called; AssignLayer applies it only when EnableAssignLayer is
     /// true.
     /// </summary>
     private int m_Layer;
@@ -242,7 +242,7 @@ public class ResourceManager
     {
         UnityEngine.Object loadingObject = m_EffectLoader.GetResourceObj(name, isCache);
         if (loadingObject == null) { return null; }
-        return AssginLayer(CloneObj(loadingObject) as GameObject);
+        return AssignLayer(CloneObj(loadingObject) as GameObject);
     }
 
     public ActData GetActData(string name, bool isCache = true)
@@ -307,7 +307,7 @@ public class ResourceManager
     {
         UnityEngine.Object loadingObject = m_CharacterLoader.GetResourceObj(name, isCache);
         if (loadingObject == null) { return null; }
-        return AssginLayer(CloneObj(loadingObject) as GameObject);
+        return AssignLayer(CloneObj(loadingObject) as GameObject);
     }
 
     public Texture GetTexture(string name, bool isCache = true)
@@ -322,7 +322,7 @@ public class ResourceManager
     {
         UnityEngine.Object loadingObject = m_FightObjectLoader.GetResourceObj(name, isCache);
         if (loadingObject == null) { return null; }
-        return AssginLayer(CloneObj(loadingObject) as GameObject);
+        return AssignLayer(CloneObj(loadingObject) as GameObject);
     }
 
     /********** Material Get Functions ***********/
@@ -389,7 +389,7 @@ public class ResourceManager
     /// Sets the layer on the root and on the descendants that GetComponentsInChildren returns,
     /// which by default leaves out those on inactive GameObjects.
     /// </summary>
-    GameObject AssginLayer(GameObject gameObject)
+    GameObject AssignLayer(GameObject gameObject)
     {
         if (EnableAssignLayer)
         {
