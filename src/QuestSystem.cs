@@ -17,7 +17,7 @@ public class QuestSystem : ISerializeGameFileStream
     /// </summary>
     public Dictionary<int, QuestData> allQuestList;
     /// <summary>
-    /// Kept in acceptance order, and GetCurrntMainStoryQuestGUID returns the first story quest
+    /// Kept in acceptance order, and GetCurrentMainStoryQuestGUID returns the first story quest
     /// found in that order.
     /// </summary>
     public List<int> nowQuestList;
@@ -253,7 +253,7 @@ public class QuestSystem : ISerializeGameFileStream
     /// <summary>
     /// Returns 0 when no accepted quest is of a main-story or chapter-change type.
     /// </summary>
-    public int GetCurrntMainStoryQuestGUID()
+    public int GetCurrentMainStoryQuestGUID()
     {
         foreach (int questGUID in nowQuestList)
         {

@@ -54,7 +54,7 @@ public class SaveloadSystem
         l_SaveHeader.m_ChapterPart = m_GameDataSystem.ChapterPart;
         l_SaveHeader.m_PlayTimes = m_GameDataSystem.PlayTimes;
         l_SaveHeader.m_ZoneGUID = m_GameDataSystem.nowNodeID;
-        l_SaveHeader.m_QuestGUID = m_QuestSystem.GetCurrntMainStoryQuestGUID();
+        l_SaveHeader.m_QuestGUID = m_QuestSystem.GetCurrentMainStoryQuestGUID();
         l_SaveHeader.m_RoundID = m_GameDataSystem.RoundID;
         l_SaveHeader.m_StageID = m_GameDataSystem.stageID;
 

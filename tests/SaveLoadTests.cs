@@ -50,7 +50,7 @@ public class SaveLoadTests : IDisposable
         Assert.Equal(new[] { 1, 2, 3 }, app.m_GameDataSystem.roleList.Keys);
         Assert.Equal(1, app.m_GameDataSystem.leaderID);
         Assert.Equal(1, app.m_GameDataSystem.nowNodeID);
-        Assert.Equal(1, app.m_QuestSystem.GetCurrntMainStoryQuestGUID());
+        Assert.Equal(1, app.m_QuestSystem.GetCurrentMainStoryQuestGUID());
         GameRun.Until(() => GameRun.State() == "BigMapState");
     }
 
