@@ -34,8 +34,8 @@ public class QualitySettingSystem
     /// </summary>
     public static void AutoChooseQualityLevel()
     {
-        Instance.m_QualitySet.m_QuilitySetting = (Enum_QuilitySettingType)ChooseQualityTool.GetQualityLevel();
-        QualitySettings.SetQualityLevel((int)Instance.m_QualitySet.m_QuilitySetting);
+        Instance.m_QualitySet.m_QualitySetting = (Enum_QuilitySettingType)ChooseQualityTool.GetQualityLevel();
+        QualitySettings.SetQualityLevel((int)Instance.m_QualitySet.m_QualitySetting);
     }
 
     public QualitySetting GetQualitySet()
@@ -55,7 +55,7 @@ public class QualitySettingSystem
 
     public void UpdateGameQuality()
     {
-        QualitySettings.SetQualityLevel((int)m_QualitySet.m_QuilitySetting);
+        QualitySettings.SetQualityLevel((int)m_QualitySet.m_QualitySetting);
         UpdateSceneQuality();
     }
 
