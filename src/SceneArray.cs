@@ -76,16 +76,16 @@ public class SceneArray : MonoBehaviour
         data.cutscene[0].Play();
         while (true)
         {
-            bool iPlaying = false;
+            bool isPlaying = false;
             for (int i = 0; i < data.cutscene.Length; ++i)
             {
                 if (data.cutscene[i].Duration > data.cutscene[i].RunningTime)
                 {
-                    iPlaying = true;
+                    isPlaying = true;
                 }
             }
 
-            if (iPlaying == false)
+            if (isPlaying == false)
             {
                 break;
             }
