@@ -339,7 +339,7 @@ public class ResourceManager
     //---------------------------------------------------------------------------
     UnityEngine.Object CloneObj(UnityEngine.Object sourceObj)
     {
-        UnityEngine.Object cloneObj = UnityEngine.Object.Instantiate(sourceObj) as UnityEngine.Object;
+        UnityEngine.Object cloneObj = UnityEngine.Object.Instantiate(sourceObj);
 
         cloneObj.name = sourceObj.name;
 

@@ -107,7 +107,7 @@ public class SceneArray : MonoBehaviour
             string path = ResourceLocPath.GetAssetBundleCompleteFilePath("Scene", FileName);
 
             AssetBundle assetBundle = AssetBundle.CreateFromFile(path);
-            if (assetBundle != (AssetBundle)null)
+            if (assetBundle != null)
             {
                 AsyncOperation Async = Application.LoadLevelAsync(levelName);
                 yield return Async;
