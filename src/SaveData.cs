@@ -259,7 +259,7 @@ public class RoundData {
     public int QuestGUID;
     public int RoundID;
 	public List<int> chooseGUID = new List<int>();
-    public int[] UserDefalutValue = new int[3];
+    public int[] UserDefalutValue = new int[StageSystem.UserDefaultCount];
     public int AddOnMoney;
     public int PurgeCount = 0;
     public bool TileEffect = false;
