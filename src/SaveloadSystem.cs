@@ -226,8 +226,7 @@ public class SaveloadSystem
 
     public void LoadScreenShot(string name, Texture2D texture)
     {
-        string l_File_Name = name;
-        FileStream l_File = new FileStream(l_File_Name, FileMode.Open, FileAccess.Read);
+        FileStream l_File = new FileStream(name, FileMode.Open, FileAccess.Read);
         if (null != l_File)
         {
             byte[] l_Buffer = new byte[l_File.Length];
