@@ -26,7 +26,7 @@ public class TypeEffect : MonoBehaviour
 	float mNextChar = 0f;
 	int cancelIndex = 0;
 
-	bool mWhile { get { return cancelIndex + mOffset < text.Length; } }
+	bool mHasTextLeft { get { return cancelIndex + mOffset < text.Length; } }
 	void FixedUpdate ()
 	{
 		if (mLabel == null)
@@ -39,7 +39,7 @@ public class TypeEffect : MonoBehaviour
 		}
 		// Prints several characters in one tick if the timer has fallen behind, and stops when the
 		// next one is not yet due.
-		while (mWhile)
+		while (mHasTextLeft)
 		{
 			mNextChar -= Time.deltaTime;
 
@@ -59,7 +59,7 @@ public class TypeEffect : MonoBehaviour
 				{
 					cancelIndex += cancelCount;
 					mOffset -= cancelCount;
-					if (mWhile)
+					if (mHasTextLeft)
 					{
 						str = text.Substring(cancelIndex, mOffset);
 					}
@@ -76,6 +76,6 @@ public class TypeEffect : MonoBehaviour
 			else break;
 		}
 		// The component removes itself once the text is fully revealed.
-		if (!mWhile) Destroy(this);
+		if (!mHasTextLeft) Destroy(this);
 	}
 }
