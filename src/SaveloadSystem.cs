@@ -54,7 +54,7 @@ public class SaveloadSystem
         l_SaveHeader.m_ChapterPart = m_GameDataSystem.ChapterPart;
         l_SaveHeader.m_PlayTimes = m_GameDataSystem.PlayTimes;
         l_SaveHeader.m_ZoneGUID = m_GameDataSystem.nowNodeID;
-        l_SaveHeader.m_QuestGUID = m_QuestSystem.GetCurrntMainStoryQuestGUID();
+        l_SaveHeader.m_QuestGUID = m_QuestSystem.GetCurrentMainStoryQuestGUID();
         l_SaveHeader.m_RoundID = m_GameDataSystem.RoundID;
         l_SaveHeader.m_StageID = m_GameDataSystem.stageID;
 
@@ -226,8 +226,7 @@ public class SaveloadSystem
 
     public void LoadScreenShot(string name, Texture2D texture)
     {
-        string l_File_Name = name;
-        FileStream l_File = new FileStream(l_File_Name, FileMode.Open, FileAccess.Read);
+        FileStream l_File = new FileStream(name, FileMode.Open, FileAccess.Read);
         if (null != l_File)
         {
             byte[] l_Buffer = new byte[l_File.Length];
