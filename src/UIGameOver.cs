@@ -7,7 +7,7 @@ using UnityEngine;
 public class UIGameOver : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGameOver";
-    private UIGameOver() : base("UIGameOver") { }
+    private UIGameOver() : base(GUI_SMARTOBJECT_NAME) { }
     public UIButton buttonRestart;
     public UIButton buttonContinue;
     public UIButton buttonMainMenu;

@@ -8,7 +8,7 @@ using UnityEngine;
 public class UIGuideAllInfo : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideAllInfo";
-    private UIGuideAllInfo() : base("UIGuideAllInfo") { }
+    private UIGuideAllInfo() : base(GUI_SMARTOBJECT_NAME) { }
     public UILabel PartyNote;
     public UILabel SkillNote;
     public UILabel PetNote;

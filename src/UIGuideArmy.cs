@@ -7,6 +7,6 @@ using UnityEngine;
 public class UIGuideArmy : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideArmy";
-    private UIGuideArmy() : base("UIGuideArmy") { }
+    private UIGuideArmy() : base(GUI_SMARTOBJECT_NAME) { }
 
 }

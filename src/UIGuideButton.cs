@@ -11,7 +11,7 @@ using UnityEngine;
 public class UIGuideButton : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideButton";
-    private UIGuideButton() : base("UIGuideButton") { }
+    private UIGuideButton() : base(GUI_SMARTOBJECT_NAME) { }
     public UIPanel PanelMain;
     public UIButton ButtonRole;
     public UIButton ButtonMonster;

@@ -9,7 +9,7 @@ using UnityEngine;
 public class UIGuideCard : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideCard";
-    private UIGuideCard() : base("UIGuideCard") { }
+    private UIGuideCard() : base(GUI_SMARTOBJECT_NAME) { }
     public UISprite SpritePlayer;
     public UILabel LabelName;
 

@@ -14,7 +14,7 @@ using UnityEngine;
 public class UIGuideCardInfo : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideCardInfo";
-    private UIGuideCardInfo() : base("UIGuideCardInfo") { }
+    private UIGuideCardInfo() : base(GUI_SMARTOBJECT_NAME) { }
     public GameObject PanelInfo1;
     public UILabel LabelInfoNote;
     public UILabel LabelName;

@@ -9,7 +9,7 @@ using UnityEngine;
 public class UIGuideMonsterInfo : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideMonsterInfo";
-    private UIGuideMonsterInfo() : base("UIGuideMonsterInfo") { }
+    private UIGuideMonsterInfo() : base(GUI_SMARTOBJECT_NAME) { }
     public UILabel LabelInfoNote;
     public UILabel LabelName;
     public UILabel LabelStory;

@@ -11,7 +11,7 @@ using UnityEngine;
 public class UIGuideStory : NGUIChildGUI
 {
     private const string GUI_SMARTOBJECT_NAME = "UIGuideStory";
-    private UIGuideStory() : base("UIGuideStory") { }
+    private UIGuideStory() : base(GUI_SMARTOBJECT_NAME) { }
     public UIButton ButtonStory1;
     public UISprite SpriteStory1;
     public UILabel LabelStoryName1;
