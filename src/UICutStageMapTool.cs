@@ -82,7 +82,7 @@ public class UICutStageMapTool : NGUIChildGUI {
         {
             if (tile.walkable)
             {
-                int index = tile.getRow() * (int)EOA4Application.instance.m_StageSystem.gridManager.width + tile.getColumn();
+                int index = tile.getRow() * EOA4Application.instance.m_StageSystem.gridManager.width + tile.getColumn();
                 data.Add(index);
             }
         }
