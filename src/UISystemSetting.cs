@@ -98,7 +98,7 @@ internal class UISystemSetting : NGUIChildGUI
     {
         get
         {
-            UnityEngine.Resolution[] rs = Screen.GetResolution;
+            UnityEngine.Resolution[] rs = Screen.resolutions;
             return rs[rs.Length - 1].width;
         }
 
@@ -107,7 +107,7 @@ internal class UISystemSetting : NGUIChildGUI
     {
         get
         {
-            UnityEngine.Resolution[] rs = Screen.GetResolution;
+            UnityEngine.Resolution[] rs = Screen.resolutions;
             return rs[rs.Length-1].height;
         }
     }

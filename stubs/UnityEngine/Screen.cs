@@ -16,7 +16,7 @@ namespace UnityEngine
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
-        public static Resolution[] GetResolution { get { return new[] { currentResolution }; } }
+        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
