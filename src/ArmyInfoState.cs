@@ -178,7 +178,7 @@ public class ArmyInfoState : EOA4ScenesState
         RoleAbility data = gameApplication.m_GameDataSystem.CreateRoleAbility(info.roledata.roleGUID, info.roledata.armyGUID, info.roledata.Lv);
         uiUnitInfo.setUnit(data, UIUnitInfo.UITYPE.ADVANCE);
         uiArmyInfo.ButtonSelectRole.isEnabled = true;
-        uiArmyInfo.SetHelfLengthPhoto(info.roledata.roleGUID);
+        uiArmyInfo.SetHalfLengthPhoto(info.roledata.roleGUID);
         UpdateLeaderButton(info.roledata.roleGUID);
         uiArmyInfo.CheckPetButton(uiMemberList.GetRoleIcon(uiMemberList.SelectBtnIndex).roledata);
     }

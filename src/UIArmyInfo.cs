@@ -54,7 +54,7 @@ public class UIArmyInfo : NGUIChildGUI
         LabelRankName.text = string.Empty;
     }
 
-    public void SetHelfLengthPhoto(int roleGUID)
+    public void SetHalfLengthPhoto(int roleGUID)
     {
         RoleDBF role;
         RoleImageDBF image;
