@@ -72,7 +72,7 @@ public class UIEvaluationRoleInfo
 		m_GUID								= 0;																			// Role GUID
     }
 
-    public void SetBeforData(StageBonusData.RoleState data)
+    public void SetBeforeData(StageBonusData.RoleState data)
     {
         m_main.gameObject.SetActive(false);
 

@@ -252,9 +252,9 @@ public class UIStageClear : NGUIChildGUI
 		foreach(UIEvaluationRoleInfo info in m_EvaluationList)
 		{
 			if (m_BonusInfo.Roles != null && index < m_BonusInfo.Roles.Length)
-				info.SetBeforData(m_BonusInfo.Roles[index]);
+				info.SetBeforeData(m_BonusInfo.Roles[index]);
 			else
-				info.SetBeforData(null);
+				info.SetBeforeData(null);
 			++index;
 		}
 	}
