@@ -165,7 +165,7 @@ public class UIDamage : NGUIChildGUI
                     Renderer renderer = unit.GetComponentInChildren<Renderer>();
                     if (null != renderer)
                         tb.Update(unit.ability.HP, unit.ability.MaxHP, unit.ability.MP, unit.ability.MaxMP,
-                            ConvertPistion(PawnPosition), unit.IsActionCompleted(), unit.isShowTitleBar()
+                            ConvertPosition(PawnPosition), unit.IsActionCompleted(), unit.isShowTitleBar()
                             && renderer.isVisible && isInRangeForAttack
                             , Scale);
                 }
@@ -219,7 +219,7 @@ public class UIDamage : NGUIChildGUI
     /// World point to screen with the world camera, then into UI space, with z set to 0 so it lies
     /// on the UI plane.
     /// </summary>
-    Vector3 ConvertPistion(Vector3 position)
+    Vector3 ConvertPosition(Vector3 position)
     {
         Vector3 tmp1 = WorldCamera.WorldToScreenPoint(position);
         Vector3 tmp2 = uiCamera.ScreenToWorldPoint(tmp1);
@@ -234,7 +234,7 @@ public class UIDamage : NGUIChildGUI
         GameObject obj = Instantiate(prefab) as GameObject;
         obj.transform.parent = transform;
         obj.transform.localScale = Vector3.one;
-        obj.transform.position = ConvertPistion(position);
+        obj.transform.position = ConvertPosition(position);
         obj.SetActive(true);
         UILabel className = obj.GetComponentInChildren<UILabel>();
         if (null != className)
@@ -308,7 +308,7 @@ public class UIDamage : NGUIChildGUI
         {
             while (anim.isPlaying)
             {
-                obj.transform.position = ConvertPistion(pos);
+                obj.transform.position = ConvertPosition(pos);
                 yield return null;
             }
         }
