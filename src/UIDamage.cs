@@ -236,10 +236,10 @@ public class UIDamage : NGUIChildGUI
         obj.transform.localScale = Vector3.one;
         obj.transform.position = ConvertPosition(position);
         obj.SetActive(true);
-        UILabel className = obj.GetComponentInChildren<UILabel>();
-        if (null != className)
+        UILabel label = obj.GetComponentInChildren<UILabel>();
+        if (null != label)
         {
-            className.text = msg;
+            label.text = msg;
         }
 
         // The routine runs at once, so a copy without an Animation is destroyed at the end of this
@@ -251,10 +251,10 @@ public class UIDamage : NGUIChildGUI
     void addDamageData(string msg, float time, Vector3 position, GameObject prefab, Color color, string AnimName)
     {
         GameObject obj = addDamageData(msg, time, position, prefab);
-        UILabel className = obj.GetComponentInChildren<UILabel>();
-        if (null != className)
+        UILabel label = obj.GetComponentInChildren<UILabel>();
+        if (null != label)
         {
-            className.color = color;
+            label.color = color;
         }
         if (!string.IsNullOrEmpty(AnimName))
         {
