@@ -244,7 +244,7 @@ public class UICommand : NGUIChildGUI
     /// Highlights the chosen button, darkens the others and enters the selected state;
     /// CancelSelectButton reverses all of it.
     /// </summary>
-    public void HighlighSelectButton(SkillButton sButton)
+    public void HighlightSelectButton(SkillButton sButton)
     {
         for (int i = 0; i < buttons.Count; i++)
         {
@@ -341,7 +341,7 @@ public class UICommand : NGUIChildGUI
         if (btn != null)
         {
             if (btn != btnIdleCancel)
-                HighlighSelectButton(btn);
+                HighlightSelectButton(btn);
             if (click != null)
                 click(btn.GUID);
         }
