@@ -116,7 +116,7 @@ public class UICommand : NGUIChildGUI
     {
         if (uiCamera != null)
         {
-            if (delayShowTip > -1 )
+            if (delayShowTip > defaultDelayShowTime )
             {
                 if (delayShowTip >= uiCamera.tooltipDelay)
                 {
@@ -150,7 +150,7 @@ public class UICommand : NGUIChildGUI
 
     void ResetDelayShowTip()
     {
-        delayShowTip = -1;
+        delayShowTip = defaultDelayShowTime;
     }
 
 
