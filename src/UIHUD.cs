@@ -81,14 +81,14 @@ public class UIHUD : NGUIChildGUI
         for (int i = 0; i < Buttons.Count; i++)
         {
             Buttons[i].userData = i;
-            UIEventListener.Get(Buttons[i].gameObject).onPress += SwitchCameraOpertaions;
+            UIEventListener.Get(Buttons[i].gameObject).onPress += SwitchCameraOperations;
         }
 
         CallbackResetMList();
 
         GameObject go = ResourceManager.Instance.GetGUI("UIMemberList", true);
         member = go.GetComponent<UIMemberList>();
-        CreatPetBtns();
+        CreatePetBtns();
     }
 
     public void showCommands()
@@ -367,7 +367,7 @@ public class UIHUD : NGUIChildGUI
         }
     }
 
-    private void CreatPetBtns()
+    private void CreatePetBtns()
     {
         for (int i = 0; i < Buttons.Count; i++)
         {
@@ -377,7 +377,7 @@ public class UIHUD : NGUIChildGUI
             go.transform.localScale = new Vector3(1.2f, 1.2f, 1);
             go.transform.localPosition = new Vector3(0, i * 70, 0);
 
-            UIEventListener.Get(go).onPress += SwitchCameraOpertaions;
+            UIEventListener.Get(go).onPress += SwitchCameraOperations;
 
             UIButton btn = go.GetComponent<UIButton>();
             btn.userData = i;
@@ -532,7 +532,7 @@ public class UIHUD : NGUIChildGUI
         }
     }
 
-    private void SwitchCameraOpertaions(GameObject gb, bool bl)
+    private void SwitchCameraOperations(GameObject gb, bool bl)
     {
         if (bl == true)
         {
