@@ -181,20 +181,20 @@ public class UIArmyTree : NGUIChildGUI {
     /// </summary>
     public void RefreshPageLabel()
     {
-        int curAmryCount;
+        int curArmyCount;
         int maxArmyCount;
         string pageLabel = string.Empty;
         RoleData role = selectRole.roledata;
         for (int page = 0; page < 3; page++)
         {
-            curAmryCount = 0;
+            curArmyCount = 0;
             maxArmyCount = 0;
             foreach (int armyID in armyTreeList[page].Armys)
             {
                 if (role.unLockArmy.Contains(armyID))
                 {
                     Debug.Log("unLockArmy" + armyID);
-                    curAmryCount ++;
+                    curArmyCount ++;
                 }
                 if (myArmys.Contains(armyID))
                 {
@@ -202,7 +202,7 @@ public class UIArmyTree : NGUIChildGUI {
                 }
             }
 
-            pageLabel = string.Format("{0}/{1}", curAmryCount, maxArmyCount);
+            pageLabel = string.Format("{0}/{1}", curArmyCount, maxArmyCount);
             PageLabels[page].text = pageLabel;
         }
     }
@@ -447,8 +447,8 @@ public class UIArmyTree : NGUIChildGUI {
 
         //需求等級
         int myTroop = EOA4Application.instance.m_GameDataSystem.GetTroop();
-        TroopDBF trooopDBF = GameDataDB.TroopDB.GetData(armyDBF.TroopLv);
-        string requestTroopString = GameDataDB.GetString(trooopDBF.TroopNameID);
+        TroopDBF troopDBF = GameDataDB.TroopDB.GetData(armyDBF.TroopLv);
+        string requestTroopString = GameDataDB.GetString(troopDBF.TroopNameID);
         if (myTroop < armyDBF.TroopLv)
         {
             messageStr += string.Format("{0}{1}{2}\n", GameDataDB.GetString(6175), requestTroopString, GameDataDB.GetString(6176));
@@ -603,7 +603,7 @@ public class UIArmyTree : NGUIChildGUI {
         #endregion
 
         #region 步驟二（轉職）：查詢並開啟當前可轉職的標記物
-        string resut;
+        string result;
         ENUM_UnlockResult unlockResult;
         int armyID;
         for (int index = 0; index < armyTreeList[page].Armys.Length; index++)
@@ -624,7 +624,7 @@ public class UIArmyTree : NGUIChildGUI {
             {
                 if (role.CheckSiblingArmy(armyID))
                 {
-                    unlockResult = CheckUnlockRules(armyID, out resut);
+                    unlockResult = CheckUnlockRules(armyID, out result);
                     if (unlockResult == ENUM_UnlockResult.Success || unlockResult == ENUM_UnlockResult.Error_Money)
                     {
                         SpriteCanLearns[index].gameObject.SetActive(true);
