@@ -169,7 +169,7 @@ public class UIArmyTree : NGUIChildGUI {
     {
         armyTreeList.Clear();
         RoleData roledata = selectRole.roledata;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GameDefine.MAX_ARMYTREE_TYPE; i++)
         {
             armyTreeList.Add(roledata.getArmyTree(i));
         }      
@@ -185,7 +185,7 @@ public class UIArmyTree : NGUIChildGUI {
         int maxArmyCount;
         string pageLabel = string.Empty;
         RoleData role = selectRole.roledata;
-        for (int page = 0; page < 3; page++)
+        for (int page = 0; page < GameDefine.MAX_ARMYTREE_TYPE; page++)
         {
             curArmyCount = 0;
             maxArmyCount = 0;
@@ -223,7 +223,7 @@ public class UIArmyTree : NGUIChildGUI {
 	/// </summary>
 	public void ClearPageMark()
 	{
-		for(int i=0;i<3;i++)
+		for(int i=0;i<GameDefine.MAX_ARMYTREE_TYPE;i++)
 		{	
 			UIToggle checkpointMark = PageButtons[i].gameObject.GetComponent<UIToggle>();
 			checkpointMark.value = false;
@@ -284,7 +284,7 @@ public class UIArmyTree : NGUIChildGUI {
         }
         setSpriteLeftActive = true;
         setSpriteRightActive = true;
-        for (int index = 0; index < 11; index++)
+        for (int index = 0; index < GameDefine.MAX_ARMYTREE_COUNT; index++)
         {
             armyID = armyTreeList[treePage].Armys[index];
             if (armyID == 0)
@@ -373,9 +373,9 @@ public class UIArmyTree : NGUIChildGUI {
 	public void SetPageBySelectRole()
 	{
         string log = string.Empty;      
-        for (int page = 0; page < 3; page++)
+        for (int page = 0; page < GameDefine.MAX_ARMYTREE_TYPE; page++)
         {
-            for (int index = 0; index < 11; index++)
+            for (int index = 0; index < GameDefine.MAX_ARMYTREE_COUNT; index++)
             {
                 if (armyTreeList[page].Armys[index] == selectRole.roledata.armyGUID)
                 {
@@ -393,7 +393,7 @@ public class UIArmyTree : NGUIChildGUI {
 
     public int SetSelectArmyTree(int iSelect)
     {
-        if (iSelect < 0 || iSelect >= 3)
+        if (iSelect < 0 || iSelect >= GameDefine.MAX_ARMYTREE_TYPE)
         {
             Debug.Log("SetPageBySelectRole()->超出兵種種類範圍 iSelect="+iSelect);
             return 0;
