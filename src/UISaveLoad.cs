@@ -34,18 +34,18 @@ class UISaveLoad : NGUIChildGUI {
   public Vector3 effectMove = new Vector3(-30, 0, 0);
 
   [HideInInspector]
-  public string[] strChapter = new string[10];
+  public string[] strChapter = new string[GameDefine.MAX_CHAPTER];
   [HideInInspector]
-  public string[] strChapterPart = new string[20];
+  public string[] strChapterPart = new string[GameDefine.MAX_CHAPTERPART];
   
   public override void Initialize() {
     base.Initialize();
     fBtnOrgX = ButtonsList[0].FileButton.transform.localPosition.x;
-    for (int i = 0; i < 10; i++)
+    for (int i = 0; i < GameDefine.MAX_CHAPTER; i++)
     {
         strChapter[i] = GameDataDB.GetString(6201 + i);
     }
-    for (int j = 0; j < 20; j++)
+    for (int j = 0; j < GameDefine.MAX_CHAPTERPART; j++)
     {
         strChapterPart[j] = GameDataDB.GetString(6221 + j);
     }
