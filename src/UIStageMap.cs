@@ -428,9 +428,9 @@ public class UIStageMap : NGUIChildGUI
     {
         bool isWidth = MapSprite.GetAtlasSprite().width >= MapSprite.GetAtlasSprite().height ? true : false;
         
-        float imageLenght = isWidth == true ? MapSprite.GetAtlasSprite().width : MapSprite.GetAtlasSprite().height;
-        float UILenght = isWidth == true ? Map.gameObject.GetComponent<BoxCollider>().size.x : Map.gameObject.GetComponent<BoxCollider>().size.y;
-        ScaleRate = UILenght / imageLenght;
+        float imageLength = isWidth == true ? MapSprite.GetAtlasSprite().width : MapSprite.GetAtlasSprite().height;
+        float UILength = isWidth == true ? Map.gameObject.GetComponent<BoxCollider>().size.x : Map.gameObject.GetComponent<BoxCollider>().size.y;
+        ScaleRate = UILength / imageLength;
         MapSprite.transform.localScale = new Vector3(ScaleRate,ScaleRate);
     }
 	#endregion Events
