@@ -8,7 +8,7 @@ public class SquareData
 	public int Row;
 	public int Column;
 	public Rect range;
-	public bool Eneable;
+	public bool Enable;
 }
 
 public class UIStageMap : NGUIChildGUI 
@@ -107,7 +107,7 @@ public class UIStageMap : NGUIChildGUI
 	public void setGround(List<int> enableGround)
 	{
 		foreach(int i in enableGround){
-			Squares[i].Eneable = true;
+			Squares[i].Enable = true;
 		}
 	}
 
