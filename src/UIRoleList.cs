@@ -248,10 +248,10 @@ public class UIRoleList : CommonBackgroundGUI
                 m_chooseList.Add(toggleList[ToggleIndex].GUID);
                 RoleDBF roleDB = GameDataDB.RoleDB.GetData(toggleList[ToggleIndex].GUID);
                 BattleOSDBF os = GameDataDB.BattleOSDB.GetData(roleDB.BattleOs);
-                AudioClip cip = ResourceManager.Instance.GetOS(os.Fight, true);
-                if (cip != null)
+                AudioClip clip = ResourceManager.Instance.GetOS(os.Fight, true);
+                if (clip != null)
                 {
-                    MusicControlSystem.PlaySound(cip, 1);
+                    MusicControlSystem.PlaySound(clip, 1);
                 }
             }
             else
