@@ -144,16 +144,16 @@ public class UIWrapContentEX : UIWrapContent {
 
     public List<Transform> GetChildren()
     {
-        // Returns the live list rather than a copy, so sorting it, as SeletIndex does, reorders
+        // Returns the live list rather than a copy, so sorting it, as SelectIndex does, reorders
         // the children this component works with.
         return mChildren;
     }
 
-    public void SeletIndex(int index, int type)
+    public void SelectIndex(int index, int type)
     {
         List<Transform> childlist = GetChildren();
         // Ascending by y, so the lowest child comes first.
-        childlist.Sort(SortByLocaltionY);
+        childlist.Sort(SortByLocationY);
         // The offset is index minus 7; index 10 moves every child down by 3 item sizes, and index
         // 7 leaves them in place.
         int IndexOffset = index + 3 - 10;
@@ -172,7 +172,7 @@ public class UIWrapContentEX : UIWrapContent {
         SortBasedOnScrollMovement();
     }
 
-    static private int SortByLocaltionY(Transform t1, Transform t2)
+    static private int SortByLocationY(Transform t1, Transform t2)
     {
         // A null on either side compares as equal.
         if (null == t1 || null == t2)
