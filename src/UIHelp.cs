@@ -75,20 +75,20 @@ public class UIHelp : NGUIChildGUI
 
         StoryDefine.StoryDBF story_dbf = GameDataDB.StoryDB.GetData(help_dbf.StoryID);
 
-        RoleDBF RuleDBF = new RoleDBF();
+        RoleDBF role_dbf = new RoleDBF();
         switch (story_dbf.TalkRole)
         {
             case 2:
-                RuleDBF = GameDataDB.RoleDB.GetData(story_dbf.LeftRole);
+                role_dbf = GameDataDB.RoleDB.GetData(story_dbf.LeftRole);
                 break;
             case 3:
-                RuleDBF = GameDataDB.RoleDB.GetData(story_dbf.MiddleRole);
+                role_dbf = GameDataDB.RoleDB.GetData(story_dbf.MiddleRole);
                 break;
             case 4:
-                RuleDBF = GameDataDB.RoleDB.GetData(story_dbf.RightRole);
+                role_dbf = GameDataDB.RoleDB.GetData(story_dbf.RightRole);
                 break;
         }
-        RoleImageDBF RIDBF = GameDataDB.RoleImageDB.GetData(RuleDBF.RoleImage);
+        RoleImageDBF RIDBF = GameDataDB.RoleImageDB.GetData(role_dbf.RoleImage);
 
         Utility.ChangeAtlasSprite(Sprite, RIDBF.AtlasHead, RIDBF.SpriteHead2);
     }
