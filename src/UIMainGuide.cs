@@ -83,13 +83,12 @@ public class UIMainGuide : NGUIChildGUI
 
             CardList[count].gameObject.SetActive(true);
 
-            GuideData guideData = data;
-            var cardData = GameDataDB.AngelPictureDB.GetData(guideData.AngelPictureGUID);
+            var cardData = GameDataDB.AngelPictureDB.GetData(data.AngelPictureGUID);
 
-            CardList[count].SetStarCount(guideData.GuideBits.Count);
-            CardList[count].userData = guideData.AngelPictureGUID;
+            CardList[count].SetStarCount(data.GuideBits.Count);
+            CardList[count].userData = data.AngelPictureGUID;
 
-            if (guideData.GuideBits.Count > 0)
+            if (data.GuideBits.Count > 0)
             {
                 CardList[count].SetCardName(GameDataDB.GetString(cardData.PictureName));
             }
@@ -98,7 +97,7 @@ public class UIMainGuide : NGUIChildGUI
                 CardList[count].SetCardName("????");
             }
 
-            if (IsOpenPicture(guideData.AngelPictureGUID))
+            if (IsOpenPicture(data.AngelPictureGUID))
             {
                 TextureManagerDBF texData = GameDataDB.TextureManagerDB.GetData(cardData.TexManager);
                 CardList[count].SetPicture(texData.AtlasName, texData.TextureName);
