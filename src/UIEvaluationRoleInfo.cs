@@ -98,8 +98,8 @@ public class UIEvaluationRoleInfo
         m_roleName.text = name;                                                                     // 設定 會員名稱
 
         m_roleLv.text = data.BeforeLV.ToString();                                                   // 設定 會員等級
-        m_expBar.value = (float)data.BeforeExp / 100f;                                              // 設定 會員EXP 進度條 百分比
-        m_exp.text = data.BeforeExp.ToString() + "/" + 100.ToString();                              // 設定 會員EXP 數值 text
+        m_expBar.value = (float)data.BeforeExp / GameDefine.MAX_ROLE_EXP;                           // 設定 會員EXP 進度條 百分比
+        m_exp.text = data.BeforeExp.ToString() + "/" + GameDefine.MAX_ROLE_EXP.ToString();          // 設定 會員EXP 數值 text
 
         m_saveBeforeExp = data.BeforeExp;                                                           // 儲存會員增加前的經驗值
         m_saveAfterExp = data.AfterExp;                                                             // 儲存會員增加後的經驗值
@@ -128,7 +128,7 @@ public class UIEvaluationRoleInfo
             m_textNumber.updateStrings = new string[3];
             m_textNumber.updateStrings[0] = "newValue";
             m_textNumber.updateStrings[1] = "/";
-            m_textNumber.updateStrings[2] = 100.ToString();
+            m_textNumber.updateStrings[2] = GameDefine.MAX_ROLE_EXP.ToString();
 
             RunNumberForEXP m_sliderNumber = m_expBar.gameObject.AddComponent<RunNumberForEXP>();
             m_sliderNumber.useProgressBar = true;
