@@ -106,7 +106,6 @@ public class UIStageClear : NGUIChildGUI
 	{
 		if(m_EvaluationList == null && roleInfo != null)
 		{
-			const int roleInfoCount = 8;
 			m_EvaluationList = new UIEvaluationRoleInfo[ roleInfoCount ];
 			for(int i = 0; i < roleInfoCount; ++i)
 				m_EvaluationList[ i ] = new UIEvaluationRoleInfo();
