@@ -1045,7 +1045,7 @@ public class StageSystem : ISerializeGameFileStream
 	public void SetVSHitValue(float value)
 	{
 		if(uiVS != null)
-			uiVS.SetHitSkillVelue(value);
+			uiVS.SetHitSkillValue(value);
 	}
 
 	public void SetVSHitBackIcon(SkillState state)
@@ -1060,7 +1060,7 @@ public class StageSystem : ISerializeGameFileStream
 	public void SetVSHitBackValue(float value)
 	{
 		if(uiVS != null)
-			uiVS.SetHitBackSkillVelue(value);
+			uiVS.SetHitBackSkillValue(value);
 	}
 
 	public void hideUnitInfo(UIUnitInfo.UITYPE type) 

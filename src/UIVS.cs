@@ -78,7 +78,7 @@ public class UIVS : NGUIChildGUI
         SetHitInfoActive(true, SpriteSkill_L, LabelSkill_L, LabelHit_L);
     }
 
-    public void SetHitSkillVelue(float value)
+    public void SetHitSkillValue(float value)
     {
         LabelHit_L.text = string.Format("{0}%", Mathf.RoundToInt(value));
     }
@@ -93,7 +93,7 @@ public class UIVS : NGUIChildGUI
         SetSkill(state, SpriteSkill_R, LabelSkill_R);
     }
 
-    public void SetHitBackSkillVelue(float value)
+    public void SetHitBackSkillValue(float value)
     {
         LabelHit_R.text = string.Format("{0}%", Mathf.RoundToInt(value));
     }
