@@ -1001,14 +1001,14 @@ internal class UIStory : NGUIChildGUI
         if (null != about)
         {
             UILabel headLB = about.GetComponent<UILabel>();
-            UILabel tailGB = about.transform.parent.GetComponent<UILabel>();
+            UILabel tailLB = about.transform.parent.GetComponent<UILabel>();
             if (null != headLB)
             {
                 string result;
                 if (headLB.Wrap(headLB.text, out result))
                 {
                     string[] strSplit = result.Split(new string[] { "\n\r", "\n", "\r" },StringSplitOptions.None);
-                    int iWrapNum = strSplit.Length - tailGB.maxLineCount;
+                    int iWrapNum = strSplit.Length - tailLB.maxLineCount;
                     if (iWrapNum > 0)
                     {
                         iWrapNum += 1;
@@ -1019,7 +1019,7 @@ internal class UIStory : NGUIChildGUI
                         }
                     }
                 }
-                tailGB.text = result;
+                tailLB.text = result;
             }
         }
     }
