@@ -304,7 +304,7 @@ public class UIDamage : NGUIChildGUI
         obj.transform.parent = transform;
         obj.transform.localScale = Vector3.one;
         Animation anim = obj.GetComponentInChildren<Animation>();
-        if ((bool)anim)
+        if (anim)
         {
             while (anim.isPlaying)
             {
