@@ -165,7 +165,7 @@ public class UIDamage : NGUIChildGUI
                     Renderer renderer = unit.GetComponentInChildren<Renderer>();
                     if (null != renderer)
                         tb.Update(unit.ability.HP, unit.ability.MaxHP, unit.ability.MP, unit.ability.MaxMP,
-                            ConvertPistion(PawnPosition), unit.IsActionCompleted(), unit.isShowTitleBar()
+                            ConvertPosition(PawnPosition), unit.IsActionCompleted(), unit.isShowTitleBar()
                             && renderer.isVisible && isInRangeForAttack
                             , Scale);
                 }
@@ -219,7 +219,7 @@ public class UIDamage : NGUIChildGUI
     /// World point to screen with the world camera, then into UI space, with z set to 0 so it lies
     /// on the UI plane.
     /// </summary>
-    Vector3 ConvertPistion(Vector3 position)
+    Vector3 ConvertPosition(Vector3 position)
     {
         Vector3 tmp1 = WorldCamera.WorldToScreenPoint(position);
         Vector3 tmp2 = uiCamera.ScreenToWorldPoint(tmp1);
@@ -234,12 +234,12 @@ public class UIDamage : NGUIChildGUI
         GameObject obj = Instantiate(prefab) as GameObject;
         obj.transform.parent = transform;
         obj.transform.localScale = Vector3.one;
-        obj.transform.position = ConvertPistion(position);
+        obj.transform.position = ConvertPosition(position);
         obj.SetActive(true);
-        UILabel className = obj.GetComponentInChildren<UILabel>();
-        if (null != className)
+        UILabel label = obj.GetComponentInChildren<UILabel>();
+        if (null != label)
         {
-            className.text = msg;
+            label.text = msg;
         }
 
         // The routine runs at once, so a copy without an Animation is destroyed at the end of this
@@ -251,10 +251,10 @@ public class UIDamage : NGUIChildGUI
     void addDamageData(string msg, float time, Vector3 position, GameObject prefab, Color color, string AnimName)
     {
         GameObject obj = addDamageData(msg, time, position, prefab);
-        UILabel className = obj.GetComponentInChildren<UILabel>();
-        if (null != className)
+        UILabel label = obj.GetComponentInChildren<UILabel>();
+        if (null != label)
         {
-            className.color = color;
+            label.color = color;
         }
         if (!string.IsNullOrEmpty(AnimName))
         {
@@ -304,11 +304,11 @@ public class UIDamage : NGUIChildGUI
         obj.transform.parent = transform;
         obj.transform.localScale = Vector3.one;
         Animation anim = obj.GetComponentInChildren<Animation>();
-        if ((bool)anim)
+        if (anim)
         {
             while (anim.isPlaying)
             {
-                obj.transform.position = ConvertPistion(pos);
+                obj.transform.position = ConvertPosition(pos);
                 yield return null;
             }
         }

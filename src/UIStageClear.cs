@@ -106,7 +106,6 @@ public class UIStageClear : NGUIChildGUI
 	{
 		if(m_EvaluationList == null && roleInfo != null)
 		{
-			const int roleInfoCount = 8;
 			m_EvaluationList = new UIEvaluationRoleInfo[ roleInfoCount ];
 			for(int i = 0; i < roleInfoCount; ++i)
 				m_EvaluationList[ i ] = new UIEvaluationRoleInfo();
@@ -252,9 +251,9 @@ public class UIStageClear : NGUIChildGUI
 		foreach(UIEvaluationRoleInfo info in m_EvaluationList)
 		{
 			if (m_BonusInfo.Roles != null && index < m_BonusInfo.Roles.Length)
-				info.SetBeforData(m_BonusInfo.Roles[index]);
+				info.SetBeforeData(m_BonusInfo.Roles[index]);
 			else
-				info.SetBeforData(null);
+				info.SetBeforeData(null);
 			++index;
 		}
 	}

@@ -8,7 +8,7 @@ public class SquareData
 	public int Row;
 	public int Column;
 	public Rect range;
-	public bool Eneable;
+	public bool Enable;
 }
 
 public class UIStageMap : NGUIChildGUI 
@@ -107,7 +107,7 @@ public class UIStageMap : NGUIChildGUI
 	public void setGround(List<int> enableGround)
 	{
 		foreach(int i in enableGround){
-			Squares[i].Eneable = true;
+			Squares[i].Enable = true;
 		}
 	}
 
@@ -428,9 +428,9 @@ public class UIStageMap : NGUIChildGUI
     {
         bool isWidth = MapSprite.GetAtlasSprite().width >= MapSprite.GetAtlasSprite().height ? true : false;
         
-        float imageLenght = isWidth == true ? MapSprite.GetAtlasSprite().width : MapSprite.GetAtlasSprite().height;
-        float UILenght = isWidth == true ? Map.gameObject.GetComponent<BoxCollider>().size.x : Map.gameObject.GetComponent<BoxCollider>().size.y;
-        ScaleRate = UILenght / imageLenght;
+        float imageLength = isWidth == true ? MapSprite.GetAtlasSprite().width : MapSprite.GetAtlasSprite().height;
+        float UILength = isWidth == true ? Map.gameObject.GetComponent<BoxCollider>().size.x : Map.gameObject.GetComponent<BoxCollider>().size.y;
+        ScaleRate = UILength / imageLength;
         MapSprite.transform.localScale = new Vector3(ScaleRate,ScaleRate);
     }
 	#endregion Events
