@@ -1,9 +1,9 @@
 /*
  * Holds every game data table as a static T_GameDB and fills them from line-based record files,
  * either synchronously from disk (LoadDBF) or through WWW coroutines (LoadDBF_WWW). Initialize
- * must set the two folder paths, and SetConevrt the record converter, before any load. Each load
+ * must set the two folder paths, and SetConverter the record converter, before any load. Each load
  * runs two passes: the localization folder first, which clears all tables, then the base folder,
- * whose rows are added to the same tables without clearing. Every file goes through CovertData,
+ * whose rows are added to the same tables without clearing. Every file goes through ConvertData,
  * which turns each non-empty line into one record. The web loader also marks each successful table
  * in DBFLoadProgressList, and IsDBFLoadFinish turns true only after both passes return.
  */
@@ -18,10 +18,10 @@ public class GameDataDB
 {	
 
 	/// <summary>
-	/// Record converter used by CovertData for every line; it is set only through SetConevrt, so
-	/// SetConevrt must be called before any table can be parsed.
+	/// Record converter used by ConvertData for every line; it is set only through SetConverter, so
+	/// SetConverter must be called before any table can be parsed.
 	/// </summary>
-	static IConverter	m_Conevrt;
+	static IConverter	m_Converter;
 	static string		m_DBF_Path;
 	static string		m_DBF_LocalizationPath;
 	
@@ -465,9 +465,9 @@ public class GameDataDB
 		}
 	}
 
-	public static void SetConevrt(IConverter conevrt)
+	public static void SetConverter(IConverter converter)
 	{
-		m_Conevrt = conevrt;
+		m_Converter = converter;
 	}
 	/// <summary>
 	/// Initialize GameDataDB and should call before loadDBF
@@ -544,11 +544,11 @@ public class GameDataDB
 			if (!bSkipSecurity)
 			{
 				string strData = C_FileCodec.DecodeBytes(www.bytes);
-				datas = CovertData<T>(strData);
+				datas = ConvertData<T>(strData);
 			}
 			else
 			{
-				datas = CovertData<T>(www.text);
+				datas = ConvertData<T>(www.text);
 			}
 
 			GameDB.AddDataFromList(datas);
@@ -589,7 +589,7 @@ public class GameDataDB
 		if (File.Exists(DataPath + "s"))
 		{
 			string sContents = C_FileCodec.DecodeFile2(DataPath + "s");
-			List<T> datas = CovertData<T>(sContents);
+			List<T> datas = ConvertData<T>(sContents);
 			GameDB.AddDataFromList(datas);
 			UnityEngine.Debug.Log(Msg + "OK _" + datas.Count);
 			return true;
@@ -603,7 +603,7 @@ public class GameDataDB
 		{
 			string contents = files.ReadToEnd();
 			files.Close();
-			List<T> datas = CovertData<T>(contents);
+			List<T> datas = ConvertData<T>(contents);
 			GameDB.AddDataFromList(datas);
 
 			UnityEngine.Debug.Log(Msg + "OK");
@@ -619,7 +619,7 @@ public class GameDataDB
 	/// Splits on '\r' and '\n' as separate characters, so "a\r\nb" gives "a", "" and "b"; the empty
 	/// piece is skipped and two records result.
 	/// </summary>
-	private static List<T> CovertData<T>(string txt)
+	private static List<T> ConvertData<T>(string txt)
 		{
 			List<T> Records = new List<T>();
 			string split = "\r\n";
@@ -631,13 +631,13 @@ public class GameDataDB
 					continue;
 				}
 
-				// Each line is deserialized by m_Conevrt; records implementing I_BaseDBF then also
+				// Each line is deserialized by m_Converter; records implementing I_BaseDBF then also
 				// get ParseJson with the same line and converter.
-				T NewRecord = m_Conevrt.deserializeObject<T>(record);
+				T NewRecord = m_Converter.deserializeObject<T>(record);
 				if (NewRecord is I_BaseDBF)
 				{
 					I_BaseDBF TempNewRecord = NewRecord as I_BaseDBF;
-					TempNewRecord.ParseJson(record, m_Conevrt, TempNewRecord);
+					TempNewRecord.ParseJson(record, m_Converter, TempNewRecord);
 				}
 				Records.Add(NewRecord);
 			}

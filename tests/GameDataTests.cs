@@ -13,7 +13,7 @@ public class GameDataTests : IDisposable
 
     public GameDataTests()
     {
-        GameDataDB.SetConevrt(new GameScriptPlugin.EOAJsonCovertor());
+        GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonCovertor());
     }
 
     public void Dispose()
