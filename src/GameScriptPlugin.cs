@@ -1,5 +1,5 @@
 /*
- * Game script plug-ins. EOAJsonCovertor is the record converter of GameDataDB: one JSON object
+ * Game script plug-ins. EOAJsonConverter is the record converter of GameDataDB: one JSON object
  * (one table line) to a row and back, with Newtonsoft.Json.
  */
 using System;
@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 public class GameScriptPlugin
 {
-	public class EOAJsonCovertor : IConverter
+	public class EOAJsonConverter : IConverter
 	{
 		public string serializeObject(object data)
 		{

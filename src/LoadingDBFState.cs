@@ -55,7 +55,7 @@ public class LoadingDBFState : EOA4ScenesState
 
 	private IEnumerator LoadGameDataDB()
 	{  
-		GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonCovertor());
+		GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonConverter());
 		
 		GameDataDB.Initialize("DBF", Utility.LanguageTypeToFolderString(gameApplication.m_NowLanguageType) + "/DBF");
 		yield return gameApplication.StartCoroutine(GameDataDB.LoadDBF_WWW(gameApplication));

@@ -13,7 +13,7 @@ public class GameDataTests : IDisposable
 
     public GameDataTests()
     {
-        GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonCovertor());
+        GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonConverter());
     }
 
     public void Dispose()

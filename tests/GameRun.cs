@@ -26,7 +26,7 @@ static class GameRun
         EOA4Application app = root.AddComponent<EOA4Application>();
         // Behind the game's own (encoded) table load, the plain tables are loaded (shared/DESIGN.md, "Data").
         Until(() => State() == "LoadingDBFState" && GameDataDB.IsDBFLoadFinish);
-        GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonCovertor());
+        GameDataDB.SetConverter(new GameScriptPlugin.EOAJsonConverter());
         GameDataDB.Initialize("DBF", "en_us/DBF");
         GameDataDB.LoadDBF();
         Until(() => State() == "GameMenuState");
