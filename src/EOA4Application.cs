@@ -345,7 +345,7 @@ public class EOA4Application : GameApplication
         }
 
         StartCoroutine(InitializeNormalGame());
-        StartCoroutine(AnitGameAddiction());
+        StartCoroutine(AntiGameAddiction());
     }
 	
 	//讀取DebugSetting
@@ -1313,7 +1313,7 @@ public class EOA4Application : GameApplication
     }
 
     //遊戲成癮防治
-    IEnumerator AnitGameAddiction()
+    IEnumerator AntiGameAddiction()
     {
         //單位為秒 現在設為3小時
         float awakeTime = 10800;

@@ -159,7 +159,7 @@ public class GameDefine
     public const String Effect_AngelPicture = "Chest_GetCard";
     public const String Effect_Money = "Chest_GetMoney";
     public const String Effect_Spawn = "monster_arrival01";
-    public const Int32 AnitGameAddictionMessageID = 2023;
+    public const Int32 AntiGameAddictionMessageID = 2023;
 
     /// <summary>
     /// Settings keys come in groups: a section name (Video, Game, Sound, Settings) followed by the
