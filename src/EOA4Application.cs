@@ -1336,7 +1336,7 @@ public class EOA4Application : GameApplication
                         {
                             if (m_NowLanguageType == ENUM_LanguageType.SimplifiedChinese)
                             {
-                                PushOkBox(2023);
+                                PushOkBox(GameDefine.AntiGameAddictionMessageID);
 
                                 yield return null;
 
