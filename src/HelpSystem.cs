@@ -17,7 +17,7 @@ public class HelpSystem
 
     public void Initialize()
     {
-        TeachFlags = new BitArray(32);
+        TeachFlags = new BitArray(GameDefine.MAX_TEACH_FLAG);
     }
 
     public bool IsOpenTeachButton()
