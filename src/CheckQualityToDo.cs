@@ -10,7 +10,7 @@ public class CheckQualityToDo : MonoBehaviour
 		if(null == EOA4Application.instance)
 			return;
 		
-		bool isActive = (EOA4Application.instance.m_QualitySettingSystem.GetQualitySet().m_QuilitySetting != Enum_QuilitySettingType.Fastest);
+		bool isActive = (EOA4Application.instance.m_QualitySettingSystem.GetQualitySet().m_QuilitySetting != Enum_QualitySettingType.Fastest);
 		
 		if(null != monos)
 		{

@@ -223,7 +223,7 @@ internal enum Enum_MobileDirection
     RIGHT,
 }
 
-public enum Enum_QuilitySettingType
+public enum Enum_QualitySettingType
 {
     Fastest,
     Good,

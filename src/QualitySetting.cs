@@ -4,7 +4,7 @@
  */
 public class QualitySetting
 {
-    public Enum_QuilitySettingType m_QuilitySetting = Enum_QuilitySettingType.Fantastic;
+    public Enum_QualitySettingType m_QuilitySetting = Enum_QualitySettingType.Fantastic;
     public int m_ResolutionWidth;
     public int m_ResolutionHeight;
     public bool m_EnableColor;

@@ -34,7 +34,7 @@ public class QualitySettingSystem
     /// </summary>
     public static void AutoChooseQualityLevel()
     {
-        Instance.m_QualitySet.m_QuilitySetting = (Enum_QuilitySettingType)ChooseQualityTool.GetQualityLevel();
+        Instance.m_QualitySet.m_QuilitySetting = (Enum_QualitySettingType)ChooseQualityTool.GetQualityLevel();
         QualitySettings.SetQualityLevel((int)Instance.m_QualitySet.m_QuilitySetting);
     }
 

@@ -78,15 +78,15 @@ internal class UISystemSetting : NGUIChildGUI
     {
         get
         {
-            Enum_QuilitySettingType QualityType = Enum_QuilitySettingType.Fantastic;
+            Enum_QualitySettingType QualityType = Enum_QualitySettingType.Fantastic;
             bool DefaultEnableFog = false;
             switch (QualityType)
             {
-                case Enum_QuilitySettingType.Fantastic:
+                case Enum_QualitySettingType.Fantastic:
                     DefaultEnableFog = true;
                     break;
-                case Enum_QuilitySettingType.Good:
-                case Enum_QuilitySettingType.Fastest:
+                case Enum_QualitySettingType.Good:
+                case Enum_QualitySettingType.Fastest:
                     DefaultEnableFog = false;
                     break;
             }

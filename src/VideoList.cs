@@ -4,6 +4,6 @@
 public class VideoList
 {
 	public string Name;
-	public Enum_QuilitySettingType Type;
+	public Enum_QualitySettingType Type;
 
 }
