@@ -59,26 +59,26 @@ public class CheckQualitySetting : MonoBehaviour {
 	
 	void SaveINI(float FPS) 
 	{
-        int QuilitySetting = 0;
+        int qualityLevel = 0;
         if (FPS < 20)
         {
-            QuilitySetting = 0;
+            qualityLevel = 0;
         }
         else if (FPS >= 20 && FPS < 50)
         {
-            QuilitySetting = 1;
+            qualityLevel = 1;
         }
         else if (FPS >= 50)
         {
-            QuilitySetting = 2;
+            qualityLevel = 2;
         }
         else
         {
-            QuilitySetting = 0;
+            qualityLevel = 0;
         }
         using (StreamWriter sw = new StreamWriter(FilePath, false, Encoding.UTF8))
         {
-            sw.WriteLine("QualityLevel =" + QuilitySetting);
+            sw.WriteLine("QualityLevel =" + qualityLevel);
             sw.Close();
         }
 	}
