@@ -1083,7 +1083,7 @@ public class EOA4Application : GameApplication
     }
 
     //讀取遊戲設定
-    public void LoadSettings(bool updateRealQuilitySetting)
+    public void LoadSettings(bool updateRealQualitySetting)
     {
         string destFile = ResourceLocPath.GetSettingsFilePath();
 
@@ -1115,7 +1115,7 @@ public class EOA4Application : GameApplication
 
         QualitySetting qSet = m_QualitySettingSystem.GetQualitySet();
 
-        if (updateRealQuilitySetting)
+        if (updateRealQualitySetting)
         {
             qSet.Reset();
         }
