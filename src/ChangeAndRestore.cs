@@ -4,7 +4,7 @@ public abstract class ChangeAndRestore : MonoBehaviour {
     //执行时间
     private float existTime = 0.0f;
     //执行时间
-    private float detalTimes = 0.0f;
+    private float elapsedTime = 0.0f;
     //中断
     public abstract void Restore();
     public virtual bool Save(float t)
@@ -16,7 +16,7 @@ public abstract class ChangeAndRestore : MonoBehaviour {
         //设置执行时间
         existTime = t;
         //执行时间初始化
-        detalTimes = 0.0f;
+        elapsedTime = 0.0f;
         gameObject.SetActive(true);
 
         return true;
@@ -25,9 +25,9 @@ public abstract class ChangeAndRestore : MonoBehaviour {
     public void Update()
     {
         //执行时间增量
-        detalTimes += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
         //若执行时间大于等于设置时间 则将此实例恢复，并且销毁此实例
-        if (detalTimes >= existTime)
+        if (elapsedTime >= existTime)
         {
             Restore();
             Object.DestroyObject(this);
