@@ -70,12 +70,12 @@ public class ConsoleCommand {
 	
 	public static string[] GetCommandList()
 	{
-		List<string> huihuiStr = new List<string>();
+		List<string> commandList = new List<string>();
 		foreach(CmdManageStruct cmd in m_Cmds.Values)
 		{
 			string str = cmd.Name + "  " +cmd.Help;
-			huihuiStr.Add(str);
+			commandList.Add(str);
 		}
-		return huihuiStr.ToArray();
+		return commandList.ToArray();
 	}
 }
