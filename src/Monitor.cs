@@ -25,14 +25,14 @@ public class Monitor : MonoBehaviour
 		// A 90-degree turn at Speed 45 takes 2 seconds. Setting Speed to 0 afterward hands control
 		// to Update.
 		float duration = angle / Speed;
-		Quaternion orgQuanternion = transform.rotation;
+		Quaternion orgQuaternion = transform.rotation;
 		float currenttime = 0f;
 		while(true)
 		{
 			currenttime += Time.deltaTime;
 			float degree = (currenttime / duration > 1f) ? 1f : currenttime / duration;
 
-			transform.rotation = Quaternion.Slerp(orgQuanternion, wantTo, degree);
+			transform.rotation = Quaternion.Slerp(orgQuaternion, wantTo, degree);
 			if(degree >= 1f)
 			{ 
 				transform.rotation = wantTo; 
