@@ -71,9 +71,7 @@ public class EventCommand : BaseEventCommand
     /// <returns></returns>
     public static bool AddToRoleAbilityList(int roleGUID)
     {
-        bool AddNew = false;
-        AddNew = EOA4Application.instance.m_GameDataSystem.AddNewRole(roleGUID);
-        return AddNew;
+        return EOA4Application.instance.m_GameDataSystem.AddNewRole(roleGUID);
     }
 
     /// <summary>
