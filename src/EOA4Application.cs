@@ -224,9 +224,9 @@ public class EOA4Application : GameApplication
 
     private bool m_EnableDelay = false;
 	
-	public void SetDelay(bool Enble)
+	public void SetDelay(bool enable)
 	{
-        m_EnableDelay = Enble;
+        m_EnableDelay = enable;
 	}
 	
 	[HideInInspector]
