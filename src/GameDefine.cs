@@ -59,7 +59,7 @@ public class GameDefine
 	public const string START_ROUND_STATE = "StartRoundState";
 	public const string ROUND_STATE = "RoundState";
 	public const string PHASE_STATE = "PhaseState";
-	public const string Tile_STATE= "TileState";	
+	public const string TILE_STATE= "TileState";	
 	public const string END_ROUND_STATE = "EndRoundState";
 	public const string LEAVE_STAGE_STATE = "LeaveStageState";
 	public const string END_EVENT_STATE = "EndEventState";
@@ -79,7 +79,7 @@ public class GameDefine
 	public const string LOAD_STAGE_STATE = "LoadStageState";
 	public const string ROUND_HISTORY_STATE = "RoundHistoryState";
 	public const string SYS_OPTION_STATE = "SysOptionState";
-    public const string FUll_SCREEN_FADE_STATE = "FullScreenFadeState";
+    public const string FULL_SCREEN_FADE_STATE = "FullScreenFadeState";
     public const string PLAY_MOTION_STATE = "PlayMotionState";
     public const string CHANGE_LEADER_STATE = "ChangeLeaderState";
     public const string STAFF_STATE = "StaffState";
