@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 public class ConsoleCommand {
 	//命令的执行体
-	public delegate bool CmdFunction(string[] Argc);
+	public delegate bool CmdFunction(string[] Argv);
 	
 	// 管理类型
 	private class CmdManageStruct
