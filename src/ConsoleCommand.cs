@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 public class ConsoleCommand {
 	//命令的执行体
-	public delegate bool CmdFunction(string[] Argc);
+	public delegate bool CmdFunction(string[] Argv);
 	
 	// 管理类型
 	private class CmdManageStruct
@@ -70,12 +70,12 @@ public class ConsoleCommand {
 	
 	public static string[] GetCommandList()
 	{
-		List<string> huihuiStr = new List<string>();
+		List<string> commandList = new List<string>();
 		foreach(CmdManageStruct cmd in m_Cmds.Values)
 		{
 			string str = cmd.Name + "  " +cmd.Help;
-			huihuiStr.Add(str);
+			commandList.Add(str);
 		}
-		return huihuiStr.ToArray();
+		return commandList.ToArray();
 	}
 }

@@ -224,9 +224,9 @@ public class EOA4Application : GameApplication
 
     private bool m_EnableDelay = false;
 	
-	public void SetDelay(bool Enble)
+	public void SetDelay(bool enable)
 	{
-        m_EnableDelay = Enble;
+        m_EnableDelay = enable;
 	}
 	
 	[HideInInspector]
@@ -345,7 +345,7 @@ public class EOA4Application : GameApplication
         }
 
         StartCoroutine(InitializeNormalGame());
-        StartCoroutine(AnitGameAddiction());
+        StartCoroutine(AntiGameAddiction());
     }
 	
 	//讀取DebugSetting
@@ -1083,7 +1083,7 @@ public class EOA4Application : GameApplication
     }
 
     //讀取遊戲設定
-    public void LoadSettings(bool updateRealQuilitySetting)
+    public void LoadSettings(bool updateRealQualitySetting)
     {
         string destFile = ResourceLocPath.GetSettingsFilePath();
 
@@ -1115,7 +1115,7 @@ public class EOA4Application : GameApplication
 
         QualitySetting qSet = m_QualitySettingSystem.GetQualitySet();
 
-        if (updateRealQuilitySetting)
+        if (updateRealQualitySetting)
         {
             qSet.Reset();
         }
@@ -1313,7 +1313,7 @@ public class EOA4Application : GameApplication
     }
 
     //遊戲成癮防治
-    IEnumerator AnitGameAddiction()
+    IEnumerator AntiGameAddiction()
     {
         //單位為秒 現在設為3小時
         float awakeTime = 10800;
@@ -1336,7 +1336,7 @@ public class EOA4Application : GameApplication
                         {
                             if (m_NowLanguageType == ENUM_LanguageType.SimplifiedChinese)
                             {
-                                PushOkBox(2023);
+                                PushOkBox(GameDefine.AntiGameAddictionMessageID);
 
                                 yield return null;
 
