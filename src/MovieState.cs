@@ -4,7 +4,7 @@ using UnityDebugger;
 public class MovieState : EOA4ScenesState
 {
     private UIMoviePlayer uiMoviePlayer;
-    private bool SkipFristFrame;
+    private bool SkipFirstFrame;
 
     public MovieState(string name, string sceneName, GameFramework.GameApplication gameApplication)
         : base(name, sceneName, gameApplication)
@@ -26,7 +26,7 @@ public class MovieState : EOA4ScenesState
 
         uiMoviePlayer.Show();
 
-        SkipFristFrame = true;
+        SkipFirstFrame = true;
     }
 
     public override void end()
@@ -52,9 +52,9 @@ public class MovieState : EOA4ScenesState
     {
         base.update();
 
-        if (SkipFristFrame)
+        if (SkipFirstFrame)
         {
-            SkipFristFrame = false;
+            SkipFirstFrame = false;
             return;
         }
 

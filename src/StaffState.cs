@@ -6,7 +6,7 @@ using System.Text;
 public class StaffState : EOA4ScenesState
 {
     private UIStaff uiStaff;
-    private bool SkipFristFrame;
+    private bool SkipFirstFrame;
     public StaffState(string name, string sceneName, GameApplication gameApplication)
         : base(name, sceneName, gameApplication)
     {
@@ -21,7 +21,7 @@ public class StaffState : EOA4ScenesState
         gameApplication.guiManager.Initialize();
         uiStaff.Show();
         uiStaff.StartCoroutine(PushStaffList());
-        SkipFristFrame = true;
+        SkipFirstFrame = true;
     }
 
     public override void end()
@@ -58,9 +58,9 @@ public class StaffState : EOA4ScenesState
     public override void update()
     {
         base.update();
-        if (SkipFristFrame)
+        if (SkipFirstFrame)
         {
-            SkipFristFrame = false;
+            SkipFirstFrame = false;
             return;
         }
         if (isPlaying)
