@@ -32,7 +32,7 @@ public class StaffState : EOA4ScenesState
 
     IEnumerator PushStaffList()
     {
-        float duation = 160;
+        float duration = 160;
         int startID = 5101;
         int index = 0;
         StringBuilder builder = new StringBuilder();
@@ -49,9 +49,9 @@ public class StaffState : EOA4ScenesState
             builder.AppendLine(string.Empty);
         }
         yield return new WaitForSeconds(23);
-        uiStaff.lifeTime = duation;
+        uiStaff.lifeTime = duration;
         uiStaff.AddStaffData(string.Empty,builder.ToString());
-        yield return new WaitForSeconds(duation);
+        yield return new WaitForSeconds(duration);
         PopState();
     }
 
