@@ -50,7 +50,7 @@ public class FSM_SelectRoles : FSM_State
     }
 
     // 當點選關卡目標時
-    public void OnStageMaptButtonClick(GameObject go)
+    public void OnStageMapButtonClick(GameObject go)
     {
         EOA4Application.instance.PushState("StageMapState");
     }
@@ -69,7 +69,7 @@ public class FSM_SelectRoles : FSM_State
 
     private void connectEvent()
     {
-        UIEventListener.Get(uiSelectRoles.stageMap.gameObject).onClick += OnStageMaptButtonClick;
+        UIEventListener.Get(uiSelectRoles.stageMap.gameObject).onClick += OnStageMapButtonClick;
         UIEventListener.Get(uiSelectRoles.startBattle.gameObject).onClick += OnStartBattleButtonClick;
         UIEventListener.Get(uiSelectRoles.roleList.gameObject).onClick += OnRoleListButtonClick;
         initDelegate();
@@ -78,7 +78,7 @@ public class FSM_SelectRoles : FSM_State
 
     private void disconnectEvent()
     {
-        UIEventListener.Get(uiSelectRoles.stageMap.gameObject).onClick -= OnStageMaptButtonClick;
+        UIEventListener.Get(uiSelectRoles.stageMap.gameObject).onClick -= OnStageMapButtonClick;
         UIEventListener.Get(uiSelectRoles.startBattle.gameObject).onClick -= OnStartBattleButtonClick;
         UIEventListener.Get(uiSelectRoles.roleList.gameObject).onClick -= OnRoleListButtonClick;
         deinitDelegate();
