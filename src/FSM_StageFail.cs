@@ -53,12 +53,12 @@ public class FSM_StageFail : FSM_State
         MusicControlSystem.PlayBackgroundMusic(clip);
         bool bNeverGameOver = gameApplication.m_NormalSettingSystem.GetNormalSetting().m_bNeverGameOver;
 
-        QuestDBF qetDBF = GameDataDB.QuestDB.GetData(stageSystem.questGUID);
+        QuestDBF questDBF = GameDataDB.QuestDB.GetData(stageSystem.questGUID);
 
         uiGameOver.buttonContinue.gameObject.SetActive(false);
-        if (qetDBF != null)
+        if (questDBF != null)
         {
-            if (qetDBF.Type == 0 || qetDBF.Type == QuestDBF.MissionType.TYPE_ChangeChapter_STORY)
+            if (questDBF.Type == 0 || questDBF.Type == QuestDBF.MissionType.TYPE_ChangeChapter_STORY)
             {
                 uiGameOver.buttonContinue.gameObject.SetActive(bNeverGameOver);
             }
