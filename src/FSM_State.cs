@@ -9,7 +9,7 @@ public abstract class FSM_State : EOA4ScenesState
 	private Vector3 lastPosition   = Vector3.zero;
 	private float ClickDistance = 5.0f * (float)Screen.currentResolution.width/500.0f;
 
-	private Vector3 lastMousePositon = Vector3.zero;
+	private Vector3 lastMousePosition = Vector3.zero;
 	private int lastMouseButton = -1;
 
 	private bool enableMouseClickEvent = false;
@@ -25,7 +25,7 @@ public abstract class FSM_State : EOA4ScenesState
 		stageSystem.OnMouseExit += onTileMouseExit;
 		stageSystem.OnMouseOver += onTileMouseOver;
 		
-		stageSystem.OnMouseDown += oInternalTileMouseDown;
+		stageSystem.OnMouseDown += onInternalTileMouseDown;
 		stageSystem.OnMouseUp    += onInternalTileMouseUp;
 
 		stageSystem.OnMouseDown += onTileMouseDown;
@@ -40,7 +40,7 @@ public abstract class FSM_State : EOA4ScenesState
 		stageSystem.OnMouseExit -= onTileMouseExit;
 		stageSystem.OnMouseOver -= onTileMouseOver;
 
-		stageSystem.OnMouseDown -= oInternalTileMouseDown;
+		stageSystem.OnMouseDown -= onInternalTileMouseDown;
 		stageSystem.OnMouseUp    -= onInternalTileMouseUp;
 
 		stageSystem.OnMouseDown -= onTileMouseDown;
@@ -49,7 +49,7 @@ public abstract class FSM_State : EOA4ScenesState
 		enableMouseClickEvent = false;
     }
 
-	void oInternalTileMouseDown(Tile tile,int button)
+	void onInternalTileMouseDown(Tile tile,int button)
 	{
 		lastPosition = Input.mousePosition;
 		lastTile = tile;
@@ -80,7 +80,7 @@ public abstract class FSM_State : EOA4ScenesState
 		{
 			if(Input.GetMouseButtonDown(i))
 			{
-				lastMousePositon = Input.mousePosition;
+				lastMousePosition = Input.mousePosition;
 				lastMouseButton = i;
 				break;
 			}
@@ -88,7 +88,7 @@ public abstract class FSM_State : EOA4ScenesState
 			{
 				if(lastMouseButton == i)
 				{
-					if(ClickDistance > (lastMousePositon - Input.mousePosition).magnitude && enableMouseClickEvent)
+					if(ClickDistance > (lastMousePosition - Input.mousePosition).magnitude && enableMouseClickEvent)
 						onMouseClick(lastMouseButton);
 					lastMouseButton = -1;
 				}
