@@ -13,7 +13,7 @@ public class StoryState : EOA4ScenesState
     public bool needFadeOut;
 
     private bool readyToPopState;
-    private bool starUItStory;
+    private bool storyStarted;
 
     public StoryState(string name, string sceneName, GameApplication gameApplication)
         : base(name, sceneName, gameApplication)
@@ -48,11 +48,11 @@ public class StoryState : EOA4ScenesState
         {
             gameApplication.StartCoroutine(fadeInBegin());
 
-            starUItStory = false;
+            storyStarted = false;
         }
         else
         {
-            starUItStory = true;          
+            storyStarted = true;          
 
             uiStory.BeginStory(iStartGUID);
             uiStory.StartCoroutine(uiStory.AutoLoadNextStory());
@@ -110,7 +110,7 @@ public class StoryState : EOA4ScenesState
 
         if(!readyToPopState)
         {
-            if(uiStory.getNextGUID == 0 && uiStory.getFinishEnd && starUItStory)
+            if(uiStory.getNextGUID == 0 && uiStory.getFinishEnd && storyStarted)
             {
                 readyToPopState = true;
                 gameApplication.StartCoroutine(popStoryState());
@@ -182,7 +182,7 @@ public class StoryState : EOA4ScenesState
         uiStory.BeginStory(iStartGUID);
         uiStory.StartCoroutine(uiStory.AutoLoadNextStory());
 
-        starUItStory = true;
+        storyStarted = true;
 
         yield return new WaitForSeconds(1.0f);
     }
