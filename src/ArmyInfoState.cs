@@ -19,7 +19,7 @@ public class ArmyInfoState : EOA4ScenesState
     /// 模型相關
     /// </summary>
     public GameObject myAvatar;
-    public Camera avatatCamera;
+    public Camera avatarCamera;
     public GameObject objCamera;
 
     public ArmyInfoState
@@ -55,7 +55,7 @@ public class ArmyInfoState : EOA4ScenesState
         gameApplication.guiManager.DeleteGUI(typeof(UIUnitInfo).Name);
         gameApplication.guiManager.DeleteGUI(typeof(UIMemberList).Name);
         gameApplication.guiManager.DeleteGUI(typeof(UISkillTip).Name);
-        DestroyAvator();
+        DestroyAvatar();
         uiArmyInfo = null;
         uiUnitInfo = null;
         uiMemberList = null;
@@ -74,7 +74,7 @@ public class ArmyInfoState : EOA4ScenesState
         uiArmyInfo.ButtonSelectPet.gameObject.SetActive(false);
         uiArmyInfo.ButtonSelectLeader.gameObject.SetActive(false);
         uiArmyInfo.SpriteBust.gameObject.SetActive(false);
-        DestroyAvator();
+        DestroyAvatar();
     }
 
     public override void resume()
@@ -217,25 +217,25 @@ public class ArmyInfoState : EOA4ScenesState
         Utility.ChangeAtlasSprite(uiArmyInfo.SpriteRankValue, "Atlas_CjangeJob01", armyRankSpriteName);
     }
 
-    public void InitialAvtarCamera()
+    public void InitialAvatarCamera()
     {
         if (objCamera == null)
         {
             objCamera = new GameObject(cameraName, typeof(Camera));
         }
-        avatatCamera = objCamera.GetComponent<Camera>();
-        avatatCamera.cullingMask = 1 << LayerManager.GetLayerChangeJob();
-        avatatCamera.depth = 6f;
-        avatatCamera.transform.position = new Vector3(100, 50, 0);
-        avatatCamera.clearFlags = CameraClearFlags.Depth;
-        avatatCamera.orthographic = true;
-        avatatCamera.orthographicSize = uiArmyInfo.avatarSize;
+        avatarCamera = objCamera.GetComponent<Camera>();
+        avatarCamera.cullingMask = 1 << LayerManager.GetLayerChangeJob();
+        avatarCamera.depth = 6f;
+        avatarCamera.transform.position = new Vector3(100, 50, 0);
+        avatarCamera.clearFlags = CameraClearFlags.Depth;
+        avatarCamera.orthographic = true;
+        avatarCamera.orthographicSize = uiArmyInfo.avatarSize;
 
         //加上 camera 裁減其他畫面的 script
-        UIViewport viewPortscript = avatatCamera.gameObject.GetComponent<UIViewport>();
+        UIViewport viewPortscript = avatarCamera.gameObject.GetComponent<UIViewport>();
         if (null == viewPortscript)
         {
-            viewPortscript = avatatCamera.gameObject.AddComponent<UIViewport>();
+            viewPortscript = avatarCamera.gameObject.AddComponent<UIViewport>();
         }
         viewPortscript.topLeft = uiArmyInfo.SpriteLeftTop.transform;
         viewPortscript.bottomRight = uiArmyInfo.SpriteRightBottom.transform;
@@ -243,16 +243,16 @@ public class ArmyInfoState : EOA4ScenesState
         viewPortscript.fullSize = uiArmyInfo.viewPortSize;
     }
 
-    public void DestroyAvator()
+    public void DestroyAvatar()
     {
-        if (avatatCamera != null)
+        if (avatarCamera != null)
         {
-            UIViewport viewPortscript = avatatCamera.GetComponent<UIViewport>();
+            UIViewport viewPortscript = avatarCamera.GetComponent<UIViewport>();
             if (viewPortscript != null)
             {
                 GameObject.DestroyImmediate(viewPortscript);
             }
-            GameObject.DestroyImmediate(avatatCamera);
+            GameObject.DestroyImmediate(avatarCamera);
         }
         if (myAvatar != null)
         {
@@ -264,7 +264,7 @@ public class ArmyInfoState : EOA4ScenesState
         }
     }
 
-    public void CreatArmyAvtor(int roleID, int selectArmyID)
+    public void CreateArmyAvatar(int roleID, int selectArmyID)
     {
         myAvatar = Avatar.GenerateAvatar(roleID, selectArmyID);
 

@@ -15,7 +15,7 @@ public class ArmyTransferState : EOA4ScenesState
     private ArmyInfoState m_armyInfoState;
     private ChangeJobStyle m_changeJobStyle;
     private GameObject m_myAvatar;
-    private Camera m_avatatCamera;
+    private Camera m_avatarCamera;
     public GameObject m_objCamera;
     private GameObject m_dieAvatar;
     private GameObject m_colorAvatar;
@@ -66,7 +66,7 @@ public class ArmyTransferState : EOA4ScenesState
         gameApplication.guiManager.DeleteGUI(typeof(UIChangeJob).Name);
 
         m_uiArmyInfo.ButtonClose.gameObject.SetActive(false);
-        DestroyAvator();
+        DestroyAvatar();
         GameObject.DestroyImmediate(m_objCamera);
         uiHide();
 
@@ -280,8 +280,8 @@ public class ArmyTransferState : EOA4ScenesState
         Debug.Log("btnIndex selectArmyID " + armyID);
         SetArmyIntroduction(armyID);
         m_uiUnitInfo.CompareTwoArmy(m_selectRole.roledata, armyID);
-        DestroyAvator();
-        CreatArmyAvtor(m_selectRole.roledata.roleGUID, armyID);
+        DestroyAvatar();
+        CreateArmyAvatar(m_selectRole.roledata.roleGUID, armyID);
         processChangeJoStyle(armyID);
     }
 
@@ -419,7 +419,7 @@ public class ArmyTransferState : EOA4ScenesState
         gameApplication.StartToFade(null,0f,1f,0.5f,null);
 
         yield return new WaitForSeconds(0.5f);
-        m_avatatCamera.enabled = false;
+        m_avatarCamera.enabled = false;
         yield return new WaitForSeconds(0.5f);
 
         uiHide();
@@ -771,7 +771,7 @@ public class ArmyTransferState : EOA4ScenesState
     }
 
     //avtar
-    public void InitialAvtarCamera() 
+    public void InitialAvatarCamera() 
     {
         if (m_objCamera == null)
         {
@@ -779,19 +779,19 @@ public class ArmyTransferState : EOA4ScenesState
             typeof(Camera)});
         }
 
-        m_avatatCamera = m_objCamera.GetComponent<Camera>();
-        m_avatatCamera.cullingMask = (1 << LayerManager.GetLayerChangeJob());
-        m_avatatCamera.depth = 6;
-        m_avatatCamera.transform.position = new Vector3(100, 50, 0);
-        m_avatatCamera.clearFlags = CameraClearFlags.Depth;
-        m_avatatCamera.orthographic = true;
-        m_avatatCamera.orthographicSize = m_uiArmyInfo.avatarSize;
+        m_avatarCamera = m_objCamera.GetComponent<Camera>();
+        m_avatarCamera.cullingMask = (1 << LayerManager.GetLayerChangeJob());
+        m_avatarCamera.depth = 6;
+        m_avatarCamera.transform.position = new Vector3(100, 50, 0);
+        m_avatarCamera.clearFlags = CameraClearFlags.Depth;
+        m_avatarCamera.orthographic = true;
+        m_avatarCamera.orthographicSize = m_uiArmyInfo.avatarSize;
 
-        UIViewport view = m_avatatCamera.gameObject.GetComponent<UIViewport>();
+        UIViewport view = m_avatarCamera.gameObject.GetComponent<UIViewport>();
 
         if (view == null)
         {
-            view = m_avatatCamera.gameObject.AddComponent<UIViewport>();
+            view = m_avatarCamera.gameObject.AddComponent<UIViewport>();
         }
 
         view.topLeft = m_uiArmyInfo.SpriteLeftTop.transform;
@@ -801,17 +801,17 @@ public class ArmyTransferState : EOA4ScenesState
     }
 
 
-    private void DestroyAvator()
+    private void DestroyAvatar()
     {
         #region 带角色预览
-        if (m_avatatCamera != null)
+        if (m_avatarCamera != null)
         {
-            UIViewport viewport = m_avatatCamera.GetComponent<UIViewport>();
+            UIViewport viewport = m_avatarCamera.GetComponent<UIViewport>();
             if (viewport != null)
             {
                 GameObject.DestroyImmediate(viewport);
             }
-            GameObject.DestroyImmediate(m_avatatCamera);
+            GameObject.DestroyImmediate(m_avatarCamera);
         }
 
         if (m_myAvatar != null)
@@ -824,10 +824,10 @@ public class ArmyTransferState : EOA4ScenesState
         {
             GameObject.DestroyImmediate(m_objCamera);
         }
-        InitialAvtarCamera();
+        InitialAvatarCamera();
         #endregion
     }
-    public void CreatArmyAvtor(int roleID, int selectArmyID)
+    public void CreateArmyAvatar(int roleID, int selectArmyID)
     {
         m_myAvatar = Avatar.GenerateAvatar(roleID, selectArmyID);
         UnitAnimation pav = m_myAvatar.GetComponent<UnitAnimation>();

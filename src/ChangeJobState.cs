@@ -68,7 +68,7 @@ public class ChangeJobState : EOA4ScenesState
        
         gameApplication.guiManager.DeleteGUI(typeof(UIChangeJob).Name);
 		
-		armyinfostate.DestroyAvator();
+		armyinfostate.DestroyAvatar();
 
         Debug.Log("ChangeJobState End");
 		
@@ -86,14 +86,14 @@ public class ChangeJobState : EOA4ScenesState
     public override void suspend()
     {
 		RemoveCallBack();
-		armyinfostate.DestroyAvator();
+		armyinfostate.DestroyAvatar();
     }
 
     public override void resume()
     {
 		AddCallBack();
 		
-		armyinfostate.InitialAvtarCamera();
+		armyinfostate.InitialAvatarCamera();
 		
 		if (!uiChangeJob.IsVisible())
 		{
@@ -246,9 +246,9 @@ public class ChangeJobState : EOA4ScenesState
 		
 		yield return new WaitForSeconds(0.5f);
 
-		if (null != armyinfostate.avatatCamera)
+		if (null != armyinfostate.avatarCamera)
 		{
-			armyinfostate.avatatCamera.enabled = false;
+			armyinfostate.avatarCamera.enabled = false;
 		}
 		
 		yield return new WaitForSeconds(0.5f);
@@ -432,8 +432,8 @@ public class ChangeJobState : EOA4ScenesState
 		//placed number
 		uiUnitInfo.CompareTwoArmy(originalRole.roledata, chooseArmyID);
 		
-		armyinfostate.DestroyAvator();
-		armyinfostate.CreatArmyAvtor(originalRole.roledata.roleGUID, chooseArmyID);
+		armyinfostate.DestroyAvatar();
+		armyinfostate.CreateArmyAvatar(originalRole.roledata.roleGUID, chooseArmyID);
 		
 		//btn status
 		if (uiStyle == ChangeJobStyle.ChangeJob)
