@@ -212,14 +212,14 @@ public class ArmyTransferState : EOA4ScenesState
                 return;
             }
 
-            RoleDBF rolrDB = GameDataDB.RoleDB.GetData(rd.roleGUID);
-            if (rolrDB == null)
+            RoleDBF roleDB = GameDataDB.RoleDB.GetData(rd.roleGUID);
+            if (roleDB == null)
             {
                 Debug.LogError("ArmyTreeState Pet Get RoleDBF error ");
                 return;
             }
 
-            RoleImageDBF roleImageDB = GameDataDB.RoleImageDB.GetData(rolrDB.RoleImage);
+            RoleImageDBF roleImageDB = GameDataDB.RoleImageDB.GetData(roleDB.RoleImage);
             if (roleImageDB == null)
             {
                 Debug.LogError("ArmyTreeState Pet Get RoleImageDBF error ");
@@ -282,7 +282,7 @@ public class ArmyTransferState : EOA4ScenesState
         m_uiUnitInfo.CompareTwoArmy(m_selectRole.roledata, armyID);
         DestroyAvatar();
         CreateArmyAvatar(m_selectRole.roledata.roleGUID, armyID);
-        processChangeJoStyle(armyID);
+        processChangeJobStyle(armyID);
     }
 
     private void SetArmyIntroduction(int armyID)
@@ -300,7 +300,7 @@ public class ArmyTransferState : EOA4ScenesState
         m_uiChangeJob.LabelSpriteArmyIntroduction.text = GameDataDB.GetString(abDB.DynNoteID);
     }
 
-    private void processChangeJoStyle(int armyID) 
+    private void processChangeJobStyle(int armyID) 
     {
         RoleData rd = m_selectRole.roledata;
         if (m_uiArmyTree.IsInUnlock(armyID))
@@ -549,11 +549,11 @@ public class ArmyTransferState : EOA4ScenesState
 
         if (null != rds)
         {
-            M_UVScroller_All_Mask uvscrool = rds.gameObject.AddComponent<M_UVScroller_All_Mask>();
-            if (uvscrool != null)
+            M_UVScroller_All_Mask uvScroller = rds.gameObject.AddComponent<M_UVScroller_All_Mask>();
+            if (uvScroller != null)
             {
-                uvscrool.mainTextureVerticalSpeed = 0.8f;
-                uvscrool.mainTextureHorizontalSpeed = 0.8f;
+                uvScroller.mainTextureVerticalSpeed = 0.8f;
+                uvScroller.mainTextureHorizontalSpeed = 0.8f;
             }
         }
 
