@@ -478,9 +478,9 @@ public class ChangeJobState : EOA4ScenesState
 		//unlock army, set RoleIcon.roleData.unlockarmy, check type
 		if (uiStyle == ChangeJobStyle.LearnJob)
 		{
-			OKCancelBoxState okcancela = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
-			okcancela.ClickButtonOK_Int += UnlockArmy;
-			okcancela.ClickButtonOK_Int += ChangeJob;
+			OKCancelBoxState okCancelBox = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
+			okCancelBox.ClickButtonOK_Int += UnlockArmy;
+			okCancelBox.ClickButtonOK_Int += ChangeJob;
 			gameApplication.PushState("OKCancelBoxState");
 		}
 		
@@ -552,7 +552,7 @@ public class ChangeJobState : EOA4ScenesState
 	//----------------------------------------------------------
 	void ChangeJob(int NewArmyID)
 	{
-		OKCancelBoxState okcancela = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
+		OKCancelBoxState okCancelBox = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
 		RoleData originalRoleData = originalRole.roledata;			//原始的角色data
 		originalRoleData.armyGUID = chooseArmyID;					//直接转职
 		
@@ -571,9 +571,9 @@ public class ChangeJobState : EOA4ScenesState
 		else
 		{
 			string msg = string.Format(GameDataDB.GetString(6182), originalRoleData.GetRoleName(), originalRoleData.GetArmyName());			
-			okcancela.SetBoxType(BoxStyle.OK);
-			okcancela.SetDisplayMsg(msg);
-			okcancela.SetButtonOK(GameDataDB.GetString(6057));			
+			okCancelBox.SetBoxType(BoxStyle.OK);
+			okCancelBox.SetDisplayMsg(msg);
+			okCancelBox.SetButtonOK(GameDataDB.GetString(6057));			
 			gameApplication.PushState("OKCancelBoxState");
 		}
 	}
