@@ -58,7 +58,7 @@ public class ChangeJobState : EOA4ScenesState
 		if (uiArmyTree.IsVisible())
 			uiArmyTree.Hide();
 		
-		SetSelectArmy2(chooseArmyID);
+		SetSelectArmy(chooseArmyID);
 		
     }
 
@@ -103,7 +103,7 @@ public class ChangeJobState : EOA4ScenesState
 		}
 		
 		SetChangeJobBtnLabel();
-		SetSelectArmy2(chooseArmyID);
+		SetSelectArmy(chooseArmyID);
     }
 	
     public override void update()
@@ -118,7 +118,7 @@ public class ChangeJobState : EOA4ScenesState
 		UIEventListener.Get(uiChangeJob.ButtonClose.gameObject).onClick += OnButtonCloseClick;
 		uiChangeJob.onCloseButtonClick += OnRightCloseClick;
 		
-		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick += OnButtonChangeJobClick3;
+		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick += OnButtonChangeJobClick;
 		
 		UIEventListener.Get(uiArmyInfo.SpriteRotatinArea.gameObject).onDrag += OnUIArmyInfoDrag;
 		
@@ -131,7 +131,7 @@ public class ChangeJobState : EOA4ScenesState
 		UIEventListener.Get(uiChangeJob.ButtonClose.gameObject).onClick -= OnButtonCloseClick;
 		uiChangeJob.onCloseButtonClick -= OnRightCloseClick;
 		
-		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick -= OnButtonChangeJobClick3;
+		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick -= OnButtonChangeJobClick;
 		
 		UIEventListener.Get(uiArmyInfo.SpriteRotatinArea.gameObject).onDrag -= OnUIArmyInfoDrag;
 		
@@ -423,7 +423,7 @@ public class ChangeJobState : EOA4ScenesState
 
 	}	
 	
-	void SetSelectArmy2(int armyID)
+	void SetSelectArmy(int armyID)
 	{
 		chooseArmyID = armyID;
 
@@ -467,7 +467,7 @@ public class ChangeJobState : EOA4ScenesState
 		return originalRole;
 	}
 	
-	void OnButtonChangeJobClick3(GameObject go)
+	void OnButtonChangeJobClick(GameObject go)
 	{
 		if (uiStyle == ChangeJobStyle.ChangeJob)
 		{
