@@ -280,7 +280,7 @@ public class BigMapState : EOA4ScenesState
 
 			// 把用 3 D camera render地圖當成螢幕平面 , 來找點投影到平面的點在 3 D 空間中摺à¯應到的點
 			Vector3 pos2D =  bigMapControl.mainCamera.WorldToScreenPoint(avatar.transform.position);
-			Vector3 pos3D = ((UIStageList)stageList).transform.root.GetComponentInChildren<Camera> ().ScreenToWorldPoint (pos2D);
+			Vector3 pos3D = stageList.transform.root.GetComponentInChildren<Camera> ().ScreenToWorldPoint (pos2D);
 
 			//設定z
 			pos3D.z = 0;
@@ -543,7 +543,7 @@ public class BigMapState : EOA4ScenesState
 		//設定stageList的位置
 
 
-		((UIStageList)stageList).transform.localPosition = StageListOffset;
+		stageList.transform.localPosition = StageListOffset;
 
 	
 		//從nguiStageList取得QuestID並設定btn的內容
@@ -564,14 +564,14 @@ public class BigMapState : EOA4ScenesState
 	private void SetStageData()
 	{
 		Debug.Log ("setStageListData");
-		((UIStageList)stageList).QuestID = GetQuestID ();
+		stageList.QuestID = GetQuestID ();
 		SetQuestEvent ();
 	}
 
 	//找出該滬的
 	private int GetQuestID()
 	{
-		((UIStageList)stageList).QuestID = 0;
+		stageList.QuestID = 0;
 
 		List<int> MainQuest = new List<int>();
 		List<int> SubQuest = new List<int>();
@@ -592,7 +592,7 @@ public class BigMapState : EOA4ScenesState
 			}
 		}
 
-		if ( ((UIStageList)stageList).QuestID == 0 && MainQuest.Count != 0 )
+		if ( stageList.QuestID == 0 && MainQuest.Count != 0 )
 		{
 
 			foreach ( int ques in MainQuest )
@@ -605,7 +605,7 @@ public class BigMapState : EOA4ScenesState
 
 		//判斷SubQuest (要判斷交辦人設定和NPC舊狀況)
 
-		if ( ((UIStageList)stageList).QuestID == 0 && SubQuest.Count != 0 )
+		if ( stageList.QuestID == 0 && SubQuest.Count != 0 )
 		{
 			
 			foreach ( int ques in SubQuest )
@@ -616,7 +616,7 @@ public class BigMapState : EOA4ScenesState
 			}
 		}
 		//判斷LoopQuest (只有一個必允許執行)
-		if ( ((UIStageList)stageList).QuestID == 0 && LoopQuest.Count != 0 )
+		if ( stageList.QuestID == 0 && LoopQuest.Count != 0 )
 		{
 			
 			foreach ( int ques in LoopQuest )
@@ -631,18 +631,18 @@ public class BigMapState : EOA4ScenesState
 
 	private void SetQuestEvent()
 	{				
-		QuestDBF questDbf = GameDataDB.QuestDB.GetData (((UIStageList)stageList).QuestID);
+		QuestDBF questDbf = GameDataDB.QuestDB.GetData (stageList.QuestID);
 		if (questDbf != null) 
 		{
 			if (questDbf.FinishStage != 0) 
 			{
-				UIEventListener.Get (((UIStageList)stageList).StageButtons.gameObject).onClick = OnGotoStage;
-				((UIStageList)stageList).StageButtons.nguiButton.userData = questDbf;
+				UIEventListener.Get (stageList.StageButtons.gameObject).onClick = OnGotoStage;
+				stageList.StageButtons.nguiButton.userData = questDbf;
 			} 
 			else
 			{
-				UIEventListener.Get (((UIStageList)stageList).StageButtons.gameObject).onClick = OnPlayTalkEvent;
-				((UIStageList)stageList).StageButtons.nguiButton.userData = questDbf.GUID;
+				UIEventListener.Get (stageList.StageButtons.gameObject).onClick = OnPlayTalkEvent;
+				stageList.StageButtons.nguiButton.userData = questDbf.GUID;
 			}
 				
 		}
