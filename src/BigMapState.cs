@@ -366,7 +366,7 @@ public class BigMapState : EOA4ScenesState
 	}
 
 	//判斷指頭方向
-	private Enum_MobileDirection judueFinger ( bool bVertical )
+	private Enum_MobileDirection judgeFinger ( bool bVertical )
 	{
 		//起始點
 		if (Input.GetTouch (0).phase == TouchPhase.Began && startPosFlag) 
@@ -427,7 +427,7 @@ public class BigMapState : EOA4ScenesState
 	}
 
 	//判斷指頭方向
-	private Enum_MobileDirection judueFinger ()
+	private Enum_MobileDirection judgeFinger ()
 	{
 		//起始點
 		if (Input.GetTouch (0).phase == TouchPhase.Began && startPosFlag) 
