@@ -814,8 +814,8 @@ public class FSM_Move : FSM_State
         }
         else if (null != tile.unit)
         {
-            UnitTB uintcontrolled = this.stageSystem.getControlledUnit();
-            if (tile.unit != uintcontrolled)
+            UnitTB unitControlled = this.stageSystem.getControlledUnit();
+            if (tile.unit != unitControlled)
             {
                 this.stageSystem.showRightUintInfo(tile.unit);
                 this.stageSystem.SetMouseCursor(this.stageSystem.CheckMouseCursor(tile));
@@ -865,9 +865,9 @@ public class FSM_Move : FSM_State
         {
             if (null != tile.unit)
             {
-                UnitTB uintcontrolled = this.stageSystem.getControlledUnit();
+                UnitTB unitControlled = this.stageSystem.getControlledUnit();
 
-                if (tile.unit != uintcontrolled)
+                if (tile.unit != unitControlled)
                 {
                     if (tile.unit.IsActionCompleted())
                     {
@@ -879,7 +879,7 @@ public class FSM_Move : FSM_State
                     else if (stageSystem.canControl(tile.unit))
                     {
 
-                        if (uintcontrolled.canStopControl)
+                        if (unitControlled.canStopControl)
                         {
                             gameApplication.PopState();
 
@@ -905,7 +905,7 @@ public class FSM_Move : FSM_State
                 }
                 else
                 {
-                    if (uintcontrolled.occupiedTile == tile)
+                    if (unitControlled.occupiedTile == tile)
                     {
                         Tile HoverTile = CameraControl.instance.GetHoverTile();
                         if (null != HoverTile)
