@@ -1023,7 +1023,7 @@ public class FSM_Move : FSM_State
             return;
         }
 
-        UIButton btn = go.GetComponentInChildren<UIButton>() as UIButton;
+        UIButton btn = go.GetComponentInChildren<UIButton>();
         int index = (int)btn.userData;
 
         this.uiHUD.ClearSelectMark();
@@ -1077,7 +1077,7 @@ public class FSM_Move : FSM_State
             return;
         }
 
-        UIButton btn = go.GetComponentInChildren<UIButton>() as UIButton;
+        UIButton btn = go.GetComponentInChildren<UIButton>();
         int index = (int)btn.userData;
 
         this.uiHUD.ClearSelectMark();
