@@ -105,14 +105,14 @@ public class FSM_OpenMap : FSM_State
 		
 		uiMap = stageSystem.uiMap;
 		uiMap.SetMapTexture(stageSystem.stageGUID);
-		uiMap.CreateSquares((int)stageSystem.gridManager.width, (int)stageSystem.gridManager.length);
+		uiMap.CreateSquares(stageSystem.gridManager.width, stageSystem.gridManager.length);
 		
 		List<int> walkableTiles = new List<int>();
 		foreach (Tile tile in stageSystem.gridManager.allTiles)
 		{
 			if (tile.walkable)
 			{
-				int index = tile.getRow() * (int)stageSystem.gridManager.width + tile.getColumn();
+				int index = tile.getRow() * stageSystem.gridManager.width + tile.getColumn();
 				walkableTiles.Add(index);
 			}
 		}
