@@ -10,7 +10,7 @@ public abstract class EOA4ScenesState : SceneState
 
     protected EOA4Application gameApplication
     {
-        get { return wa as EOA4Application; }
+        get { return application as EOA4Application; }
     }
 
 

@@ -7,7 +7,7 @@ namespace GameFramework
 {
     public abstract class SceneState : GameState
     {
-        protected GameApplication wa;
+        protected GameApplication application;
 
         private string sceneName;
 
@@ -15,7 +15,7 @@ namespace GameFramework
             : base(name)
         {
             this.sceneName = sceneName;
-            wa = gameApplication;
+            application = gameApplication;
         }
 
         public string getSceneName()
