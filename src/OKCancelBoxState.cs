@@ -9,7 +9,7 @@ using GameFramework;
 public class OKCancelBoxState : EOA4ScenesState
 {
     public delegate void OKCancelCallBack();
-    public delegate void OKCancelCallBack_Int(int language);
+    public delegate void OKCancelCallBack_Int(int value);
 
     public OKCancelCallBack ClickButtonOK;
     public OKCancelCallBack ClickButtonCancel;
