@@ -131,26 +131,26 @@ public class SystemSettingState : EOA4ScenesState
         SetButtonOKState(true);
     }
 
-    private void OnScrollSliderMusic(float delta)
+    private void OnScrollSliderMusic(float value)
     {
         soundSetting = gameApplication.m_SoundSettingSystem.GetSoundSetting();
-        soundSetting.m_MusicVolumeRate = (int)(delta * 100);
+        soundSetting.m_MusicVolumeRate = (int)(value * 100);
 
         SetButtonOKState(true);
     }
 
-    private void OnScrollSliderVoice(float delta)
+    private void OnScrollSliderVoice(float value)
     {
         soundSetting = gameApplication.m_SoundSettingSystem.GetSoundSetting();
-        soundSetting.m_SpeechVolumeRate = (int)(delta * 100);
+        soundSetting.m_SpeechVolumeRate = (int)(value * 100);
 
         SetButtonOKState(true);
     }
 
-    private void OnScrollSliderSound(float delta)
+    private void OnScrollSliderSound(float value)
     {
         soundSetting = gameApplication.m_SoundSettingSystem.GetSoundSetting();
-        soundSetting.m_EffectVolumeRate = (int)(delta * 100);
+        soundSetting.m_EffectVolumeRate = (int)(value * 100);
 
         SetButtonOKState(true);
     }
