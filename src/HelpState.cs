@@ -46,26 +46,20 @@ public class HelpState : EOA4ScenesState
     private void connect()
     {
         teach.onCloseButtonClick += new GameFramework.BaseGUI.CloseButtonClick(OnClose);
-        UIEventListener.VoidDelegate closeHandler = new UIEventListener.VoidDelegate(OnClickButtonClose);
-        UIEventListener.Get(teach.ButtonClose.gameObject).onClick += closeHandler;
+        UIEventListener.Get(teach.ButtonClose.gameObject).onClick += new UIEventListener.VoidDelegate(OnClickButtonClose);
         foreach (UIButton button in teach.ButtonList)
         {
-            UIButton temp = button;
-            UIEventListener.VoidDelegate clickHandler = new UIEventListener.VoidDelegate(OnClick);
-            UIEventListener.Get(temp.gameObject).onClick += clickHandler;
+            UIEventListener.Get(button.gameObject).onClick += new UIEventListener.VoidDelegate(OnClick);
         }
     }
 
     private void disconnect()
     {
         teach.onCloseButtonClick -= new GameFramework.BaseGUI.CloseButtonClick(OnClose);
-        UIEventListener.VoidDelegate closeHandler = new UIEventListener.VoidDelegate(OnClickButtonClose);
-        UIEventListener.Get(teach.ButtonClose.gameObject).onClick -= closeHandler;
+        UIEventListener.Get(teach.ButtonClose.gameObject).onClick -= new UIEventListener.VoidDelegate(OnClickButtonClose);
         foreach (UIButton button in teach.ButtonList)
         {
-            UIButton temp = button;
-            UIEventListener.VoidDelegate clickHandler = new UIEventListener.VoidDelegate(OnClick);
-            UIEventListener.Get(temp.gameObject).onClick -= clickHandler;
+            UIEventListener.Get(button.gameObject).onClick -= new UIEventListener.VoidDelegate(OnClick);
         }
     }
 
