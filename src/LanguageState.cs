@@ -97,11 +97,10 @@ public class LanguageState : EOA4ScenesState
 
     private void CheckChangeLocalization(ENUM_LanguageType language)
     {
-        int languageInt = (int)language;
         gameApplication.PushOkCancelBox_Int(1409,
                                         StartCoroutineChangeLocalization,
                                         null,
-                                        languageInt);
+                                        (int)language);
     }
 
     private void StartCoroutineChangeLocalization(int language)
