@@ -77,8 +77,8 @@ public class HelpState : EOA4ScenesState
     private void OnClick(GameObject go)
     {
         Debug.Log("OnClick");
-        UIButton UButton = go.GetComponent<UIButton>();
-        HelpDBF helpData = GameDataDB.HelpDB.GetData((int)UButton.userData);
+        UIButton button = go.GetComponent<UIButton>();
+        HelpDBF helpData = GameDataDB.HelpDB.GetData((int)button.userData);
         Debug.Log(helpData.StoryID);
         EventCommand.StoryUI(helpData.StoryID, false);
     }
