@@ -58,7 +58,7 @@ public class ChangeJobState : EOA4ScenesState
 		if (uiArmyTree.IsVisible())
 			uiArmyTree.Hide();
 		
-		SetSelectArmy2(chooseArmyID);
+		SetSelectArmy(chooseArmyID);
 		
     }
 
@@ -68,7 +68,7 @@ public class ChangeJobState : EOA4ScenesState
        
         gameApplication.guiManager.DeleteGUI(typeof(UIChangeJob).Name);
 		
-		armyinfostate.DestroyAvator();
+		armyinfostate.DestroyAvatar();
 
         Debug.Log("ChangeJobState End");
 		
@@ -86,14 +86,14 @@ public class ChangeJobState : EOA4ScenesState
     public override void suspend()
     {
 		RemoveCallBack();
-		armyinfostate.DestroyAvator();
+		armyinfostate.DestroyAvatar();
     }
 
     public override void resume()
     {
 		AddCallBack();
 		
-		armyinfostate.InitialAvtarCamera();
+		armyinfostate.InitialAvatarCamera();
 		
 		if (!uiChangeJob.IsVisible())
 		{
@@ -103,7 +103,7 @@ public class ChangeJobState : EOA4ScenesState
 		}
 		
 		SetChangeJobBtnLabel();
-		SetSelectArmy2(chooseArmyID);
+		SetSelectArmy(chooseArmyID);
     }
 	
     public override void update()
@@ -118,7 +118,7 @@ public class ChangeJobState : EOA4ScenesState
 		UIEventListener.Get(uiChangeJob.ButtonClose.gameObject).onClick += OnButtonCloseClick;
 		uiChangeJob.onCloseButtonClick += OnRightCloseClick;
 		
-		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick += OnButtonChangeJobClick3;
+		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick += OnButtonChangeJobClick;
 		
 		UIEventListener.Get(uiArmyInfo.SpriteRotatinArea.gameObject).onDrag += OnUIArmyInfoDrag;
 		
@@ -131,7 +131,7 @@ public class ChangeJobState : EOA4ScenesState
 		UIEventListener.Get(uiChangeJob.ButtonClose.gameObject).onClick -= OnButtonCloseClick;
 		uiChangeJob.onCloseButtonClick -= OnRightCloseClick;
 		
-		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick -= OnButtonChangeJobClick3;
+		UIEventListener.Get(uiChangeJob.ButtonChangeJob.gameObject).onClick -= OnButtonChangeJobClick;
 		
 		UIEventListener.Get(uiArmyInfo.SpriteRotatinArea.gameObject).onDrag -= OnUIArmyInfoDrag;
 		
@@ -246,9 +246,9 @@ public class ChangeJobState : EOA4ScenesState
 		
 		yield return new WaitForSeconds(0.5f);
 
-		if (null != armyinfostate.avatatCamera)
+		if (null != armyinfostate.avatarCamera)
 		{
-			armyinfostate.avatatCamera.enabled = false;
+			armyinfostate.avatarCamera.enabled = false;
 		}
 		
 		yield return new WaitForSeconds(0.5f);
@@ -423,7 +423,7 @@ public class ChangeJobState : EOA4ScenesState
 
 	}	
 	
-	void SetSelectArmy2(int armyID)
+	void SetSelectArmy(int armyID)
 	{
 		chooseArmyID = armyID;
 
@@ -432,8 +432,8 @@ public class ChangeJobState : EOA4ScenesState
 		//placed number
 		uiUnitInfo.CompareTwoArmy(originalRole.roledata, chooseArmyID);
 		
-		armyinfostate.DestroyAvator();
-		armyinfostate.CreatArmyAvtor(originalRole.roledata.roleGUID, chooseArmyID);
+		armyinfostate.DestroyAvatar();
+		armyinfostate.CreateArmyAvatar(originalRole.roledata.roleGUID, chooseArmyID);
 		
 		//btn status
 		if (uiStyle == ChangeJobStyle.ChangeJob)
@@ -467,7 +467,7 @@ public class ChangeJobState : EOA4ScenesState
 		return originalRole;
 	}
 	
-	void OnButtonChangeJobClick3(GameObject go)
+	void OnButtonChangeJobClick(GameObject go)
 	{
 		if (uiStyle == ChangeJobStyle.ChangeJob)
 		{
@@ -478,9 +478,9 @@ public class ChangeJobState : EOA4ScenesState
 		//unlock army, set RoleIcon.roleData.unlockarmy, check type
 		if (uiStyle == ChangeJobStyle.LearnJob)
 		{
-			OKCancelBoxState okcancela = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
-			okcancela.ClickButtonOK_Int += UnlockArmy;
-			okcancela.ClickButtonOK_Int += ChangeJob;
+			OKCancelBoxState okCancelBox = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
+			okCancelBox.ClickButtonOK_Int += UnlockArmy;
+			okCancelBox.ClickButtonOK_Int += ChangeJob;
 			gameApplication.PushState("OKCancelBoxState");
 		}
 		
@@ -552,7 +552,7 @@ public class ChangeJobState : EOA4ScenesState
 	//----------------------------------------------------------
 	void ChangeJob(int NewArmyID)
 	{
-		OKCancelBoxState okcancela = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
+		OKCancelBoxState okCancelBox = gameApplication.GetGameStateByName("OKCancelBoxState") as OKCancelBoxState;
 		RoleData originalRoleData = originalRole.roledata;			//原始的角色data
 		originalRoleData.armyGUID = chooseArmyID;					//直接转职
 		
@@ -571,9 +571,9 @@ public class ChangeJobState : EOA4ScenesState
 		else
 		{
 			string msg = string.Format(GameDataDB.GetString(6182), originalRoleData.GetRoleName(), originalRoleData.GetArmyName());			
-			okcancela.SetBoxType(BoxStyle.OK);
-			okcancela.SetDisplayMsg(msg);
-			okcancela.SetButtonOK(GameDataDB.GetString(6057));			
+			okCancelBox.SetBoxType(BoxStyle.OK);
+			okCancelBox.SetDisplayMsg(msg);
+			okCancelBox.SetButtonOK(GameDataDB.GetString(6057));			
 			gameApplication.PushState("OKCancelBoxState");
 		}
 	}

@@ -6,7 +6,7 @@ using System.Text;
 public class StaffState : EOA4ScenesState
 {
     private UIStaff uiStaff;
-    private bool SkipFristFrame;
+    private bool SkipFirstFrame;
     public StaffState(string name, string sceneName, GameApplication gameApplication)
         : base(name, sceneName, gameApplication)
     {
@@ -21,7 +21,7 @@ public class StaffState : EOA4ScenesState
         gameApplication.guiManager.Initialize();
         uiStaff.Show();
         uiStaff.StartCoroutine(PushStaffList());
-        SkipFristFrame = true;
+        SkipFirstFrame = true;
     }
 
     public override void end()
@@ -32,7 +32,7 @@ public class StaffState : EOA4ScenesState
 
     IEnumerator PushStaffList()
     {
-        float duation = 160;
+        float duration = 160;
         int startID = 5101;
         int index = 0;
         StringBuilder builder = new StringBuilder();
@@ -49,18 +49,18 @@ public class StaffState : EOA4ScenesState
             builder.AppendLine(string.Empty);
         }
         yield return new WaitForSeconds(23);
-        uiStaff.lifeTime = duation;
+        uiStaff.lifeTime = duration;
         uiStaff.AddStaffData(string.Empty,builder.ToString());
-        yield return new WaitForSeconds(duation);
+        yield return new WaitForSeconds(duration);
         PopState();
     }
 
     public override void update()
     {
         base.update();
-        if (SkipFristFrame)
+        if (SkipFirstFrame)
         {
-            SkipFristFrame = false;
+            SkipFirstFrame = false;
             return;
         }
         if (isPlaying)
