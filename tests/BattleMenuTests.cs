@@ -36,6 +36,29 @@ public class BattleMenuTests
         Assert.Equal("MoveState", GameRun.State());
     }
 
+    // A second battle in the same run, after a retry from the game-over screen, opens the stage map anew.
+    [Fact]
+    public void TheStageMapOpensAgainInASecondBattleAfterARetry()
+    {
+        StageSystem stage = StageFixture.Battle();
+        Key(KeyCode.F3);
+        GameRun.Click("UIStageMap/ButtonClose");
+        stage.getUnit(2).AddHP(-1000, false, false);
+        stage.getUnit(3).AddHP(-1000, false, false);
+        stage.getUnit(1).SetHP(1);
+        StageFixture.Play(unit => false, "StageFailState", 60);
+        GameRun.Click("UIGameOver/buttonRestart");
+        GameRun.Until(() => GameRun.State() == "RoleListState");
+        StageFixture.StartBattle();
+        Key(KeyCode.F3);
+        Assert.Equal("StageMapState", GameRun.State());
+        UIStageMap map = EOA4Application.instance.m_StageSystem.uiMap;
+        Assert.Equal("3", map.PlayerCount.text);
+        Assert.Equal("1", map.EnemyCount.text);
+        GameRun.Click("UIStageMap/ButtonClose");
+        Assert.Equal("MoveState", GameRun.State());
+    }
+
     [Fact]
     public void AUnitsInfoShowsItsNameHPAndStatsAndCloses()
     {

@@ -133,7 +133,8 @@ namespace UnityEngine
         }
 
         // A field's value in the copy: references into the copied hierarchy point at the copy; arrays, lists and
-        // serializable classes are copied, as the engine's serializer copies them.
+        // serializable classes are copied, as the engine's serializer copies them; dictionaries, which it doesn't
+        // serialize, start empty.
         static object Copy(object v, Dictionary<Object, Object> map)
         {
             if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
@@ -143,6 +144,7 @@ namespace UnityEngine
                 for (int i = 0; i < copy.Length; i++) copy.SetValue(Copy(copy.GetValue(i), map), i);
                 return copy;
             }
+            if (v is IDictionary && v.GetType().IsGenericType) return Activator.CreateInstance(v.GetType());
             if (v is IList l && v.GetType().IsGenericType)
             {
                 IList copy = (IList)Activator.CreateInstance(v.GetType());
