@@ -40,13 +40,10 @@ public class BattleMenuTests
     [Fact]
     public void TheStageMapOpensAgainInASecondBattleAfterARetry()
     {
-        StageSystem stage = StageFixture.Battle();
+        StageFixture.Battle();
         Key(KeyCode.F3);
         GameRun.Click("UIStageMap/ButtonClose");
-        stage.getUnit(2).AddHP(-1000, false, false);
-        stage.getUnit(3).AddHP(-1000, false, false);
-        stage.getUnit(1).SetHP(1);
-        StageFixture.Play(unit => false, "StageFailState", 60);
+        StageFixture.Lose();
         GameRun.Click("UIGameOver/buttonRestart");
         GameRun.Until(() => GameRun.State() == "RoleListState");
         StageFixture.StartBattle();

@@ -109,22 +109,12 @@ public class PetTests
         Assert.Equal(22, fox.ability.Role.armyGUID);
     }
 
-    static StageSystem Lose()
-    {
-        StageSystem stage = EOA4Application.instance.m_StageSystem;
-        stage.getUnit(2).AddHP(-1000, false, false);
-        stage.getUnit(3).AddHP(-1000, false, false);
-        stage.getUnit(1).SetHP(1);
-        StageFixture.Play(unit => false, "StageFailState", 60);
-        return stage;
-    }
-
     // The load screen opened from the game-over screen closes back to it; restart begins the stage again.
     [Fact]
     public void TheGameOverScreenOpensTheLoadScreenAndRestartsTheStage()
     {
         StageFixture.Battle();
-        StageSystem stage = Lose();
+        StageSystem stage = StageFixture.Lose();
         Assert.Null(GameObject.Find("UIGameOver/buttonContinue"));
         Art.SaveSlots();
         GameRun.Click("UIGameOver/buttonLoadSave");
@@ -143,7 +133,7 @@ public class PetTests
     {
         StageFixture.Battle();
         EOA4Application.instance.m_NormalSettingSystem.GetNormalSetting().m_bNeverGameOver = true;
-        Lose();
+        StageFixture.Lose();
         GameRun.Click("UIGameOver/buttonContinue");
         GameRun.Until(() => GameRun.State() == "BigMapState" && EOA4Application.instance.m_QuestSystem.IsFinishQuest(1), 60);
     }

@@ -141,6 +141,17 @@ static class StageFixture
         Play(unit => false, "MoveState");
     }
 
+    // Two members fall and the last, left at 1 HP, stands by until the enemy strikes him: the stage is lost.
+    public static StageSystem Lose()
+    {
+        StageSystem stage = EOA4Application.instance.m_StageSystem;
+        stage.getUnit(2).AddHP(-1000, false, false);
+        stage.getUnit(3).AddHP(-1000, false, false);
+        stage.getUnit(1).SetHP(1);
+        Play(unit => false, "StageFailState", 60);
+        return stage;
+    }
+
     // Plays on until the state: the player clicks through stories and message boxes, and each unit of
     // the party acts by act when its command menu is up (false: it stands by).
     public static void Play(System.Func<UnitTB, bool> act, string state, float seconds = 30)
